@@ -1,0 +1,708 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Windows;
+using System.Windows.Media;
+using System.Windows.Media.Media3D;
+using System.Collections;
+using System.Runtime.InteropServices;
+using System.Runtime.CompilerServices;
+using System.Windows.Forms;
+
+using Autodesk.Navisworks.Api.Interop.ComApi;
+using Autodesk.Navisworks.Api;
+using Autodesk.Navisworks.Api.ComApi;
+using WriterFactory;
+using ProductSettings;
+using CommonFiles;
+using VMModelContainer;
+using VWChecker;
+
+namespace NavisworksTraversal
+{
+    /// <summary>
+    ///     Class to query the data of the file.
+    /// </summary>
+    public class ModelQuery
+    {
+        private double m_detailingLevel;
+        private PdfRelatedModelQuery m_pdfRelatedModelQueryObject;
+
+        private Dictionary<long, int> instancedParts;
+
+        public ModelQuery()
+        {
+            m_detailingLevel = 1d;
+            instancedParts = new Dictionary<long, int>();
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        public bool modelQuery(WriterFactoryInterface factory)
+        {
+            if (!CheckProductLicense(GetLicense()))
+            {
+                return false;
+            }
+
+            if (!ShouldShowConvertSettings())
+            {
+                return false;
+            }
+
+            string versionOpened = (string)(Autodesk.Navisworks.Api.Application.ActiveDocument.FileName);
+
+            if (string.IsNullOrEmpty(versionOpened))
+            {
+                System.Windows.Forms.MessageBox.Show("Please open a document before trying to export to PDF");
+                return false;
+            }
+
+            // In the alternate conversion flow the export is handed off to a separate runner, with
+            // the inverse unit scale when the unit setting is not "true".
+            if (GetStadyConversionFlow(GetCommonSettings()))
+            {
+                if (IsNotEqualString(GetSettingsUnit(GetCommonSettings()), "true"))
+                {
+                    m_detailingLevel = ReadRwValue(new Measurement.UnitConverter());
+                }
+
+                return RunExportWriter(new Export.PdfExportRunner(), factory, m_detailingLevel);
+            }
+
+            if (IsNotEqualString(GetSettingsUnit(GetCommonSettings()), "true"))
+            {
+                m_detailingLevel = ReadWyValue(new Measurement.UnitConverter());
+            }
+
+            // For the PDF creator output, meters per document unit replaces any scale set just
+            // above.
+            if (factory.OutputType == ProductInfocs.ProductName.eNWPDFCreator)
+            {
+                m_detailingLevel = ReadDjValue(new Measurement.UnitConverter());
+            }
+
+            return save(factory);
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        private bool save(WriterFactoryInterface factory)
+        {
+            bool result = false;
+
+            Autodesk.Navisworks.Api.Progress progressBar;
+
+            // An invariant culture clone gets a localized decimal separator for the numbers
+            // written out.
+            System.Globalization.CultureInfo culture = (System.Globalization.CultureInfo)CloneCulture(GetInvariantCulture());
+            SetNumberDecimalSeparator(GetNumberFormat(culture), GetLocalizedString(1286));
+
+            if (GetOutputType(factory) == ProductInfocs.ProductName.eNWPDFCreator)
+            {
+                m_pdfRelatedModelQueryObject = new PdfRelatedModelQuery();
+            }
+
+            progressBar = (Autodesk.Navisworks.Api.Progress)BeginProgress("Starting to Save", factory.m_ProgressMessage);
+
+            try
+            {
+                int itemNumber = 0;
+                bool fullLicense = false;
+
+                if (GetLicenseType(GetLicense()) == (VWLicense.licenseType)2)
+                {
+                    fullLicense = true;
+                }
+
+                string fileName = (string)GetFileNameOnly(GetDocumentFileName(GetActiveDocument()));
+                InitFilesAndData2(factory, GetWriterFilePath(factory), fileName, fullLicense, GetProductVersion(GetLicense()), m_detailingLevel, 1);
+
+                List<VMMaterial> materialList = new List<VMMaterial>();
+
+                bool selectionOnly = false;
+                bool hiddenSkipped = false;
+                bool clippedSkipped = false;
+
+                BoundingBox3D clipBox = (BoundingBox3D)GetClipBox(GetInternalClipPlanes(CreateViewpointCopy2(GetActiveView(GetActiveDocument()))));
+
+                object documentBox = GetDocumentBoundingBox(GetActiveDocument(), false);
+                // Detailing is divided by 200 to give a fraction of the document box's surface
+                // area. Items whose box area falls below that fraction are left out. Example:
+                // Detailing 10 gives 0.05, so at area 1000 anything under 50 is skipped. Detailing
+                // 0 turns this filter off.
+                double detailingLevel = GetDetailing(GetCommonSettings()) / 200f;
+                double skipSurfaceArea = GetSurfaceArea(documentBox) * detailingLevel;
+
+                long processedCount = 1;
+
+                ModelItemEnumerableCollection fragmentCollection;
+
+                // A selection is exported only when its first item is visible. Otherwise the whole
+                // model is walked.
+                if (GetItemCount(GetSelectedItems(GetCurrentSelection(GetActiveDocument()))) > 0
+                    && !IsItemHidden(GetItemAt(GetSelectedItems(GetCurrentSelection(GetActiveDocument())), 0)))
+                {
+                    fragmentCollection = (ModelItemEnumerableCollection)GetDescendantsAndSelf(GetSelectedItems(GetCurrentSelection(GetActiveDocument())));
+                    selectionOnly = true;
+                }
+                else
+                {
+                    fragmentCollection = (ModelItemEnumerableCollection)GetRootItemDescendantsAndSelf(GetModels(GetActiveDocument()));
+                }
+
+                IEnumerator<ModelItem> enumerator = fragmentCollection.GetEnumerator();
+                // Count walks the collection once more. The loop is driven by this count rather
+                // than by MoveNext's result.
+                long itemCount = System.Linq.Enumerable.Count<ModelItem>(fragmentCollection);
+
+                ModelItem fragment;
+                Dictionary<int, VMPart> partList = new Dictionary<int, VMPart>();
+                Dictionary<int, int> partFragments = new Dictionary<int, int>();
+                Array itemPathData = null;
+                int index = 0;
+                double progressDouble = 0;
+
+                while (index < itemCount)
+                {
+                    // The licence is checked once, before the first item. If it fails, the export
+                    // stops without writing anything.
+                    if (index == 0 && !IsLicenseClosed(GetLicense()))
+                    {
+                        return false;
+                    }
+
+                    MoveToNext(enumerator);
+                    fragment = enumerator.Current;
+
+                    // Hidden items are skipped with their whole subtree. The enumerator is
+                    // advanced past every descendant, so index and processedCount stay in step
+                    // with the flattened descendants-and-self order.
+                    if (IsItemHidden(fragment) && GetSkipHiddenEntities(GetCommonSettings()))
+                    {
+                        hiddenSkipped = true;
+
+                        int descendantCount = System.Linq.Enumerable.Count<ModelItem>((IEnumerable<ModelItem>)GetDescendants(fragment));
+                        index += descendantCount;
+                        for (int skip = 0; skip < descendantCount; skip++)
+                        {
+                            MoveToNext(enumerator);
+                        }
+                        processedCount += descendantCount;
+                        index++;
+                        continue;
+                    }
+
+                    bool partiallyClipped = false;
+
+                    if (GetSectionBox(GetCommonSettings()))
+                    {
+                        // A clip box whose Max is the origin is taken to mean no section box is
+                        // active, so nothing is clipped.
+                        if (GetPointX(GetBoxMax(clipBox)) != 0d || GetPointY(GetBoxMax(clipBox)) != 0d || GetPointZ(GetBoxMax(clipBox)) != 0d)
+                        {
+                            // Items fully outside the box are dropped with their subtree, the same
+                            // way as hidden ones.
+                            if (!BoxIntersects(clipBox, GetItemBoundingBox(fragment)))
+                            {
+                                clippedSkipped = true;
+
+                                int descendantCount = System.Linq.Enumerable.Count<ModelItem>((IEnumerable<ModelItem>)GetDescendants(fragment));
+                                index += descendantCount;
+                                for (int skip = 0; skip < descendantCount; skip++)
+                                {
+                                    MoveToNext(enumerator);
+                                }
+                                processedCount += descendantCount;
+                                index++;
+                                continue;
+                            }
+
+                            // Items that straddle the box are exported, but the collector is told
+                            // to cut their primitives against it.
+                            if (!BoxContains(clipBox, GetItemBoundingBox(fragment)))
+                            {
+                                partiallyClipped = true;
+                            }
+                        }
+                    }
+
+                    // Cancelling here closes the open files. The later cancel check only ends
+                    // progress.
+                    if (IsProgressCanceled(progressBar))
+                    {
+                        EndProgress();
+                        ShowMessageBox(GetLocalizedString(1316), GetLocalizedString(1354));
+                        CloseOpenFiles2(factory);
+                        return false;
+                    }
+
+                    // processedCount starts at 1 and counts skipped subtrees too, so the ratio can
+                    // pass 1. Updates above 1 are not sent.
+                    progressDouble = (double)processedCount / (double)itemCount;
+                    if (progressDouble <= 1d)
+                    {
+                        UpdateProgress(progressBar, progressDouble);
+                    }
+
+                    processedCount++;
+
+                    if (GetOutputType(factory) == ProductInfocs.ProductName.eNWPDFCreator)
+                    {
+                        CreateTreeNode(m_pdfRelatedModelQueryObject, fragment, factory, detailingLevel, skipSurfaceArea);
+                    }
+
+                    if (!HasGeometry(fragment))
+                    {
+                        index++;
+                        continue;
+                    }
+
+                    int instanceHash = GetInstanceHashCode(fragment);
+                    int instanceCount = 1;
+                    bool isInstanced = false;
+
+                    // instancedParts lives for the whole ModelQuery, but partFragments and
+                    // partList are local to one save. A cached hash from an earlier run on this
+                    // object would reach partFragments[instanceHash] below without an entry.
+                    if (instancedParts.ContainsKey(instanceHash))
+                    {
+                        instanceCount = instancedParts[instanceHash];
+                        isInstanced = true;
+                    }
+                    else
+                    {
+                        // Only objects with more than one instance are recorded. A single-instance
+                        // item is exported on its own each time.
+                        instanceCount = System.Linq.Enumerable.Count<ModelItem>((IEnumerable<ModelItem>)GetInstances(fragment));
+                        if (instanceCount > 1)
+                        {
+                            isInstanced = true;
+                            instancedParts.Add(instanceHash, instanceCount);
+                            partFragments.Add(instanceHash, 0);
+                        }
+                    }
+
+                    // This size check comes after instance registration, so small instanced items
+                    // still set up their fragment offset bookkeeping.
+                    if (detailingLevel != 0d && GetSurfaceArea(GetItemBoundingBox(fragment)) < skipSurfaceArea)
+                    {
+                        index++;
+                        continue;
+                    }
+
+                    if (IsProgressCanceled(progressBar))
+                    {
+                        EndProgress();
+                        ShowMessageBox(GetLocalizedString(1316), GetLocalizedString(1354));
+                        return false;
+                    }
+
+                    itemNumber++;
+
+                    string partName = (string)GetItemText(fragment);
+                    if (GetOutputType(factory) == (ProductInfocs.ProductName)0)
+                    {
+                        partName = (string)ConcatThreeStrings(partName, GetLocalizedString(1372), itemNumber);
+                    }
+
+                    string groupName = "";
+                    string elementId = "";
+                    bool exportProperties = false;
+
+                    // Without a full licence, properties are written to CSV only for items met in
+                    // roughly the first fifth of the walk.
+                    if (GetPropCsvExport(GetCommonSettings()) && (fullLicense || progressDouble < 0.2))
+                    {
+                        exportProperties = true;
+
+                        string layerName = "";
+                        string materialName = "";
+
+                        groupName = (string)GetItemGuid(fragment);
+                        // When the item has no GUID, the Revit element id of the parent is used.
+                        // The part after the first ':' in the value is taken, and a value without
+                        // ':' would throw.
+                        if (StringEquals(groupName, ""))
+                        {
+                            DataProperty elementIdProperty = (DataProperty)FindPropertyByName2(GetPropertyCategories(GetParentItem(fragment)), GetRevitElementIdCategory(), GetRevitElementIdValueName());
+                            if (NativeHandleNotEquals(elementIdProperty, null))
+                            {
+                                elementId = (string)((object[])SplitString(GetDataPropertyValue(elementIdProperty).ToString(), new char[] { ':' }))[1];
+                            }
+                        }
+
+                        DataProperty layerProperty = (DataProperty)FindPropertyByName2(GetPropertyCategories(GetParentItem(fragment)), GetItemCategoryName(), GetItemLayerName());
+                        if (NativeHandleNotEquals(layerProperty, null))
+                        {
+                            layerName = (string)((object[])SplitString(GetDataPropertyValue(layerProperty).ToString(), new char[] { ':' }))[1];
+                        }
+
+                        DataProperty materialProperty = (DataProperty)FindPropertyByName2(GetPropertyCategories(GetParentItem(fragment)), GetItemCategoryName(), GetItemMaterialName());
+                        if (NativeHandleNotEquals(materialProperty, null))
+                        {
+                            materialName = (string)((object[])SplitString(GetDataPropertyValue(materialProperty).ToString(), new char[] { ':' }))[1];
+                        }
+
+                        string csvLine = (string)FormatString(GetLocalizedString(1378), new object[] { itemNumber, partName, GetClassDisplayName(fragment), groupName, elementId, layerName, materialName });
+
+                        if (WritePropertyCsv(factory, csvLine) == -1)
+                        {
+                            ShowMessage(GetLocalizedString(1438));
+                        }
+                    }
+
+                    // When GUID-as-group-name is on, a non-empty GUID or element id replaces the
+                    // part name.
+                    if (IsGuidAsGroupName(GetCommonSettings()))
+                    {
+                        if (exportProperties)
+                        {
+                            if (IsNotEqualString(elementId, ""))
+                            {
+                                groupName = elementId;
+                            }
+                        }
+                        else
+                        {
+                            groupName = (string)GetItemGuid(fragment);
+                            if (StringEquals(groupName, ""))
+                            {
+                                DataProperty guidPropertyData = (DataProperty)FindPropertyByName2(GetPropertyCategories(GetParentItem(fragment)), GetRevitElementIdCategory(), GetRevitElementIdValueName());
+                                if (NativeHandleNotEquals(guidPropertyData, null))
+                                {
+                                    groupName = (string)((object[])SplitString(GetDataPropertyValue(guidPropertyData).ToString(), new char[] { ':' }))[1];
+                                }
+                            }
+                        }
+
+                        if (IsNotEqualString(groupName, ""))
+                        {
+                            partName = groupName;
+                        }
+                    }
+
+                    InwOaPath aPath = (InwOaPath)ToInwOaPath(fragment);
+                    VMPart part = new VMPart(partName);
+
+                    if (GetPropertyToPdf(GetCommonSettings()) && GetOutputType(factory) == ProductInfocs.ProductName.eNWPDFCreator)
+                    {
+                        m_pdfRelatedModelQueryObject.PDFProperties(fragment, ref part);
+                    }
+
+                    if (isInstanced)
+                    {
+                        itemPathData = (Array)aPath.ArrayData;
+                    }
+
+                    bool createFaces = true;
+
+                    // A stored part for this instance hash is copied, so its face list is reused
+                    // without building geometry again. Only the name changes.
+                    if (isInstanced && partList.ContainsKey(instanceHash))
+                    {
+                        part = new VMPart(partList[instanceHash]);
+                        part.partName = partName;
+                        createFaces = false;
+                    }
+
+                    int faceIndex = 0;
+                    int fragmentTotal = GetFragmentCount(aPath.Fragments());
+                    IEnumerator fragmentEnumerator = aPath.Fragments().GetEnumerator();
+                    bool fragmentsPositioned = false;
+
+                    // When only a selection is exported, or items were skipped, the instances seen
+                    // in the walk may not match the full instance count. The count is then forced
+                    // to 1 so the loop walks every fragment, and the path comparison below keeps
+                    // only this item's own ones.
+                    if (selectionOnly | hiddenSkipped | clippedSkipped)
+                    {
+                        instanceCount = 1;
+                    }
+
+                    // Each item's fragment collection holds the fragments of every instance, so
+                    // one instance owns fragmentTotal / instanceCount of them. Example: 12
+                    // fragments and 3 instances gives 4 fragments per item. instanceCount is at
+                    // least 1 here, so the division cannot be by zero.
+                    for (int fragmentIndex = 0; fragmentIndex < fragmentTotal / instanceCount; fragmentIndex++)
+                    {
+                        MoveToNext(fragmentEnumerator);
+                        InwOaFragment3 fragment3 = (InwOaFragment3)GetCurrentEnumeratorItem(fragmentEnumerator);
+
+                        if (isInstanced)
+                        {
+                            // In this mode a fragment is kept only when its path array has the
+                            // same length and bounds as this item's path, and matches it element
+                            // by element.
+                            if (selectionOnly | hiddenSkipped | clippedSkipped)
+                            {
+                                Array fragmentPathData = (Array)fragment3.path.ArrayData;
+                                bool samePath = true;
+
+                                if (GetArrayLength(fragmentPathData, 0) != GetArrayLength(itemPathData, 0)
+                                    || GetArrayLowerBound(fragmentPathData, 0) != GetArrayLowerBound(itemPathData, 0)
+                                    || GetArrayUpperBound(fragmentPathData, 0) != GetArrayUpperBound(itemPathData, 0))
+                                {
+                                    samePath = false;
+                                }
+                                else
+                                {
+                                    // The loop runs from the lower bound up to the length
+                                    // inclusive, so it reads one slot past the last index when the
+                                    // lower bound is 0. COM path arrays here are read with that
+                                    // bound as they stand.
+                                    for (int arrayIndex = GetArrayLowerBound(fragmentPathData, 0); arrayIndex <= GetArrayLength(fragmentPathData, 0); arrayIndex++)
+                                    {
+                                        if ((int)GetArrayValue(fragmentPathData, arrayIndex) != (int)GetArrayValue(itemPathData, arrayIndex))
+                                        {
+                                            samePath = false;
+                                            break;
+                                        }
+                                    }
+                                }
+
+                                if (!samePath)
+                                {
+                                    continue;
+                                }
+                            }
+                            else if (!fragmentsPositioned)
+                            {
+                                fragmentsPositioned = true;
+
+                                int fragmentOffset = partFragments[instanceHash];
+                                for (int skip = 0; skip < fragmentOffset; skip++)
+                                {
+                                    MoveToNext(fragmentEnumerator);
+                                }
+
+                                // A non-zero offset means an earlier instance already built the
+                                // faces. This item only reuses them with its own transforms and
+                                // materials.
+                                if (fragmentOffset != 0)
+                                {
+                                    createFaces = false;
+                                }
+
+                                // The offset moves forward by one instance's share for the next
+                                // instance. Example: with 4 fragments per instance, the offsets go
+                                // 0, 4, 8.
+                                fragmentOffset += fragmentTotal / instanceCount;
+                                partFragments[instanceHash] = fragmentOffset;
+                                fragment3 = (InwOaFragment3)GetCurrentEnumeratorItem(fragmentEnumerator);
+                            }
+                        }
+
+                        GetComBridgeState();
+                        _ = (InwOaPath3)fragment3.path;
+                        Matrix3D transformation = ToMatrix3D((Array)fragment3.GetLocalToWorldMatrix().Matrix);
+
+                        VMMaterial tempMaterial = (VMMaterial)ConvertAppearance((Array)fragment3.Appearance);
+                        // Materials are removed from duplicates by VMMaterial equality. A face
+                        // stores its index into the list that is written once after the walk.
+                        if (!materialList.Contains(tempMaterial))
+                        {
+                            materialList.Add(tempMaterial);
+                        }
+
+                        if (createFaces)
+                        {
+                            VMFace face = new VMFace();
+                            SectionPrimitiveCollector collector = new SectionPrimitiveCollector(partiallyClipped, transformation, clipBox);
+
+                            // The vertex property value 5 is passed unchanged to the COM primitive
+                            // generator.
+                            fragment3.GenerateSimplePrimitives((nwEVertexProperty)5, collector);
+
+                            VMFace faceData = (VMFace)GetFaceData(collector);
+                            // A fragment with no vertices still adds a face, so face positions
+                            // stay aligned with fragments for instance reuse.
+                            if (GetPointCount(faceData.vertices) != 0)
+                            {
+                                face.vertices.AddRange(faceData.vertices);
+
+                                if (GetPropNormals(GetCommonSettings()))
+                                {
+                                    face.normals.AddRange(faceData.normals);
+                                }
+                            }
+
+                            SetPartTransformation(face, transformation);
+                            face.materialIndex = materialList.IndexOf(tempMaterial);
+                            face.faceMaterial = tempMaterial;
+                            AddFaceToPart(part, face, false);
+                        }
+                        else
+                        {
+                            SetPartTransformation(part.faceList[faceIndex], transformation);
+                            part.faceList[faceIndex].materialIndex = materialList.IndexOf(tempMaterial);
+                            part.faceList[faceIndex].faceMaterial = tempMaterial;
+                            faceIndex++;
+                        }
+                    }
+
+                    // Parts with no faces are not written, for example when every fragment was
+                    // skipped by the path check.
+                    if (GetFaceCount(part.faceList) > 0)
+                    {
+                        factory.WritePartToFile(ref part);
+                    }
+
+                    // Only the instance that built the faces registers the part, so later
+                    // instances find a template with geometry. Add would throw on a duplicate
+                    // hash, and createFaces keeps that from happening.
+                    if (isInstanced & createFaces)
+                    {
+                        partList.Add(instanceHash, part);
+                    }
+
+                    index++;
+                }
+
+                // PDF tree nodes opened during the walk are closed before the materials and the
+                // file are saved.
+                if (GetOutputType(factory) == ProductInfocs.ProductName.eNWPDFCreator)
+                {
+                    CloseOpenNodes(m_pdfRelatedModelQueryObject, factory);
+                }
+
+                factory.WriteMaterial(materialList);
+
+                if (GetOutputType(factory) == ProductInfocs.ProductName.eNWPDFCreator || GetOutputType(factory) == (ProductInfocs.ProductName)9)
+                {
+                    factory.SaveFile(selectionOnly, clippedSkipped, (List<BaseCamera>)null);
+                }
+
+                CloseOpenFiles2(factory);
+                EndProgress();
+
+                if (GetOutputType(factory) == ProductInfocs.ProductName.eNWPDFCreator)
+                {
+                    if (ShowMessageWithButtons(factory.m_SaveMessage, factory.m_SaveMessageCaption, System.Windows.Forms.MessageBoxButtons.YesNo) == System.Windows.Forms.DialogResult.Yes)
+                    {
+                        OpenFile2(factory);
+                    }
+                }
+                else
+                {
+                    ShowMessageBox(factory.m_SaveMessage, factory.m_SaveMessageCaption);
+                }
+
+                result = true;
+            }
+            catch (Exception exp10)
+            {
+                ShowMessageBox(ConcatErrorText("Exception:", GetExceptionMessage(exp10).ToString(), GetLocalizedString(1566)), "Error saving the Pdf file");
+
+                EndProgress();
+
+                result = false;
+            }
+            return result;
+        }
+
+        internal static object GetLicense() => VWChecker.VWLicense.License();
+        internal static bool CheckProductLicense(object o) => ((VWChecker.VWLicense)o).checkProductLicense();
+        internal static bool ShouldShowConvertSettings() => VMCommonUtils.VMCommonUtilsFunctions.showSettingDialogAtConvert();
+        internal static object GetActiveDocument() => Autodesk.Navisworks.Api.Application.ActiveDocument;
+        internal static object GetDocumentFileName(object o) => ((Autodesk.Navisworks.Api.Document)o).FileName;
+        internal static bool IsNullOrEmptyString(object o) => string.IsNullOrEmpty((string)o);
+        internal static object GetLocalizedString(int o) => ResourceHost.StringTable.QmGW7TcE4(o);
+        internal static System.Windows.Forms.DialogResult ShowMessage(object o) => System.Windows.Forms.MessageBox.Show((string)o);
+        internal static object GetCommonSettings() => ProductSettings.CommonSettings.getSettings;
+        internal static bool GetStadyConversionFlow(object o) => ((ProductSettings.CommonSettings)o).StadyConversionFlow;
+        internal static object GetSettingsUnit(object o) => ((ProductSettings.CommonSettings)o).Unit;
+        internal static bool IsNotEqualString(object o, object s) => (string)o != (string)s;
+        internal static double ReadRwValue(object o) => ((Measurement.UnitConverter)o).GetSettingsUnitInverseScale();
+        internal static bool RunExportWriter(object o, object s, double u) => ((Export.PdfExportRunner)o).PTXRBrN8C((WriterFactory.WriterFactoryInterface)s, u);
+        internal static double ReadWyValue(object o) => ((Measurement.UnitConverter)o).GetSettingsUnitScale();
+        internal static CommonFiles.ProductInfocs.ProductName GetOutputType(object o) => ((WriterFactory.WriterFactoryInterface)o).OutputType;
+        internal static double ReadDjValue(object o) => ((Measurement.UnitConverter)o).GetMetersPerDocumentUnit();
+        internal static object GetInvariantCulture() => System.Globalization.CultureInfo.InvariantCulture;
+        internal static object CloneCulture(object o) => ((System.Globalization.CultureInfo)o).Clone();
+        internal static object GetNumberFormat(object o) => ((System.Globalization.CultureInfo)o).NumberFormat;
+        internal static void SetNumberDecimalSeparator(object o, object s) => ((System.Globalization.NumberFormatInfo)o).NumberDecimalSeparator = (string)s;
+        internal static object BeginProgress(object o, object s) => Autodesk.Navisworks.Api.Application.BeginProgress((string)o, (string)s);
+        internal static VWChecker.VWLicense.licenseType GetLicenseType(object o) => ((VWChecker.VWLicense)o).LicenseType;
+        internal static object GetFileNameOnly(object o) => System.IO.Path.GetFileName((string)o);
+        internal static object GetWriterFilePath(object o) => ((WriterFactory.WriterFactoryInterface)o).FilePath;
+        internal static object GetProductVersion(object o) => ((VWChecker.VWLicense)o).ProductVersion;
+        internal static int InitFilesAndData2(object o, object s, object u, bool v, object w, double x, int y) => ((WriterFactory.WriterFactoryInterface)o).InitFilesAndData((string)s, (string)u, v, (string)w, x, y);
+        internal static object GetActiveView(object o) => ((Autodesk.Navisworks.Api.Document)o).ActiveView;
+        internal static object CreateViewpointCopy2(object o) => ((Autodesk.Navisworks.Api.View)o).CreateViewpointCopy();
+        internal static object GetInternalClipPlanes(object o) => ((Autodesk.Navisworks.Api.Viewpoint)o).InternalClipPlanes;
+        internal static object GetClipBox(object o) => ((Autodesk.Navisworks.Api.Interop.LcOaClipPlaneSet)o).GetBox();
+        internal static object GetDocumentBoundingBox(object o, bool s) => ((Autodesk.Navisworks.Api.Document)o).GetBoundingBox(s);
+        internal static int GetDetailing(object o) => ((ProductSettings.CommonSettings)o).Detailing;
+        internal static double GetSurfaceArea(object o) => ((Autodesk.Navisworks.Api.BoundingBox3D)o).SurfaceArea;
+        internal static object GetCurrentSelection(object o) => ((Autodesk.Navisworks.Api.Document)o).CurrentSelection;
+        internal static object GetSelectedItems(object o) => ((Autodesk.Navisworks.Api.DocumentParts.DocumentCurrentSelection)o).SelectedItems;
+        internal static int GetItemCount(object o) => ((Autodesk.Navisworks.Api.ModelItemCollection)o).Count;
+        internal static object GetItemAt(object o, int s) => ((Autodesk.Navisworks.Api.ModelItemCollection)o)[s];
+        internal static bool IsItemHidden(object o) => ((Autodesk.Navisworks.Api.ModelItem)o).IsHidden;
+        internal static object GetDescendantsAndSelf(object o) => ((Autodesk.Navisworks.Api.ModelItemCollection)o).DescendantsAndSelf;
+        internal static object GetModels(object o) => ((Autodesk.Navisworks.Api.Document)o).Models;
+        internal static object GetRootItemDescendantsAndSelf(object o) => ((Autodesk.Navisworks.Api.DocumentParts.DocumentModels)o).RootItemDescendantsAndSelf;
+        internal static bool IsLicenseClosed(object o) => ((VWChecker.VWLicense)o).clo();
+        internal static bool MoveToNext(object o) => ((System.Collections.IEnumerator)o).MoveNext();
+        internal static bool GetSkipHiddenEntities(object o) => ((ProductSettings.CommonSettings)o).SkipHiddenEntities;
+        internal static object GetDescendants(object o) => ((Autodesk.Navisworks.Api.ModelItem)o).Descendants;
+        internal static bool GetSectionBox(object o) => ((ProductSettings.CommonSettings)o).SectionBox;
+        internal static object GetBoxMax(object o) => ((Autodesk.Navisworks.Api.BoundingBox3D)o).Max;
+        internal static double GetPointX(object o) => ((Autodesk.Navisworks.Api.Point3D)o).X;
+        internal static double GetPointY(object o) => ((Autodesk.Navisworks.Api.Point3D)o).Y;
+        internal static double GetPointZ(object o) => ((Autodesk.Navisworks.Api.Point3D)o).Z;
+        internal static object GetItemBoundingBox(object o) => ((Autodesk.Navisworks.Api.ModelItem)o).BoundingBox();
+        internal static bool BoxIntersects(object o, object s) => ((Autodesk.Navisworks.Api.BoundingBox3D)o).Intersects((Autodesk.Navisworks.Api.BoundingBox3D)s);
+        internal static bool BoxContains(object o, object s) => ((Autodesk.Navisworks.Api.BoundingBox3D)o).Contains((Autodesk.Navisworks.Api.BoundingBox3D)s);
+        internal static bool IsProgressCanceled(object o) => ((Autodesk.Navisworks.Api.Progress)o).IsCanceled;
+        internal static void EndProgress() => Autodesk.Navisworks.Api.Application.EndProgress();
+        internal static System.Windows.Forms.DialogResult ShowMessageBox(object o, object s) => System.Windows.Forms.MessageBox.Show((string)o, (string)s);
+        internal static int CloseOpenFiles2(object o) => ((WriterFactory.WriterFactoryInterface)o).CloseOpenFiles();
+        internal static bool UpdateProgress(object o, double s) => ((Autodesk.Navisworks.Api.Progress)o).Update(s);
+        internal static void CreateTreeNode(object o, object s, object u, double detailingLevel, double skipSurfaceArea) => ((PdfRelatedModelQuery)o).PDFCreateTreeNode((Autodesk.Navisworks.Api.ModelItem)s, (WriterFactory.WriterFactoryInterface)u, detailingLevel, skipSurfaceArea);
+        internal static bool HasGeometry(object o) => ((Autodesk.Navisworks.Api.ModelItem)o).HasGeometry;
+        internal static int GetInstanceHashCode(object o) => ((Autodesk.Navisworks.Api.ModelItem)o).InstanceHashCode;
+        internal static object GetInstances(object o) => ((Autodesk.Navisworks.Api.ModelItem)o).Instances;
+        internal static object GetItemText(object o) => Interop2.ComBridge.oNXaWFbVf(o);
+        internal static object ConcatThreeStrings(object o, object s, object u) => string.Concat(o, s, u);
+        internal static bool GetPropCsvExport(object o) => ((ProductSettings.CommonSettings)o).PropCSVExport;
+        internal static object GetItemGuid(object o) => Interop2.ComBridge.Sni8NlY3M(o);
+        internal static bool StringEquals(object o, object s) => (string)o == (string)s;
+        internal static object GetParentItem(object o) => ((Autodesk.Navisworks.Api.ModelItem)o).Parent;
+        internal static object GetPropertyCategories(object o) => ((Autodesk.Navisworks.Api.ModelItem)o).PropertyCategories;
+        internal static object GetRevitElementIdCategory() => Autodesk.Navisworks.Api.PropertyCategoryNames.RevitElementId;
+        internal static object GetRevitElementIdValueName() => Autodesk.Navisworks.Api.DataPropertyNames.RevitElementIdValue;
+        internal static object FindPropertyByName2(object o, object s, object u) => ((Autodesk.Navisworks.Api.PropertyCategoryCollection)o).FindPropertyByName((string)s, (string)u);
+        internal static bool NativeHandleNotEquals(object o, object s) => (Autodesk.Navisworks.Api.NativeHandle)o != (Autodesk.Navisworks.Api.NativeHandle)s;
+        internal static object GetDataPropertyValue(object o) => ((Autodesk.Navisworks.Api.DataProperty)o).Value;
+        internal static object SplitString(object o, object s) => ((string)o).Split((char[])s);
+        internal static object GetItemCategoryName() => Autodesk.Navisworks.Api.PropertyCategoryNames.Item;
+        internal static object GetItemLayerName() => Autodesk.Navisworks.Api.DataPropertyNames.ItemLayer;
+        internal static object GetItemMaterialName() => Autodesk.Navisworks.Api.DataPropertyNames.ItemMaterial;
+        internal static object GetClassDisplayName(object o) => ((Autodesk.Navisworks.Api.ModelItem)o).ClassDisplayName;
+        internal static object FormatString(object o, object s) => string.Format((string)o, (object[])s);
+        internal static int WritePropertyCsv(object o, object s) => ((WriterFactory.WriterFactoryInterface)o).WritePropertyCSV((string)s);
+        internal static bool IsGuidAsGroupName(object o) => ((ProductSettings.CommonSettings)o).IsGuidAsGroupName;
+        internal static object ToInwOaPath(object o) => Autodesk.Navisworks.Api.ComApi.ComApiBridge.ToInwOaPath((Autodesk.Navisworks.Api.ModelItem)o);
+        internal static bool GetPropertyToPdf(object o) => ((ProductSettings.CommonSettings)o).PropertyToPDF;
+        internal static int GetFragmentCount(object o) => ((Autodesk.Navisworks.Api.Interop.ComApi.InwNodeFragsColl)o).Count;
+        internal static object GetCurrentEnumeratorItem(object o) => ((System.Collections.IEnumerator)o).Current;
+        internal static int GetArrayLength(object o, int s) => ((System.Array)o).GetLength(s);
+        internal static int GetArrayLowerBound(object o, int s) => ((System.Array)o).GetLowerBound(s);
+        internal static int GetArrayUpperBound(object o, int s) => ((System.Array)o).GetUpperBound(s);
+        internal static object GetArrayValue(object o, int s) => ((System.Array)o).GetValue(s);
+        internal static object GetComBridgeState() => Autodesk.Navisworks.Api.ComApi.ComApiBridge.State;
+        internal static System.Windows.Media.Media3D.Matrix3D ToMatrix3D(object o) => Interop2.ComBridge.HMQDH7Z3r(o);
+        internal static object ConvertAppearance(object o) => Interop2.ComBridge.Refrxs7gM(o);
+        internal static object GetFaceData(object o) => ((SectionPrimitiveCollector)o).Facedata;
+        internal static int GetPointCount(object o) => ((System.Collections.Generic.List<System.Windows.Media.Media3D.Point3D>)o).Count;
+        internal static bool GetPropNormals(object o) => ((ProductSettings.CommonSettings)o).Normals;
+        internal static void SetPartTransformation(object o, System.Windows.Media.Media3D.Matrix3D s) => ((VMModelContainer.VMPartBase)o).Transformation = s;
+        internal static void AddFaceToPart(object o, object s, bool u) => ((VMModelContainer.VMPart)o).AddFace((VMModelContainer.VMFace)s, u);
+        internal static int GetFaceCount(object o) => ((System.Collections.Generic.List<VMModelContainer.VMFace>)o).Count;
+        internal static void CloseOpenNodes(object o, object s) => ((PdfRelatedModelQuery)o).PrcCloseOpenNodes((WriterFactory.WriterFactoryInterface)s);
+        internal static System.Windows.Forms.DialogResult ShowMessageWithButtons(object o, object s, System.Windows.Forms.MessageBoxButtons u) => System.Windows.Forms.MessageBox.Show((string)o, (string)s, u);
+        internal static void OpenFile2(object o) => ((WriterFactory.WriterFactoryInterface)o).OpenFile();
+        internal static object GetExceptionMessage(object o) => ((System.Exception)o).Message;
+        internal static object ConcatErrorText(object o, object s, object u) => string.Concat((string)o, (string)s, (string)u);
+    }
+}

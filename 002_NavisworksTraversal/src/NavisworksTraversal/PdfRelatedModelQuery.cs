@@ -1,0 +1,183 @@
+using System;
+using System.Linq;
+using System.Runtime.CompilerServices;
+using Autodesk.Navisworks.Api;
+
+using VMModelContainer;
+using WriterFactory;
+
+namespace NavisworksTraversal
+{
+	/// <summary>
+	/// Builds the PDF model tree from Navisworks model items, following their depth in the model hierarchy,
+	/// and collects selected item properties into the exported part.
+	/// </summary>
+	public class PdfRelatedModelQuery
+	{
+		private int m_nPrevLevel;
+		private int m_nLevel;
+		private int nCount;
+		private string m_strNodeType;
+
+		/// <summary>
+		/// Errors while walking the tree are swallowed, so a failed item leaves the open-node count
+		/// as it was.
+		/// </summary>
+		[MethodImpl(MethodImplOptions.NoInlining)]
+		public void PDFCreateTreeNode(ModelItem item, WriterFactoryInterface iFactory, double detailingLevel, double skipSurfaceArea)
+		{
+			try
+			{
+                // Depth is 1-based: a root item with no ancestors is level 1, its child level 2.
+                m_nLevel = item.Ancestors.Count() + 1;
+                int nDiff = m_nLevel - m_nPrevLevel;
+                m_nPrevLevel = m_nLevel;
+                m_strNodeType = (string)Interop2.ComBridge.oNXaWFbVf(item);
+
+                // A sibling at the same depth replaces the open node at that level, but only when
+                // nCount already reaches this depth; otherwise nothing is opened.
+                if (nDiff == 0)
+                {
+                    if (nCount < m_nLevel)
+                    {
+                        return;
+                    }
+                    iFactory.CloseTreeNode();
+                    nCount--;
+                    iFactory.OpenTreeNode(m_strNodeType);
+                    nCount++;
+                }
+                else if (nDiff > 0)
+                {
+                    // Deeper items open a new tree node only when they have no geometry; geometry
+                    // leaves never get a node of their own.
+                    if (!item.HasGeometry)
+                    {
+                        iFactory.OpenTreeNode(m_strNodeType);
+                        nCount++;
+                    }
+                }
+                else
+                {
+                    // nDiff is negative here, so this runs once per level climbed, e.g. from level
+                    // 5 to 3 it tries two closes. The nCount check keeps it from closing nodes
+                    // that were never opened.
+                    for (int n = 0; n > nDiff; n--)
+                    {
+                        if (nCount > 0)
+                        {
+                            iFactory.CloseTreeNode();
+                            nCount--;
+                        }
+                    }
+
+                    if (item.HasGeometry)
+                    {
+                        return;
+                    }
+
+                    // After climbing, a sibling node may still be open at this depth; close it
+                    // before opening this item's node.
+                    if (m_nLevel <= nCount)
+                    {
+                        iFactory.CloseTreeNode();
+                        nCount--;
+                    }
+                    iFactory.OpenTreeNode(m_strNodeType);
+                    nCount++;
+                }
+			}
+			catch { }
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        public void PrcCloseOpenNodes(WriterFactoryInterface iFactory)
+		{
+			// Closes at most m_nLevel nodes and stops early once nCount is zero, so only nodes
+			// this class opened are closed.
+			for(int i = 0;i < m_nLevel;i++)
+			{
+                if (nCount <= 0)
+                {
+                    break;
+                }
+                iFactory.CloseTreeNode();
+                nCount--;
+            }
+        }
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        public void PDFProperties(ModelItem item, ref VMModelContainer.VMPart part)
+        {
+            string strValue = "";
+            string strValue2 = "";
+            DateTime dtTime;
+
+            try
+            {
+                foreach (var category in item.PropertyCategories)
+                {
+                    if (category.Name.Contains("Ifc2x3_ProductObject") || category.Name.Contains("Item") || category.Name.Contains("Element") ||
+                    category.Name.Contains("Ifc2x3_RelSpaceBoundary") || category.Name.Contains("Ifc2x3_Flow") ||
+                    category.Name.Contains("Ifc2x3_RelReferencedInSpatialStructure"))
+                    {
+                        foreach (var prop in category.Properties)
+                        {
+                            try
+                            {
+                                if (prop.Value.IsDisplayString)
+                                {
+                                    // The first category that supplies a display name wins; later
+                                    // duplicates are skipped.
+                                    if (!part.PropertyList.ContainsKey(prop.DisplayName))
+                                    {
+                                        // Keeps only the text after the first colon, e.g.
+                                        // "DisplayString:Wall" gives "Wall". With no colon the
+                                        // index throws and the inner catch reports it.
+                                        strValue = prop.Value.ToString().Split(':')[1];
+                                        if (!String.IsNullOrEmpty(strValue))
+                                        {
+                                            part.PropertyList.Add(prop.DisplayName, strValue);
+                                        }
+                                    }
+                                }
+
+                                if (prop.Value.IsDateTime)
+                                {
+                                    if (part.PropertyList.ContainsKey(prop.DisplayName))
+                                    {
+                                        continue;
+                                    }
+
+                                    dtTime = prop.Value.ToDateTime();
+                                    // Keeps the part after the first colon of the short time, e.g.
+                                    // "14:05" gives "05".
+                                    strValue2 = dtTime.ToShortTimeString().Split(':')[1];
+
+                                    if (String.IsNullOrEmpty(strValue2))
+                                    {
+                                        continue;
+                                    }
+                                    part.PropertyList.Add(prop.DisplayName, strValue2);
+                                }
+                            }
+                            catch
+                            {
+                                System.Windows.MessageBox.Show("PDFProperties ERROR", "PDFProperties ERROR");
+                            }
+                        }
+                    }
+                }
+            }
+            catch
+            {
+                System.Windows.MessageBox.Show("PDFProperties ERROR", "PDFProperties ERROR");
+            }
+        }
+
+		[MethodImpl(MethodImplOptions.NoInlining)]
+		public PdfRelatedModelQuery()
+		{
+			m_strNodeType = "";
+		}
+	}
+}

@@ -1,0 +1,315 @@
+using System;
+using ProductSettings;
+using System.Windows.Media.Media3D;
+using Autodesk.Navisworks.Api.Interop.ComApi;
+/// <summary>
+/// Receives primitives from the COM geometry walk and keeps only triangles in Facedata. Every three
+/// entries in vertices form one triangle. When normals are enabled, normals holds one entry per
+/// vertex in the same order.
+/// </summary>
+public class SectionPrimitiveCollector : InwSimplePrimitivesCB
+{
+    private VMModelContainer.VMFace tr_face;
+    private System.Windows.Media.Media3D.Matrix3D tmats;
+    private System.Windows.Media.Media3D.Matrix3D tmatisos;
+    private bool isBrk;
+    private Autodesk.Navisworks.Api.BoundingBox3D tsbox;
+    public VMModelContainer.VMFace Facedata
+    {
+        get { return tr_face; }
+        set { tr_face = value; }
+    }
+    /// <summary>
+    /// With this constructor isBrk stays false, so Triangle never clips and copies every triangle
+    /// as it is.
+    /// </summary>
+    public SectionPrimitiveCollector()
+    {
+        tr_face = new VMModelContainer.VMFace();
+    }
+    /// <summary>
+    /// iMatrix maps model coordinates into the space of iSectionBox. tmatisos holds its inverse,
+    /// which brings clipped points back to model space.
+    /// </summary>
+    public SectionPrimitiveCollector(bool iIsPartiallyInside, System.Windows.Media.Media3D.Matrix3D iMatrix, Autodesk.Navisworks.Api.BoundingBox3D iSectionBox)
+    {
+        this.tr_face = new VMModelContainer.VMFace();
+        this.isBrk = iIsPartiallyInside;
+        this.tmats = iMatrix;
+        this.tmatisos = iMatrix;
+        if (tmatisos.HasInverse)
+        {
+            tmatisos.Invert();
+        }
+        this.tsbox = iSectionBox;
+    }
+    /// <summary>
+    /// Lines, points and snap points are ignored; only triangles are collected.
+    /// </summary>
+    public void Line(InwSimpleVertex v1, InwSimpleVertex v2)
+    {
+    }
+    public void Point(InwSimpleVertex v1)
+    {
+    }
+    public void SnapPoint(InwSimpleVertex v1)
+    {
+    }
+    /// <summary>
+    /// Clipping runs only when the item is partly inside the box and the section box setting is on.
+    /// Otherwise the triangle is copied unchanged.
+    /// </summary>
+    public void Triangle(InwSimpleVertex v1, InwSimpleVertex v2, InwSimpleVertex v3)
+    {
+        VMModelContainer.VMFace f = getdata(v1, v2, v3);
+        System.Windows.Media.Media3D.Point3D p1 = f.vertices[0];
+        System.Windows.Media.Media3D.Point3D p2 = f.vertices[1];
+        System.Windows.Media.Media3D.Point3D p3 = f.vertices[2];
+        if (!isBrk || !IsSectionBoxEnabled(GetSettings()))
+        {
+            tr_face.vertices.Add(p1);
+            tr_face.vertices.Add(p2);
+            tr_face.vertices.Add(p3);
+            if (IsNormalsEnabled(GetSettings()))
+            {
+                tr_face.normals.Add(f.normals[0]);
+                tr_face.normals.Add(f.normals[1]);
+                tr_face.normals.Add(f.normals[2]);
+            }
+            return;
+        }
+        // Containment and edge intersection are tested in box space, so the corners are
+        // transformed before the tests.
+        p1 = tmats.Transform(p1);
+        p2 = tmats.Transform(p2);
+        p3 = tmats.Transform(p3);
+        System.Windows.Media.Media3D.Point3D q1 = default(Point3D);
+        System.Windows.Media.Media3D.Point3D q2 = default(Point3D);
+        System.Windows.Media.Media3D.Point3D q3 = default(Point3D);
+        Autodesk.Navisworks.Api.Point3D c1 = new Autodesk.Navisworks.Api.Point3D(p1.X, p1.Y, p1.Z);
+        Autodesk.Navisworks.Api.Point3D c2 = new Autodesk.Navisworks.Api.Point3D(p2.X, p2.Y, p2.Z);
+        Autodesk.Navisworks.Api.Point3D c3 = new Autodesk.Navisworks.Api.Point3D(p3.X, p3.Y, p3.Z);
+        // cou is a bit mask of which corners lie inside the box: 1 for p1, 2 for p2, 4 for p3. For
+        // example, p1 and p3 inside gives 1 + 4 = 5.
+        int cou = 0;
+        if (BoxContains(this.tsbox, c1))
+        {
+            cou++;
+        }
+        if (BoxContains(this.tsbox, c2))
+        {
+            cou += 2;
+        }
+        if (BoxContains(this.tsbox, c3))
+        {
+            cou += 4;
+        }
+        System.Windows.Media.Media3D.Point3D pOrigin = new Point3D(GetX(GetBoxMin(tsbox)), GetY(GetBoxMin(tsbox)), GetZ(GetBoxMin(tsbox)));
+        System.Windows.Media.Media3D.Point3D pEndPoint = new Point3D(GetX(GetBoxMax(tsbox)), GetY(GetBoxMax(tsbox)), GetZ(GetBoxMax(tsbox)));
+        // 0 means no corner is inside, so the triangle is dropped. 7 matches no case, so the
+        // triangle is kept whole. 1, 2 and 4 leave one corner inside: each outside corner slides
+        // along its edge toward that corner until it reaches the box. If no intersection is found,
+        // that corner stays where it was.
+        switch (cou)
+        {
+            case 0:
+                return;
+            case 1:
+                {
+                    Point3D intersectP1 = default(Point3D);
+                    if (VMCommonUtils.VMCommonUtilsFunctions.LineIntersectBox(pOrigin, pEndPoint, p2, p1, ref intersectP1))
+                    {
+                        p2 = intersectP1;
+                    }
+                    Point3D intersectP2 = default(Point3D);
+                    if (VMCommonUtils.VMCommonUtilsFunctions.LineIntersectBox(pOrigin, pEndPoint, p3, p1, ref intersectP2))
+                    {
+                        p3 = intersectP2;
+                    }
+                    break;
+                }
+            case 2:
+                {
+                    Point3D intersectP1 = default(Point3D);
+                    if (VMCommonUtils.VMCommonUtilsFunctions.LineIntersectBox(pOrigin, pEndPoint, p1, p2, ref intersectP1))
+                    {
+                        p1 = intersectP1;
+                    }
+                    Point3D intersectP2 = default(Point3D);
+                    if (VMCommonUtils.VMCommonUtilsFunctions.LineIntersectBox(pOrigin, pEndPoint, p3, p2, ref intersectP2))
+                    {
+                        p3 = intersectP2;
+                    }
+                    break;
+                }
+            // 3, 5 and 6 leave two corners inside. Cutting off the outside corner leaves a
+            // four-sided shape, which is split into the shrunk triangle and a second triangle q1,
+            // q2, q3. In these cases the intersection result is not checked, so a missed hit
+            // leaves a default point.
+            case 3:
+                {
+                    // Here p1 and p2 are inside and p3 is outside. The first triangle becomes p1,
+                    // p2, i1 and the second becomes p2, i2, i1, where i1 lies on edge p3-p1 and i2
+                    // lies on edge p3-p2.
+                    Point3D intersectP1 = default(Point3D);
+                    VMCommonUtils.VMCommonUtilsFunctions.LineIntersectBox(pOrigin, pEndPoint, p3, p1, ref intersectP1);
+                    Point3D intersectP2 = default(Point3D);
+                    VMCommonUtils.VMCommonUtilsFunctions.LineIntersectBox(pOrigin, pEndPoint, p3, p2, ref intersectP2);
+                    p3 = intersectP1;
+                    q1 = p2;
+                    q2 = intersectP2;
+                    q3 = intersectP1;
+                    break;
+                }
+            case 4:
+                {
+                    Point3D intersectP1 = default(Point3D);
+                    if (VMCommonUtils.VMCommonUtilsFunctions.LineIntersectBox(pOrigin, pEndPoint, p1, p3, ref intersectP1))
+                    {
+                        p1 = intersectP1;
+                    }
+                    Point3D intersectP2 = default(Point3D);
+                    if (VMCommonUtils.VMCommonUtilsFunctions.LineIntersectBox(pOrigin, pEndPoint, p2, p3, ref intersectP2))
+                    {
+                        p2 = intersectP2;
+                    }
+                    break;
+                }
+            case 5:
+                {
+                    Point3D intersectP1 = default(Point3D);
+                    VMCommonUtils.VMCommonUtilsFunctions.LineIntersectBox(pOrigin, pEndPoint, p2, p3, ref intersectP1);
+                    Point3D intersectP2 = default(Point3D);
+                    VMCommonUtils.VMCommonUtilsFunctions.LineIntersectBox(pOrigin, pEndPoint, p2, p1, ref intersectP2);
+                    p2 = intersectP2;
+                    q1 = p3;
+                    q2 = intersectP2;
+                    q3 = intersectP1;
+                    break;
+                }
+            case 6:
+                {
+                    Point3D intersectP1 = default(Point3D);
+                    VMCommonUtils.VMCommonUtilsFunctions.LineIntersectBox(pOrigin, pEndPoint, p1, p2, ref intersectP1);
+                    Point3D intersectP2 = default(Point3D);
+                    VMCommonUtils.VMCommonUtilsFunctions.LineIntersectBox(pOrigin, pEndPoint, p1, p3, ref intersectP2);
+                    p1 = intersectP2;
+                    q1 = p2;
+                    q2 = intersectP2;
+                    q3 = intersectP1;
+                    break;
+                }
+        }
+        // The clipped corners go back to model space before they are stored, so they match the
+        // unclipped triangles.
+        p1 = tmatisos.Transform(p1);
+        p2 = tmatisos.Transform(p2);
+        p3 = tmatisos.Transform(p3);
+        tr_face.vertices.Add(p1);
+        tr_face.vertices.Add(p2);
+        tr_face.vertices.Add(p3);
+        if (IsNormalsEnabled(GetSettings()))
+        {
+            tr_face.normals.Add(f.normals[0]);
+            tr_face.normals.Add(f.normals[1]);
+            tr_face.normals.Add(f.normals[2]);
+        }
+        // The second triangle reuses the three original normals, so vertices and normals stay the
+        // same length.
+        if (cou == 3 || cou == 6 || cou == 5)
+        {
+            q1 = tmatisos.Transform(q1);
+            q2 = tmatisos.Transform(q2);
+            q3 = tmatisos.Transform(q3);
+            tr_face.vertices.Add(q1);
+            tr_face.vertices.Add(q2);
+            tr_face.vertices.Add(q3);
+            if (IsNormalsEnabled(GetSettings()))
+            {
+                tr_face.normals.Add(f.normals[0]);
+                tr_face.normals.Add(f.normals[1]);
+                tr_face.normals.Add(f.normals[2]);
+            }
+        }
+    }
+    /// <summary>
+    /// Returns null if reading a vertex fails.
+    /// </summary>
+    public VMModelContainer.VMFace getdata(InwSimpleVertex v1, InwSimpleVertex v2, InwSimpleVertex v3)
+    {
+        try
+        {
+            var f = new VMModelContainer.VMFace();
+            f.vertices.Add(ToPoint3D((System.Array)v1.coord));
+            f.vertices.Add(ToPoint3D((System.Array)v2.coord));
+            f.vertices.Add(ToPoint3D((System.Array)v3.coord));
+            if (IsNormalsEnabled(GetSettings()))
+            {
+                f.normals.Add(ToPoint3D((System.Array)v1.normal));
+                f.normals.Add(ToPoint3D((System.Array)v2.normal));
+                f.normals.Add(ToPoint3D((System.Array)v3.normal));
+            }
+            return f;
+        }
+        catch
+        {
+            return null;
+        }
+    }
+    /// <summary>
+    /// Indices 1 to 3 are used because the COM coordinate arrays are read as 1-based. Each value
+    /// goes through ToString before double.Parse.
+    /// </summary>
+    private static System.Windows.Media.Media3D.Point3D ToPoint3D(System.Array values)
+    {
+        return new Point3D(ParseDouble(GetArrayValue(values, 1).ToString()), ParseDouble(GetArrayValue(values, 2).ToString()), ParseDouble(GetArrayValue(values, 3).ToString()));
+    }
+    /// <summary>
+    /// The settings are fetched again on every call, so a change takes effect from the next
+    /// triangle on.
+    /// </summary>
+    internal static object GetSettings()
+    {
+        return ProductSettings.CommonSettings.getSettings;
+    }
+    internal static bool IsSectionBoxEnabled(object o)
+    {
+        return ((CommonSettings)o).SectionBox;
+    }
+    internal static bool BoxContains(object o, object s)
+    {
+        return ((Autodesk.Navisworks.Api.BoundingBox3D)o).Contains((Autodesk.Navisworks.Api.Point3D)s);
+    }
+    internal static object GetBoxMin(object o)
+    {
+        return ((Autodesk.Navisworks.Api.BoundingBox3D)o).Min;
+    }
+    internal static double GetX(object o)
+    {
+        return ((Autodesk.Navisworks.Api.Point3D)o).X;
+    }
+    internal static double GetY(object o)
+    {
+        return ((Autodesk.Navisworks.Api.Point3D)o).Y;
+    }
+    internal static double GetZ(object o)
+    {
+        return ((Autodesk.Navisworks.Api.Point3D)o).Z;
+    }
+    internal static object GetBoxMax(object o)
+    {
+        return ((Autodesk.Navisworks.Api.BoundingBox3D)o).Max;
+    }
+    internal static bool IsNormalsEnabled(object o)
+    {
+        return ((CommonSettings)o).Normals;
+    }
+    internal static object GetArrayValue(object o, int s)
+    {
+        return ((System.Array)o).GetValue(s);
+    }
+    internal static double ParseDouble(object o)
+    {
+        return double.Parse((string)o);
+    }
+}

@@ -1,0 +1,189 @@
+using Autodesk.Navisworks.Api;
+using System;
+using System.Linq;
+using System.Runtime.CompilerServices;
+using System.Windows;
+
+namespace NavisworksTraversal
+{
+    /// <summary>
+    /// Keeps the depth and open-node count between calls, so items must be passed in tree order and
+    /// one instance should serve one export.
+    /// </summary>
+    public class PdfRelatedModelQuery
+    {
+        private int previousLevel;
+        private int nodeLevels;
+        private int openNodes;
+
+        /// <summary>
+        /// Create the required model tree node levels for the 2D PDF
+        /// </summary>
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        public void PDFCreateTreeNode(ModelItem item, WriterFactory.WriterFactoryInterface iFactory, double detailingLevel, double skipSurfaceArea)
+        {
+            try
+            {
+                // Depth counted from the root: an item with no ancestors has depth 1.
+                nodeLevels = item.Ancestors.Count() + 1;
+
+                // Calculate if new nodes will appear in the PDF layer tree
+                int subNodes = (nodeLevels - previousLevel);
+                // Stored before any node is written, so the next call compares against this item
+                // even if a write below throws.
+                previousLevel = nodeLevels;
+                string name = item.DisplayName.ToString();
+
+                // The item is deeper than the last one
+                if (subNodes > 0)
+                {
+                    // Only an item without geometry gets its own node
+                    if (item.HasGeometry == false)
+                    {
+                        iFactory.OpenTreeNode(name); //Open treenode
+                        openNodes++;
+                    }
+                }
+                else if (subNodes == 0) // The item is on the same level as the last one
+                {
+                    // Replace the node of the previous sibling
+                    if (openNodes >= nodeLevels)
+                    {
+                        // This swap runs whether or not the item has geometry.
+                        iFactory.CloseTreeNode();
+                        openNodes--;
+                        iFactory.OpenTreeNode(name); //Open treenode
+                        openNodes++;
+                    }
+                }
+                else
+                {
+                    // subNodes is negative here, so this runs -subNodes times: previous depth 5,
+                    // current depth 3 gives two closes. The openNodes check keeps the count from
+                    // going below zero.
+                    for (int i = 0; i > subNodes; i--)
+                    {
+                        if (openNodes > 0)
+                        {
+                            iFactory.CloseTreeNode(); //close all levels that are too much
+                            openNodes--;
+                        }
+                    }
+
+                    if (item.HasGeometry == false)
+                    {
+                        // If the count of open nodes still reaches this depth, the last node
+                        // belongs to a sibling and is closed before this item's node opens.
+                        if (nodeLevels <= openNodes)
+                        {
+                            iFactory.CloseTreeNode();
+                            openNodes--;
+                        }
+                        iFactory.OpenTreeNode(name); //Open treenode
+                        openNodes++;
+                    }
+                }
+            }
+            catch
+            {
+            }
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        public void PrcCloseOpenNodes(WriterFactory.WriterFactoryInterface iFactory)
+        {
+            // Closes at most as many nodes as the depth of the last item seen, stopping once none
+            // are open.
+            for (int j = 0; j < nodeLevels; j++)
+            {
+                if (openNodes > 0)
+                {
+                    iFactory.CloseTreeNode();
+                    openNodes--;
+                }
+            }
+        }
+
+        /// <summary>
+        /// Write out the categories and the properties attached to it
+        /// </summary>
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        public void PDFProperties(ModelItem item, ref VMModelContainer.VMPart part)
+        {
+            try
+            {
+                PropertyCategoryCollection PropCatCol = (PropertyCategoryCollection)item.PropertyCategories;
+                string data = "";
+                string time = "";
+                foreach (PropertyCategory PropCat in PropCatCol)
+                {
+                    // Substring match, so any category name that contains one of these texts is
+                    // included.
+                    if (PropCat.Name.Contains("LCOM_LBIM_NAVISWORKS") ||
+                        PropCat.Name.Contains("LCOM_LBIM_TRADE") ||
+                        PropCat.Name.Contains("LCOM_LBIM_QS") ||
+                        PropCat.Name.Contains("LCOM_LBIM_PROJECT") ||
+                        PropCat.Name.Contains("LCOM_LBIM_SPATIAL_STRUCTURE") ||
+                        PropCat.Name.Contains("LCOM_LBIM_CLASSIFICATION_MANAGEMENT"))
+                    {
+                        DataPropertyCollection PropCol = (DataPropertyCollection)PropCat.Properties;
+                        //This part is checking the properties in a PropertyCategory
+                        foreach (DataProperty dataPropertie in PropCol)
+                        {
+                            try
+                            {
+                                if (dataPropertie.Value.IsDisplayString)
+                                {
+                                    // Only the first value for a display name is kept; the same
+                                    // name in a later category or property is skipped.
+                                    if (!part.PropertyList.ContainsKey(dataPropertie.DisplayName))
+                                    {
+                                        string valueText = dataPropertie.Value.ToString(); // The value of the property
+                                        // Keeps only the text between the first and second colon:
+                                        // "DisplayString:Wall" gives "Wall". A value without a
+                                        // colon throws at the index and goes to the inner catch.
+                                        string[] valueParts = valueText.Split(':'); //cut the string into a shorter one
+                                        data = valueParts[1];
+                                        // Leaves the name unset, so a later property with the same
+                                        // name can still fill it.
+                                        if (string.IsNullOrEmpty(data)) continue; //do nothing when it is empty
+                                        part.PropertyList.Add(dataPropertie.DisplayName, data);//add the property to the Part class
+                                    }
+                                }
+
+                                if (dataPropertie.Value.IsDateTime)
+                                {
+                                    if (!part.PropertyList.ContainsKey(dataPropertie.DisplayName))
+                                    {
+                                        DateTime dt = dataPropertie.Value.ToDateTime();//converting the time into a showable time
+                                        // The short time text depends on the current culture, for
+                                        // example "14:05".
+                                        string t = dt.ToShortTimeString();
+                                        string[] timeParts = t.Split(':');//cut the string into a shorter one
+                                        // Takes the part after the first colon, for example "05"
+                                        // from "14:05".
+                                        time = timeParts[1];
+                                        if (!string.IsNullOrEmpty(time))
+                                        {
+                                            part.PropertyList.Add(dataPropertie.DisplayName, time);//add the property to the Part class
+                                        }
+                                    }
+                                }
+                            }
+                            catch
+                            {
+                                // A failure here only skips this property; the loop goes on with
+                                // the next one.
+                                MessageBox.Show("Propertie shit bro", "Propertie shit bro");
+                            }
+                        }
+                    }
+                }
+            }
+            catch
+            {
+                MessageBox.Show("This is so fucked up atm", "This is so fucked up atm");
+            }
+        }
+    }
+}

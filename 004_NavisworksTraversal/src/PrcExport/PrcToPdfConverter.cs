@@ -1,0 +1,412 @@
+using System.Diagnostics;
+using System.Runtime.CompilerServices;
+using System.Windows.Forms;
+namespace PrcExport
+{
+	internal partial class PrcToPdfConverter
+	{
+		private bool exportCanceled;
+
+		[MethodImpl(MethodImplOptions.NoInlining)]
+		private void ExportPdfFromPrc(string input, string targetPath, double setting)
+		{
+			try
+			{
+				// The intermediate file goes in the temp folder under the target's base name. The
+				// same suffix is rebuilt at line 64 to delete it, so the two must stay in step.
+				string prcPath = (string)ConcatStrings(CombinePaths(GetTempPath(), GetFileNameWithoutExtension(targetPath)), LookupString(2736));
+				// This is the temp path without an extension. CreatePdf at line 63 receives it in
+				// this form.
+				string tempBasePath = (string)CombinePaths(GetTempPath(), GetFileNameWithoutExtension(targetPath));
+				// string.Concat inserts no separator between the parent folder and the looked-up
+				// text, so any separator has to come from that text. The converter is looked for
+				// one level above the add-in's own folder.
+				string converterPath = (string)ConcatObjects(GetParentDirectory(GetDirectoryName(GetAssemblyLocation(GetExecutingAssembly()))), LookupString(2748));
+				string axisOption = (string)LookupString(2792);
+				// The axis option follows the shared Y/Z flip setting read at export time, so a
+				// change to that setting applies to the next export.
+				if (IsYZFlipped(GetCommonSettings()))
+				{
+					axisOption = (string)LookupString(2806);
+				}
+
+				string unitOption = (string)LookupString(2166);
+				System.Diagnostics.Process process = new System.Diagnostics.Process();
+				System.Diagnostics.ProcessStartInfo startInfo = new System.Diagnostics.ProcessStartInfo();
+				SetFileName(startInfo, converterPath);
+				// The command line is plain concatenation. EscapeArgument only backslash-escapes
+				// quotes, so any surrounding quotes come from the looked-up pieces.
+				// setting.ToString() uses the current culture, so the decimal separator may be a
+				// comma.
+				SetArguments(startInfo, JoinStrings(new string[] { (string)LookupString(2818), EscapeArgument(input), (string)LookupString(2862), EscapeArgument(prcPath), (string)LookupString(2872), axisOption, (string)LookupString(2880), unitOption, (string)LookupString(2872), setting.ToString() }));
+				// UseShellExecute must be false, otherwise .NET refuses to redirect standard
+				// output.
+				SetUseShellExecute(startInfo, false);
+				SetRedirectStandardOutput(startInfo, true);
+				SetCreateNoWindow(startInfo, true);
+				SetStartInfo(process, startInfo);
+				// The converter is started before the progress bar opens. If Start throws, the
+				// catch below swallows it and no progress bar is ever begun.
+				StartProcessInstance(process);
+				Autodesk.Navisworks.Api.Progress progress = (Autodesk.Navisworks.Api.Progress)BeginProgress(LookupString(1292), LookupString(2888));
+				// The loop runs until the converter closes its standard output. It also returns
+				// early when the user cancels.
+				while (!IsEndOfStream(GetStandardOutput(process)))
+				{
+					string line = (string)ReadOutputLine(GetStandardOutput(process));
+					// Only lines holding the looked-up marker carry a percentage. Other output
+					// lines are read and dropped so the pipe keeps draining.
+					if (StringContains(line, LookupString(2954)))
+					{
+						int colonIndex = IndexOfChar(line, ':');
+						int percentIndex = IndexOfChar(line, '%');
+						// The number starts two characters after the first colon and ends before
+						// the first '%'. For "x: 42%", the colon is at 1 and the '%' at 5, so
+						// Substring(3, 2) gives "42". If either character is missing, Substring
+						// throws and the catch ends the whole export.
+						object percentText = ExtractSubstring(line, colonIndex + 2, percentIndex - colonIndex - 2);
+						int percent = 0;
+						// If the text does not parse, percent stays 0 and the bar moves back to 0.
+						int.TryParse((string)percentText, out percent);
+						// Progress.Update expects a fraction, so 42 becomes 0.42.
+						UpdateProgress(progress, percent / 100d);
+					}
+
+					// Cancellation is polled only after each output line. A converter that stays
+					// silent cannot be cancelled until it prints again.
+					if (IsProgressCanceled(progress))
+					{
+						EndProgress();
+						// Other code can read this flag to tell that the user stopped the export.
+						exportCanceled = true;
+						ShowMessage(LookupString(2976), LookupString(1354));
+						break;
+					}
+				}
+
+				PDF_Creator.CreatePDFFromPRC_Second creator = new PDF_Creator.CreatePDFFromPRC_Second();
+				// The PDF keeps the target's folder and base name. The extension is left to
+				// createPDF.
+				string pdfBasePath = (string)CombinePaths(GetDirectoryName(targetPath), GetFileNameWithoutExtension(targetPath));
+				CreatePdf(creator, pdfBasePath, tempBasePath);
+				// The existence check avoids calling File.Delete on a file the converter never
+				// wrote.
+				if (FileExists(ConcatStrings(tempBasePath, LookupString(2736))))
+				{
+					DeleteFile(ConcatStrings(tempBasePath, LookupString(2736)));
+				}
+			}
+			catch (System.Exception)
+			{
+			}
+		}
+		/// <summary>
+		/// This variant runs a different bundled converter that writes straight to targetPath.
+		/// There is no intermediate file and no separate PDF-building step.
+		/// </summary>
+		[MethodImpl(MethodImplOptions.NoInlining)]
+		public void ExportPdfFallback(string input, string targetPath, double setting)
+		{
+			try
+			{
+				string axisOption = (string)LookupString(2792);
+				string unitOption = (string)LookupString(2166);
+				if (IsYZFlipped(GetCommonSettings()))
+				{
+					axisOption = (string)LookupString(2806);
+				}
+
+				string converterPath = (string)ConcatObjects(GetParentDirectory(GetDirectoryName(GetAssemblyLocation(GetExecutingAssembly()))), LookupString(3012));
+				System.Diagnostics.Process process = new System.Diagnostics.Process();
+				System.Diagnostics.ProcessStartInfo startInfo = new System.Diagnostics.ProcessStartInfo();
+				SetFileName(startInfo, converterPath);
+				// The arguments are laid out as in ExportPdfFromPrc, except for the first
+				// looked-up piece and the output, which is targetPath itself.
+				SetArguments(startInfo, JoinStrings(new string[] { (string)LookupString(3056), EscapeArgument(input), (string)LookupString(2862), EscapeArgument(targetPath), (string)LookupString(2872), axisOption, (string)LookupString(2880), unitOption, (string)LookupString(2872), setting.ToString() }));
+				SetUseShellExecute(startInfo, false);
+				SetRedirectStandardOutput(startInfo, true);
+				SetCreateNoWindow(startInfo, true);
+				SetStartInfo(process, startInfo);
+				StartProcessInstance(process);
+				Autodesk.Navisworks.Api.Progress progress = (Autodesk.Navisworks.Api.Progress)BeginProgress(LookupString(1292), LookupString(3100));
+				while (!IsEndOfStream(GetStandardOutput(process)))
+				{
+					string line = (string)ReadOutputLine(GetStandardOutput(process));
+					if (StringContains(line, LookupString(2954)))
+					{
+						int colonIndex = IndexOfChar(line, ':');
+						int percentIndex = IndexOfChar(line, '%');
+						object percentText = ExtractSubstring(line, colonIndex + 2, percentIndex - colonIndex - 2);
+						int percent = 0;
+						int.TryParse((string)percentText, out percent);
+						UpdateProgress(progress, percent / 100d);
+					}
+
+					if (IsProgressCanceled(progress))
+					{
+						EndProgress();
+						exportCanceled = true;
+						ShowMessage(LookupString(2976), LookupString(1354));
+						break;
+					}
+				}
+			}
+			catch
+			{
+			}
+		}
+		/// <summary>
+		/// Only double quotes are escaped, and a null value returns null. string.Concat then treats
+		/// that null as empty.
+		/// </summary>
+		private static string EscapeArgument(string value)
+		{
+			return value?.Replace("\"", "\\\"");
+		}
+		[MethodImpl(MethodImplOptions.NoInlining)]
+		public PrcToPdfConverter()
+		{
+			// Licensing bootstrap runs before instance setup, which may depend on it.
+			InitializeLicensing();
+			InitializeInstance(this);
+		}
+		[MethodImpl(MethodImplOptions.NoInlining)]
+		internal static object GetNavisworksPlugins()
+		{
+			return Autodesk.Navisworks.Api.Application.Plugins;
+		}
+		[MethodImpl(MethodImplOptions.NoInlining)]
+		internal static object LookupString(int o)
+		{
+			return LookupProvider.StringTable.GetString(o);
+		}
+		[MethodImpl(MethodImplOptions.NoInlining)]
+		internal static object FindPluginByName(object o, object s)
+		{
+			return ((Autodesk.Navisworks.Api.ApplicationParts.ApplicationPlugins)o).FindPlugin((string)s);
+		}
+		[MethodImpl(MethodImplOptions.NoInlining)]
+		internal static object GetWriterFilePath(object o)
+		{
+			return ((WriterFactory.WriterFactoryInterface)o).FilePath;
+		}
+		[MethodImpl(MethodImplOptions.NoInlining)]
+		internal static object GetDirectoryName(object o)
+		{
+			return System.IO.Path.GetDirectoryName((string)o);
+		}
+		[MethodImpl(MethodImplOptions.NoInlining)]
+		internal static object GetFileNameWithoutExtension(object o)
+		{
+			return System.IO.Path.GetFileNameWithoutExtension((string)o);
+		}
+		[MethodImpl(MethodImplOptions.NoInlining)]
+		internal static object CombinePaths(object o, object s)
+		{
+			return System.IO.Path.Combine((string)o, (string)s);
+		}
+		[MethodImpl(MethodImplOptions.NoInlining)]
+		internal static object GetLoadedPlugin(object o)
+		{
+			return ((Autodesk.Navisworks.Api.Plugins.PluginRecord)o).LoadedPlugin;
+		}
+		[MethodImpl(MethodImplOptions.NoInlining)]
+		internal static bool RegexMatches(object o, object s)
+		{
+			return ((System.Text.RegularExpressions.Regex)o).IsMatch((string)s);
+		}
+		[MethodImpl(MethodImplOptions.NoInlining)]
+		internal static object GetTempPath()
+		{
+			return System.IO.Path.GetTempPath();
+		}
+		[MethodImpl(MethodImplOptions.NoInlining)]
+		internal static int ExecutePlugin(object o, object s)
+		{
+			return ((Autodesk.Navisworks.Api.Plugins.AddInPlugin)o).Execute((string[])s);
+		}
+		[MethodImpl(MethodImplOptions.NoInlining)]
+		internal static CommonFiles.ProductInfocs.ProductName GetOutputType(object o)
+		{
+			return ((WriterFactory.WriterFactoryInterface)o).OutputType;
+		}
+		[MethodImpl(MethodImplOptions.NoInlining)]
+		internal static object ConcatStrings(object o, object s)
+		{
+			return string.Concat((string)o, (string)s);
+		}
+		[MethodImpl(MethodImplOptions.NoInlining)]
+		internal static bool FileExists(object o)
+		{
+			return System.IO.File.Exists((string)o);
+		}
+		[MethodImpl(MethodImplOptions.NoInlining)]
+		internal static void DeleteFile(object o)
+		{
+			System.IO.File.Delete((string)o);
+		}
+		[MethodImpl(MethodImplOptions.NoInlining)]
+		internal static void EndProgress()
+		{
+			Autodesk.Navisworks.Api.Application.EndProgress();
+		}
+		[MethodImpl(MethodImplOptions.NoInlining)]
+		internal static System.Windows.Forms.DialogResult ShowMessageWithButtons(object o, object s, System.Windows.Forms.MessageBoxButtons u)
+		{
+			return System.Windows.Forms.MessageBox.Show((string)o, (string)s, u);
+		}
+		[MethodImpl(MethodImplOptions.NoInlining)]
+		internal static object StartProcess(object o)
+		{
+			return System.Diagnostics.Process.Start((string)o);
+		}
+		[MethodImpl(MethodImplOptions.NoInlining)]
+		internal static System.Windows.Forms.DialogResult ShowMessage(object o, object s)
+		{
+			return System.Windows.Forms.MessageBox.Show((string)o, (string)s);
+		}
+		[MethodImpl(MethodImplOptions.NoInlining)]
+		internal static bool AlwaysTrue()
+		{
+			return true;
+		}
+		[MethodImpl(MethodImplOptions.NoInlining)]
+		internal static bool AlwaysFalse()
+		{
+			return false;
+		}
+		[MethodImpl(MethodImplOptions.NoInlining)]
+		internal static object GetExecutingAssembly()
+		{
+			return System.Reflection.Assembly.GetExecutingAssembly();
+		}
+		[MethodImpl(MethodImplOptions.NoInlining)]
+		internal static object GetAssemblyLocation(object o)
+		{
+			return ((System.Reflection.Assembly)o).Location;
+		}
+		[MethodImpl(MethodImplOptions.NoInlining)]
+		internal static object GetParentDirectory(object o)
+		{
+			// This returns a DirectoryInfo, not a string. ConcatObjects turns it into text through
+			// ToString.
+			return System.IO.Directory.GetParent((string)o);
+		}
+		[MethodImpl(MethodImplOptions.NoInlining)]
+		internal static object ConcatObjects(object o, object s)
+		{
+			// This takes objects so that the DirectoryInfo from GetParentDirectory can be
+			// concatenated without a cast.
+			return string.Concat(o, s);
+		}
+		[MethodImpl(MethodImplOptions.NoInlining)]
+		internal static object GetCommonSettings()
+		{
+			return ProductSettings.CommonSettings.getSettings;
+		}
+		[MethodImpl(MethodImplOptions.NoInlining)]
+		internal static bool IsYZFlipped(object o)
+		{
+			return ((ProductSettings.CommonSettings)o).Y_Z_Flip;
+		}
+		[MethodImpl(MethodImplOptions.NoInlining)]
+		internal static void SetFileName(object o, object s)
+		{
+			((System.Diagnostics.ProcessStartInfo)o).FileName = (string)s;
+		}
+		[MethodImpl(MethodImplOptions.NoInlining)]
+		internal static object JoinStrings(object o)
+		{
+			return string.Concat((string[])o);
+		}
+		[MethodImpl(MethodImplOptions.NoInlining)]
+		internal static void SetArguments(object o, object s)
+		{
+			((System.Diagnostics.ProcessStartInfo)o).Arguments = (string)s;
+		}
+		[MethodImpl(MethodImplOptions.NoInlining)]
+		internal static void SetUseShellExecute(object o, bool s)
+		{
+			((System.Diagnostics.ProcessStartInfo)o).UseShellExecute = s;
+		}
+		[MethodImpl(MethodImplOptions.NoInlining)]
+		internal static void SetRedirectStandardOutput(object o, bool s)
+		{
+			((System.Diagnostics.ProcessStartInfo)o).RedirectStandardOutput = s;
+		}
+		[MethodImpl(MethodImplOptions.NoInlining)]
+		internal static void SetCreateNoWindow(object o, bool s)
+		{
+			((System.Diagnostics.ProcessStartInfo)o).CreateNoWindow = s;
+		}
+		[MethodImpl(MethodImplOptions.NoInlining)]
+		internal static void SetStartInfo(object o, object s)
+		{
+			((System.Diagnostics.Process)o).StartInfo = (System.Diagnostics.ProcessStartInfo)s;
+		}
+		[MethodImpl(MethodImplOptions.NoInlining)]
+		internal static bool StartProcessInstance(object o)
+		{
+			return ((System.Diagnostics.Process)o).Start();
+		}
+		[MethodImpl(MethodImplOptions.NoInlining)]
+		internal static object BeginProgress(object o, object s)
+		{
+			return Autodesk.Navisworks.Api.Application.BeginProgress((string)o, (string)s);
+		}
+		[MethodImpl(MethodImplOptions.NoInlining)]
+		internal static object GetStandardOutput(object o)
+		{
+			return ((System.Diagnostics.Process)o).StandardOutput;
+		}
+		[MethodImpl(MethodImplOptions.NoInlining)]
+		internal static object ReadOutputLine(object o)
+		{
+			return ((System.IO.TextReader)o).ReadLine();
+		}
+		[MethodImpl(MethodImplOptions.NoInlining)]
+		internal static bool StringContains(object o, object s)
+		{
+			return ((string)o).Contains((string)s);
+		}
+		[MethodImpl(MethodImplOptions.NoInlining)]
+		internal static int IndexOfChar(object o, char s)
+		{
+			return ((string)o).IndexOf(s);
+		}
+		[MethodImpl(MethodImplOptions.NoInlining)]
+		internal static object ExtractSubstring(object o, int s, int u)
+		{
+			return ((string)o).Substring(s, u);
+		}
+		[MethodImpl(MethodImplOptions.NoInlining)]
+		internal static bool UpdateProgress(object o, double s)
+		{
+			return ((Autodesk.Navisworks.Api.Progress)o).Update(s);
+		}
+		[MethodImpl(MethodImplOptions.NoInlining)]
+		internal static bool IsProgressCanceled(object o)
+		{
+			return ((Autodesk.Navisworks.Api.Progress)o).IsCanceled;
+		}
+		/// <summary>
+		/// This casts to StreamReader because TextReader has no EndOfStream. Process.StandardOutput
+		/// is a StreamReader.
+		/// </summary>
+		[MethodImpl(MethodImplOptions.NoInlining)]
+		internal static bool IsEndOfStream(object o)
+		{
+			return ((System.IO.StreamReader)o).EndOfStream;
+		}
+		[MethodImpl(MethodImplOptions.NoInlining)]
+		internal static bool CreatePdf(object o, object s, object u)
+		{
+			return ((PDF_Creator.CreatePDFFromPRC_Second)o).createPDF((string)s, (string)u);
+		}
+		[MethodImpl(MethodImplOptions.NoInlining)]
+		internal static void InitializeLicensing()
+		{
+			Bootstrap.ApplicationBootstrap.Initialize();
+		}
+	}
+}

@@ -1,0 +1,343 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Globalization;
+using System.Windows.Media.Media3D;
+using Autodesk.Navisworks.Api;
+using VMModelContainer;
+using LookupProvider;
+using Point3D = System.Windows.Media.Media3D.Point3D;
+using Vector3D = System.Windows.Media.Media3D.Vector3D;
+
+namespace ViewpointCameras
+{
+    class ViewpointCamera : BaseCamera
+    {
+        private CultureInfo culture;
+        private int order;
+
+        public ViewpointCamera()
+        {
+            culture = (CultureInfo)CultureInfo.InvariantCulture.Clone();
+        }
+
+        public void AddSavedViewpoints(List<BaseCamera> cameras, BoundingBox bb)
+        {
+            // This changes only this instance's separator. Each camera created below clones a
+            // fresh invariant culture in its constructor.
+            culture.NumberFormat.NumberDecimalSeparator = LookupString(1286);
+
+            // The current view is always added first and is the only one given the bounding box.
+            ViewpointCamera camera = new ViewpointCamera(Autodesk.Navisworks.Api.Application.ActiveDocument.CurrentViewpoint.Value, LookupString(1706), bb);
+            cameras.Add(camera);
+            SavedItemCollection scol = Autodesk.Navisworks.Api.Application.ActiveDocument.SavedViewpoints.Value;
+            IEnumerator<SavedItem> bcv = scol.GetEnumerator();
+            // The loop is driven by Count, and MoveNext runs before the cast, so a failing item
+            // still advances the enumerator.
+            for (int i = 0; i < scol.Count; i++)
+            {
+                try
+                {
+                    bcv.MoveNext();
+                    // Items that are not SavedViewpoint fail this cast and are skipped by the
+                    // empty catch. Any parse failure inside the constructor skips its view in the
+                    // same way.
+                    SavedViewpoint viewpoint = (SavedViewpoint)bcv.Current;
+                    Viewpoint currentViewpoint = viewpoint.Viewpoint;
+                    string viewName = viewpoint.DisplayName;
+
+                    ViewpointCamera jnm = new ViewpointCamera(currentViewpoint, viewName, null);
+
+                    cameras.Add(jnm);
+                }
+                catch (Exception)
+                {
+                }
+            }
+        }
+
+        /// <summary>
+        /// Reads the camera text key by key. Each field's end is found from where a later key
+        /// starts, so the keys must appear in the order the offsets assume: left before position,
+        /// position before direction, direction before up, and height before distance. If a key is
+        /// missing, IndexOf returns -1 and Substring throws.
+        /// </summary>
+        public ViewpointCamera(Viewpoint viewpoint, string sName, BoundingBox bb = null)
+        {
+            culture = (CultureInfo)CultureInfo.InvariantCulture.Clone();
+            ViewName = sName;
+
+            string tpString = (string)viewpoint.GetCamera();
+            NumberFormatInfo invariantFormat = CultureInfo.InvariantCulture.NumberFormat;
+
+            #region SCALE
+            string scaleKey = LookupString(1724);
+            int scaleStart = tpString.IndexOf(scaleKey);
+            int scaleKeyLength = scaleKey.Length + 1;
+            int scaleLength = tpString.IndexOf(LookupString(1776)) - (scaleStart + scaleKeyLength + 3);
+
+            string sScale = tpString.Substring(scaleStart + scaleKeyLength + 1, scaleLength);
+            #endregion //SCALE
+
+            #region CAMERA POSITION
+            string positionKey = LookupString(1812);
+            int positionStart = tpString.IndexOf(positionKey);
+            int positionKeyLength = positionKey.Length + 1;
+            string directionKey = LookupString(1832);
+            int directionStart = tpString.IndexOf(directionKey);
+            int positionLength = directionStart - (positionStart + positionKeyLength + 3);
+
+            string[] positionData = tpString.Substring(positionStart + positionKeyLength + 2, positionLength - 2).Split(',');
+            #endregion //CAMERA POSITION
+
+            #region DISTANCE
+            string distanceKey = LookupString(1862);
+            int distanceStart = tpString.IndexOf(distanceKey);
+            int distanceKeyLength = distanceKey.Length + 1;
+            int distanceLength = tpString.IndexOf(LookupString(1894)) - (distanceStart + distanceKeyLength + 3);
+
+            string sDistance = tpString.Substring(distanceStart + distanceKeyLength + 1, distanceLength);
+            #endregion //DISTANCE
+
+            #region LEFT DIRECTION
+            string leftKey = LookupString(1922);
+            int leftStart = tpString.IndexOf(leftKey);
+            int leftKeyLength = leftKey.Length + 1;
+            int leftLength = positionStart - (leftStart + leftKeyLength + 3);
+
+            string[] leftDirectionData = tpString.Substring(leftStart + leftKeyLength + 2, leftLength - 2).Split(',');
+            #endregion //LEFT DIRECTION
+
+            #region UP VECTOR
+            int upStart = tpString.IndexOf(LookupString(1964));
+            int upKeyLength = LookupString(1992).Length + 2;
+            int upLength = tpString.IndexOf(LookupString(2018)) - (upStart + upKeyLength + 3);
+
+            string[] upData = tpString.Substring(upStart + upKeyLength + 2, upLength - 2).Split(',');
+            #endregion //UP VECTOR
+
+            #region VIEW DIRECTION
+            int directionKeyLength = directionKey.Length + 1;
+            int directionLength = upStart - (directionStart + directionKeyLength + 3);
+
+            string[] viewDirectionData = tpString.Substring(directionStart + directionKeyLength + 2, directionLength - 1).Split(',');
+            #endregion //VIEW DIRECTION
+
+            #region SIZE
+            int widthStart = tpString.IndexOf(LookupString(2042));
+            int widthKeyLength = LookupString(2076).Length + 1;
+            string heightKey = LookupString(2108);
+            int heightStart = tpString.IndexOf(heightKey);
+            int widthLength = heightStart - (widthStart + widthKeyLength + 3);
+
+            string sWidth = tpString.Substring(widthStart + widthKeyLength + 2, widthLength - 1);
+
+            int heightKeyLength = heightKey.Length;
+            int heightLength = distanceStart - (heightStart + heightKeyLength + 3);
+
+            string sHeight = tpString.Substring(heightStart + heightKeyLength + 2, heightLength - 1);
+            #endregion //SIZE
+
+            #region FIELD OF VIEW
+            double scale = Convert.ToDouble(sScale, invariantFormat);
+            // Distance is stored already multiplied by the scale, matching the scaled width and
+            // height used for the field of view.
+            Distance = Convert.ToDouble(sDistance, invariantFormat);
+            Distance = Distance * scale;
+            // This value is always overwritten below.
+            FieldOfView = 70;
+
+            // Values are parsed as float and then widened, so precision beyond float is lost
+            // before rounding to 4 places.
+            double height = Math.Round(float.Parse(sHeight, invariantFormat), 4) * scale;
+            double width = float.Parse(sWidth, invariantFormat);
+            width = Math.Round(width, 4);
+            width *= scale;
+            double diagonal = Math.Sqrt(height * height + width * width);
+
+            // The field of view is 2.15 times the half-angle subtended by the scaled view
+            // diagonal, in degrees. For example, width 4, height 3 and scale 1 give a diagonal of
+            // 5; with distance 5, atan(0.5) is 0.4636 rad, times 2.15 is 0.9967 rad, which is
+            // about 57.1 degrees. A zero distance gives atan(infinity), which is 90 degrees before
+            // the factor.
+            FieldOfView = 2.15 * Math.Atan(diagonal / (2 * Distance)) * 180 / Math.PI;
+            #endregion //FIELD OF VIEW
+
+            #region POSITION
+            double positionX = float.Parse(positionData[0], invariantFormat);
+            double positionY = float.Parse(positionData[1], invariantFormat);
+            double positionZ = float.Parse(positionData[2], invariantFormat);
+
+            // CameraPosition keeps the unscaled coordinates. Only the PDF text below uses the
+            // scaled ones.
+            CameraPosition = new Point3D(positionX, positionY, positionZ);
+
+            string sPositionX = Math.Round(positionX * scale, 4).ToString(culture);
+            string sPositionY = Math.Round(positionY * scale, 4).ToString(culture);
+            string sPositionZ = Math.Round(positionZ * scale, 4).ToString(culture);
+            #endregion //POSITION
+
+            #region VECTORS
+            UpVector = new Vector3D(
+                ParseRounded(upData[0]),
+                ParseRounded(upData[1]),
+                ParseRounded(upData[2]));
+
+            LeftDirection = new Vector3D(
+                ParseRounded(leftDirectionData[0]),
+                ParseRounded(leftDirectionData[1]),
+                ParseRounded(leftDirectionData[2]));
+
+            Autodesk.Navisworks.Api.Rotation3D viewRotation = viewpoint.Rotation;
+            ViewRotation = new Rotation(viewRotation.A, viewRotation.B, viewRotation.C, viewRotation.D);
+
+            ViewDirection = new Vector3D(
+                ParseRounded(viewDirectionData[0]),
+                ParseRounded(viewDirectionData[1]),
+                ParseRounded(viewDirectionData[2]));
+            #endregion //VECTORS
+
+            string separator = LookupString(2152);
+            // Twelve values in a fixed order: left (3), up (3), view direction (3), then scaled
+            // position (3). The PDF writer relies on this order.
+            string resString = string.Concat(new string[] {
+                    LookupString(2144),
+                    FormatRounded(leftDirectionData[0]),
+                    separator,
+                    FormatRounded(leftDirectionData[1]),
+                    separator,
+                    FormatRounded(leftDirectionData[2]),
+                    separator,
+                    FormatRounded(upData[0]),
+                    separator,
+                    FormatRounded(upData[1]),
+                    separator,
+                    FormatRounded(upData[2]),
+                    separator,
+                    FormatRounded(viewDirectionData[0]),
+                    separator,
+                    FormatRounded(viewDirectionData[1]),
+                    separator,
+                    FormatRounded(viewDirectionData[2]),
+                    separator,
+                    sPositionX,
+                    separator,
+                    sPositionY,
+                    separator,
+                    sPositionZ,
+                    LookupString(2158) });
+
+            //SAVE RESULT
+            TransformationForPdf = resString;
+        }
+
+        private string FormatRounded(string o)
+        {
+            try
+            {
+                // Values are parsed with the invariant format but written with this instance's
+                // culture. Only that culture's decimal separator may differ.
+                double data = float.Parse(o, CultureInfo.InvariantCulture.NumberFormat);
+                data = Math.Round(data, 4);
+                return data.ToString(culture);
+            }
+            catch (Exception)
+            {
+                // If parsing fails, a fixed lookup string takes the value's place in the output.
+                return LookupString(2166);
+            }
+        }
+
+        private double ParseRounded(string o)
+        {
+            try
+            {
+                return Math.Round(float.Parse(o, CultureInfo.InvariantCulture.NumberFormat), 4);
+            }
+            catch (Exception)
+            {
+                // If parsing fails, the component becomes -1, which is indistinguishable from a
+                // real -1.
+                return -1;
+            }
+        }
+
+        public ViewpointCamera(float vx,
+            float vy,
+            float vz,
+            float x,
+            float y,
+            float z, float tx, float ty, float tz, float fv)
+        {
+            culture = (CultureInfo)CultureInfo.InvariantCulture.Clone();
+            this.UpVector = new Vector3D(vx, vy, vz);
+            this.CameraPosition = new Point3D(x, y, z);
+            this.TargetPoint = new Point3D(tx, ty, tz);
+            // Distance is the Euclidean length from position to target. For example, (0,0,0) to
+            // (3,4,0) gives 5.
+            this.Distance = Math.Sqrt(Math.Pow(this.CameraPosition.X - this.TargetPoint.X, 2)
+                                        + Math.Pow(this.CameraPosition.Y - this.TargetPoint.Y, 2)
+                                        + Math.Pow(this.CameraPosition.Z - this.TargetPoint.Z, 2));
+            this.FieldOfView = fv;
+            // Cameras built from raw values are always perspective.
+            this.PrespectiveView = true;
+        }
+
+        #region PRIVATE
+        private Point3D GetBBCenter(BoundingBox3D bb)
+        {
+            Point3D center = new Point3D();
+            Autodesk.Navisworks.Api.Point3D min = bb.Min;
+            Autodesk.Navisworks.Api.Point3D max = bb.Max;
+            // This is the midpoint on each axis. For example, min 2 and max 6 give 4.
+            center.X = 0.5 * (min.X + max.X);
+            center.Y = 0.5 * (min.Y + max.Y);
+            center.Z = 0.5 * (min.Z + max.Z);
+            return center;
+        }
+
+        private Autodesk.Navisworks.Api.Vector3D Double2Vector (Autodesk.Navisworks.Api.Viewpoint cam)
+        {
+            Autodesk.Navisworks.Api.Rotation3D original = cam.Rotation;
+            Autodesk.Navisworks.Api.Rotation3D up = new Autodesk.Navisworks.Api.Rotation3D(0, 0, -1, 0);
+            // Combines a fixed rotation with the inverse of the view's rotation, then applies the
+            // original rotation to the result.
+            Autodesk.Navisworks.Api.Rotation3D rotation3D = this.Multiplication(up, original.Invert());
+            Autodesk.Navisworks.Api.Rotation3D rotated = this.Multiplication(original, rotation3D);
+            // Only the vector part (A, B, C) is kept and normalized into a direction.
+            Autodesk.Navisworks.Api.Vector3D viewVec = new Autodesk.Navisworks.Api.Vector3D(rotated.A, rotated.B, rotated.C);
+            viewVec.Normalize();
+            return viewVec;
+        }
+
+        /// <summary>
+        /// This is the quaternion product rk1·rk2 with D as the scalar part, normalized afterwards.
+        /// The order of the arguments matters because the product is not commutative.
+        /// </summary>
+        private Autodesk.Navisworks.Api.Rotation3D Multiplication(Autodesk.Navisworks.Api.Rotation3D rk1, Autodesk.Navisworks.Api.Rotation3D rk2)
+        {
+            Autodesk.Navisworks.Api.Rotation3D temp = new Autodesk.Navisworks.Api.Rotation3D(rk1.D * rk2.A + rk1.A * rk2.D + rk1.B * rk2.C - rk1.C * rk2.B,
+                                                    rk1.D * rk2.B + rk1.B * rk2.D + rk1.C * rk2.A - rk1.A * rk2.C,
+                                                    rk1.D * rk2.C + rk1.C * rk2.D + rk1.A * rk2.B - rk1.B * rk2.A,
+                                                    rk1.D * rk2.D - rk1.A * rk2.A - rk1.B * rk2.B - rk1.C * rk2.C);
+            temp.Normalize();
+            return temp;
+        }
+        #endregion //PRIVATE
+
+        public int GetOrder()
+        {
+            return order;
+        }
+
+        public void SetOrder(int value)
+        {
+            order = value;
+        }
+
+        internal static string LookupString(int index)
+        {
+            return StringTable.VIs63gXte(index);
+        }
+    }
+}

@@ -1,0 +1,117 @@
+using System.Linq;
+using System.IO;
+using System.Windows.Forms;
+
+using VWChecker;
+
+using PdfSharp.Drawing;
+using PdfSharp.Pdf;
+using PdfSharp.Pdf.Annotations;
+
+namespace PDF_Creator
+{
+    public class CreatePDFFromPRC_Second
+    {
+        /// <summary>
+        /// Returns true once the file has been saved. On any failure the user sees a message box
+        /// and the method returns false without throwing.
+        /// </summary>
+        public bool createPDF(string PdfFilePath, string PRCFilePathWithoutExtention)
+        {
+            try
+            {
+                // Create a new PDF document
+                PdfDocument document = new PdfDocument();
+                document.Info.Title = "VW_Create PDF from PRC File";
+                // The product name is stored here and compared again further down, so the blue
+                // caption and toolbar link appear only for that product name.
+                document.Info.Subject = VWLicense.License().ApplicationProductName;
+
+                PdfPage pg;
+
+                pg = document.AddPage();
+                pg.Width = 650;
+                pg.Height = 380;
+
+                if (VWLicense.License().LicenseType == VWLicense.licenseType.FREE)
+                {
+                    // Free licences get 30 extra points, so the band from 380 to 410 sits below
+                    // the 3D view and holds the caption, the logo and the links.
+                    pg.Height = 410;
+                }
+
+                // Get an XGraphics object for drawing
+
+                XGraphics gfx = XGraphics.FromPdfPage(pg);
+
+                // Create a prc annotation
+                Pdf3DAnnotation prcAnnotation = new Pdf3DAnnotation();
+
+                // Create a content object
+                Pdf3DContent prc = new Pdf3DContent(PRCFilePathWithoutExtention);
+
+                // The 640 x 370 box at (5, 5) leaves a 5-point margin on the 650 x 380 page. The
+                // conversion turns XGraphics top-left coordinates into the PDF page coordinates
+                // that the annotation rectangle expects.
+                XRect drawingRect = gfx.Transformer.WorldToDefaultPage(new XRect(new XPoint(5, 5), new XSize(640, 370)));
+
+                // Set the surrounding rectangle
+                // Note: The U3D/PRC function shows 3D content only inside this rectangle.
+                prcAnnotation.Rectangle = new PdfRectangle(drawingRect);
+
+                pg.Annotations.Add(prcAnnotation);
+
+                // put the pieces together
+                prcAnnotation.Add(prc);
+
+                // Create a view object (optional)
+                Pdf3DFitVisible view = new Pdf3DFitVisible();
+                prc.Add(view);
+
+                if (VWLicense.License().LicenseType == VWLicense.licenseType.FREE)
+                {
+                    // Create a font
+
+                    XFont font = new XFont("Times New Roman", 10, XFontStyle.BoldItalic);
+
+                    // The caption starts at x = 101, one point to the right of the 100-point-wide
+                    // logo, on the same 30-point strip at the bottom.
+                    gfx.DrawString(VWLicense.License().ApplicationProductName, font, XBrushes.Black, new XRect(101, pg.Height - 30, pg.Width, 30), XStringFormats.CenterLeft);
+
+                    if (document.Info.Subject == "ZENDENOR_Extractor_printing_purposes")
+                    {
+                        gfx.DrawString(VWLicense.License().ApplicationProductName, font, XBrushes.Blue, new XRect(352, pg.Height - 30, pg.Width, 30), XStringFormats.CenterLeft);
+                        PdfRectangle reactangleForDrawInTheToolbar = new PdfRectangle(new XRect(352, 0, pg.Width - 352, 30));
+                        PdfWebLink PDFLinkforToolbar = pg.AddWebLink(reactangleForDrawInTheToolbar, "http://www.vendor.example/Extractor/?evaluation_request=true");
+                    }
+                    else if (document.Info.Subject == "ZENDENOR_Extractor_printing_purposes")
+                    {
+                        gfx.DrawString(VWLicense.License().ApplicationProductName, font, XBrushes.Blue, new XRect(352, pg.Height - 30, pg.Width, 30), XStringFormats.CenterLeft);
+                        PdfRectangle reactangleForDrawInTheToolbar = new PdfRectangle(new XRect(352, 0, pg.Width - 352, 30));
+                        PdfWebLink PDFLinkforToolbar = pg.AddWebLink(reactangleForDrawInTheToolbar, "http://www.vendor.example/Extractor/?evaluation_request=true");
+                    }
+
+                    MemoryStream bitmapMemoryStreamPRC = new MemoryStream();
+                    PDF_Creator.Properties.Resources.GetLogo().Save(bitmapMemoryStreamPRC, System.Drawing.Imaging.ImageFormat.Jpeg);
+                    XImage img = XImage.FromStream(bitmapMemoryStreamPRC);
+                    // The logo fills the left 100 x 30 points of the bottom strip, so it never
+                    // overlaps the 3D view, which ends at y = 375.
+                    gfx.DrawImage(img, 0, pg.Height - 30, 100, 30);
+                    // This link area matches the logo's box, so clicking the logo opens the
+                    // evaluation request page.
+                    PdfRectangle reactangleForDrawInTheLogo = new PdfRectangle(new XRect(0, pg.Height - 30, 100, 30));
+                    PdfWebLink PDFLinkforLogo = pg.AddWebLink(reactangleForDrawInTheLogo, "http://www.vendor.example/Extractor/?evaluation_request=true");
+                }
+
+                document.Save(PdfFilePath);
+
+                return true;
+            }
+            catch
+            {
+                MessageBox.Show("Unhandled error!", "ZENDENOR Extractor Information", MessageBoxButtons.OK);
+                return false;
+            }//end Cath
+        }//end createPDF
+    }
+}

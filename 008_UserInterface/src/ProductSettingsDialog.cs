@@ -1,0 +1,247 @@
+using System;
+using System.Drawing;
+using System.Windows.Forms;
+using NWPDFSettings;
+
+namespace UserInterface
+{
+    public partial class ProductSettingsDialog : Form
+    {
+        private System.ComponentModel.IContainer components;
+        private TabControl mainTabControl;
+        private TabPage generalTabPage;
+        private GroupBox displayGroup;
+        private CheckBox autoSaveCheckBox;
+        private GroupBox networkGroup;
+        private CheckBox checkBoxOption;
+        private GroupBox logGroup;
+        private CheckBox checkBoxShowHeader;
+        private ToolTip mainToolTip;
+        private GroupBox startupGroup;
+        private Label themeLabel;
+        private ComboBox comboBoxLanguage;
+        private TabPage appearanceTabPage;
+        private GroupBox contentPanelGroup;
+        private PictureBox logoPictureBox;
+        private ToolTip helpToolTip;
+        private CheckBox checkBoxEnableSound;
+        private Button applyButton;
+        private Button cancelButton;
+        private Button okButton;
+        private GroupBox advancedGroup;
+        private LinkLabel helpLinkLabel;
+        private GroupBox cacheGroup;
+        private TrackBar trackBarVolume;
+        private Label volumeLabel;
+        private GroupBox historyGroup;
+        private Label historyLabel;
+        private GroupBox colorGroup;
+        private Label colorLabel;
+        private Label sizeLabel;
+        private NumericUpDown maxItemsNumeric;
+        private GroupBox modeGroup;
+        private RadioButton enabledRadioButton;
+        private Label modeLabel;
+        private RadioButton disabledRadioButton;
+        private GroupBox bufferGroup;
+        private CheckBox checkBoxAutoStart;
+        private GroupBox sessionGroup;
+        private CheckBox checkBoxRememberSize;
+        private ToolTip statusToolTip;
+        private ColorDialog colorDialog;
+        private GroupBox pluginGroup;
+        private CheckBox checkBoxShowTooltips;
+        private TabPage advancedTabPage;
+        private GroupBox timeoutGroup;
+        private Label labelStatus;
+        private ComboBox comboBoxTheme;
+        private CheckBox checkBoxAdvanced;
+        private GroupBox footerGroup;
+        private Label labelColorSample;
+        private Button browseButton;
+        private Label nameLabel;
+        private GroupBox buttonsGroup;
+        private Label levelLabel;
+        private ComboBox comboBoxFont;
+        private GroupBox proxyGroup;
+        private Label proxyLabel;
+        private ComboBox comboBoxSize;
+        private Label portLabel;
+        private TextBox textBoxPath;
+        private CheckBox autoRefreshCheckBox;
+        private GroupBox filterGroup;
+        private GroupBox sizeGroup;
+        private CheckBox checkBoxHistory;
+        private Button resetButton;
+        private GroupBox extraGroup;
+        private TextBox pathTextBox;
+        private Label fileNameLabel;
+        private Label delayLabel;
+        private TrackBar timeoutTrackBar;
+        private Label opacityLabel;
+        private TrackBar trackBarZoom;
+        private GroupBox toolsGroup;
+        private CheckBox checkBoxCompact;
+
+        /// <summary>
+        /// Builds the layout from code after the designer runs: hides every option group, then
+        /// shows the ones this dialog uses and stacks them into columns, each 10 pixels below the
+        /// one above.
+        /// </summary>
+        public ProductSettingsDialog()
+        {
+            InitializeComponent();
+
+	        int yOffset = 10;
+
+	        contentPanelGroup.Visible = false;
+	        historyGroup.Visible = false;
+	        modeGroup.Visible = false;
+	        startupGroup.Visible = false;
+	        networkGroup.Visible = false;
+	        logGroup.Visible = false;
+	        sizeGroup.Visible = false;
+	        cacheGroup.Visible = false;
+	        displayGroup.Visible = false;
+	        colorGroup.Visible = false;
+	        sessionGroup.Visible = false;
+	        filterGroup.Visible = false;
+	        bufferGroup.Visible = false;
+	        pluginGroup.Visible = false;
+	        extraGroup.Visible = false;
+	        toolsGroup.Visible = false;
+
+	        mainTabControl.Height = 406;
+	        Height = 560;
+
+	        startupGroup.Visible = true;
+	        networkGroup.Visible = true;
+	        logGroup.Visible = true;
+	        displayGroup.Visible = true;
+	        sizeGroup.Visible = true;
+	        historyGroup.Visible = true;
+	        cacheGroup.Visible = true;
+	        modeGroup.Visible = true;
+	        pluginGroup.Visible = true;
+	        timeoutGroup.Visible = false;
+
+	        #region Controls Position
+
+	        // The first column starts at the hidden contentPanelGroup's origin, so moving that
+	        // placeholder in the designer moves the whole stack.
+	        startupGroup.Location = new Point(contentPanelGroup.Location.X, contentPanelGroup.Location.Y);
+	        // Each group's Y is the previous group's bottom plus yOffset. With the start at Y 20
+	        // and a 60-pixel-high group, the next group lands at 90. Reordering these lines breaks
+	        // the chain.
+	        networkGroup.Location = new Point(contentPanelGroup.Location.X, (startupGroup.Location.Y + startupGroup.Height + yOffset));
+	        
+	        logGroup.Location = new Point(contentPanelGroup.Location.X, (networkGroup.Location.Y + networkGroup.Height + yOffset));
+	        // This group keeps its designer X and takes only its Y from the chain, so it can sit
+	        // out of line with its neighbours.
+	        sizeGroup.Location = new Point(sizeGroup.Location.X, (logGroup.Location.Y + logGroup.Height + yOffset));
+	        displayGroup.Location = new Point(contentPanelGroup.Location.X, (sizeGroup.Location.Y + sizeGroup.Height + yOffset));
+	        pluginGroup.Location = new Point(contentPanelGroup.Location.X, displayGroup.Location.Y + displayGroup.Height + yOffset);
+
+	        // Second column, which restarts at the placeholder's Y. Because these groups sit on
+	        // other tab pages, the stacks do not overlap.
+	        historyGroup.Location = new Point(contentPanelGroup.Location.X, contentPanelGroup.Location.Y);
+	        cacheGroup.Location = new Point(contentPanelGroup.Location.X, (historyGroup.Location.Y + historyGroup.Height + yOffset));
+            // Keeps its designer X, as sizeGroup does.
+            modeGroup.Location = new Point(modeGroup.Location.X, (cacheGroup.Location.Y + cacheGroup.Height + yOffset));
+
+	        // Third stack. The proxy, buttons and footer groups are positioned here but their
+	        // visibility is left as the designer set it.
+	        proxyGroup.Location = new Point(contentPanelGroup.Location.X, contentPanelGroup.Location.Y);
+	        buttonsGroup.Location = new Point(contentPanelGroup.Location.X, (proxyGroup.Location.Y + proxyGroup.Height + yOffset));
+	        footerGroup.Location = new Point(contentPanelGroup.Location.X, (buttonsGroup.Location.Y + buttonsGroup.Height + yOffset));
+
+	        // Placed below the tab control, so this depends on mainTabControl.Height having been
+	        // set to 406 above. Setting the height after this line would leave the link
+	        // overlapping the tabs.
+	        helpLinkLabel.Location = new Point(contentPanelGroup.Location.X, mainTabControl.Height + yOffset);
+	        advancedGroup.Location = new Point(contentPanelGroup.Location.X, (helpLinkLabel.Location.Y + helpLinkLabel.Height + yOffset));
+
+	        #endregion
+        }
+
+        private void OnDialogLoad(object sender, EventArgs e)
+        {
+            // Brings the dialog to the foreground when it is first shown.
+            Activate();
+        }
+
+        /// <summary>
+        /// Copies every stored setting into its control.
+        /// </summary>
+        private void LoadSettingsToControls(object sender, EventArgs e)
+        {
+	        // Both radio buttons are set explicitly, so exactly one of them ends up checked.
+	        disabledRadioButton.Checked = Settings.Default.Disabled;
+	        enabledRadioButton.Checked = !Settings.Default.Disabled;
+
+	        checkBoxEnableSound.Checked = Settings.Default.EnableSound;
+	        checkBoxOption.Checked = Settings.Default.OptionEnabled;
+	        comboBoxLanguage.Text = Settings.Default.Language;
+	        checkBoxShowHeader.Checked = Settings.Default.ShowHeader;
+	        checkBoxHistory.Checked = Settings.Default.KeepHistory;
+            // TrackBar.Value throws ArgumentOutOfRangeException when the stored number is outside
+            // the bar's Minimum..Maximum, and the same applies to the opacity and zoom bars below.
+            trackBarVolume.Value = Settings.Default.Volume;
+	        autoSaveCheckBox.Checked = Settings.Default.AutoSave;
+	        checkBoxAutoStart.Checked = Settings.Default.AutoStart;
+
+	        comboBoxSize.Text = Settings.Default.SizeMode;
+	        comboBoxFont.Text = Settings.Default.FontName;
+	        checkBoxAdvanced.Checked = Settings.Default.Advanced;
+            labelColorSample.BackColor = Settings.Default.SampleColor;
+	        comboBoxTheme.Text = Settings.Default.Theme;
+
+	        checkBoxShowTooltips.Checked = Settings.Default.ShowTooltips;
+	        checkBoxRememberSize.Checked = Settings.Default.RememberSize;
+	        autoRefreshCheckBox.Checked = Settings.Default.AutoRefresh;
+	        checkBoxCompact.Checked = Settings.Default.Compact;
+
+	        textBoxPath.Text = Settings.Default.OutputPath.ToString();
+	        pathTextBox.Text = Settings.Default.ScaleFactor.ToString();
+
+            timeoutTrackBar.Value = Settings.Default.Opacity;
+            // The label and preview are refreshed by hand here with the new values.
+            UpdateOpacityLabel(timeoutTrackBar.Value);
+            trackBarZoom.Value = Settings.Default.Zoom;
+            UpdatePreviewImage(trackBarZoom.Value);
+        }
+
+        /// <summary>
+        /// Writes the control values back, persists them with Save, and only then calls
+        /// ApplyConfiguration, so the applied configuration reads the values just stored.
+        /// </summary>
+        private void SaveSettingsFromControls(object o, EventArgs s)
+        {
+            // Every setting the load routine fills is written back here except OutputPath,
+            // AutoRefresh and Compact, so changes to those three controls are not stored.
+            Settings.Default.Opacity = timeoutTrackBar.Value;
+            Settings.Default.Disabled = disabledRadioButton.Checked;
+            Settings.Default.EnableSound = checkBoxEnableSound.Checked;
+            Settings.Default.OptionEnabled = checkBoxOption.Checked;
+            Settings.Default.Language = comboBoxLanguage.Text;
+            Settings.Default.ShowHeader = checkBoxShowHeader.Checked;
+            Settings.Default.KeepHistory = checkBoxHistory.Checked;
+            Settings.Default.Volume = trackBarVolume.Value;
+            Settings.Default.AutoSave = autoSaveCheckBox.Checked;
+            Settings.Default.AutoStart = checkBoxAutoStart.Checked;
+            Settings.Default.SizeMode = comboBoxSize.Text;
+            Settings.Default.Zoom = trackBarZoom.Value;
+            Settings.Default.FontName = comboBoxFont.Text;
+            Settings.Default.Advanced = checkBoxAdvanced.Checked;
+            Settings.Default.SampleColor = labelColorSample.BackColor;
+            Settings.Default.Theme = comboBoxTheme.Text;
+            Settings.Default.ShowTooltips = checkBoxShowTooltips.Checked;
+            Settings.Default.RememberSize = checkBoxRememberSize.Checked;
+            // The text is parsed through ParseDoubleOrDefault rather than double.Parse, so text
+            // that is not a number does not throw from this handler.
+            Settings.Default.ScaleFactor = ParseDoubleOrDefault(pathTextBox.Text);
+            Settings.Default.Save();
+	        ApplyConfiguration();
+        }
+    }
+}

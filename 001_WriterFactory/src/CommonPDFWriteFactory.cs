@@ -16,7 +16,6 @@ namespace WriterFactory
     {
         #region Local Variables
         string m_TempfilePath;
-        string m_FilePath;
         double m_UnitScaleFactor;
         public CultureInfo m_Culture;
         bool m_IsLicenseFull;
@@ -34,11 +33,11 @@ namespace WriterFactory
             m_Culture = (CultureInfo)CultureInfo.InvariantCulture.Clone();
             m_Culture.NumberFormat.NumberDecimalSeparator = ".";
 
-            m_TempfilePath = m_FilePath = iOutputFilePath;
+            m_TempfilePath = FilePath = iOutputFilePath;
 
             // SaveFile finds this temp file again from FilePath's name without extension, so both
             // must give the same file name.
-            string prcFilePath = Path.Combine(Path.GetTempPath(), Path.GetFileNameWithoutExtension(m_FilePath)) + ".prc";
+            string prcFilePath = Path.Combine(Path.GetTempPath(), Path.GetFileNameWithoutExtension(FilePath)) + ".prc";
             string filename = Path.GetFileName(iActiveDocPath);
 
             // Create streamwriter for PRC file.

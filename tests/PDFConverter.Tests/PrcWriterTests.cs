@@ -124,6 +124,19 @@ namespace PDFConverter.Tests
         }
 
         [Fact]
+        public void ThePathGivenToInitFilesAndDataIsWhereThePdfGoes()
+        {
+            CommonPDFWriteFactory factory = new CommonPDFWriteFactory();
+            factory.InitFilesAndData(pdfBase + ".pdf", "/models/model.nwd", false, "1.0", 1, 1);
+            VMPart wall = Part("Wall", Face(Material(1, 0, 0, 1), 0, 0, 2, 1, 0, 2, 0, 1, 2));
+            factory.WritePartToFile(ref wall);
+            factory.SaveFile(false, false, null);
+
+            PrcReader prc = new PrcReader(Annotation(out PdfPage page).Elements.GetDictionary("/3DD").Stream.UnfilteredValue);
+            Assert.Equal(new[] { "Wall" }, prc.SonNames(prc.Occurrences[prc.Root]));
+        }
+
+        [Fact]
         public void CamerasBecomeNamedViewsTheFirstOneTheDefault()
         {
             List<BaseCamera> cameras = new List<BaseCamera>

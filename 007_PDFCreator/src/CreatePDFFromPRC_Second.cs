@@ -117,8 +117,9 @@ namespace PDF_Creator
                     // overlaps the 3D view, which ends at y = 375.
                     gfx.DrawImage(img, 0, pg.Height - 30, 100, 30);
                     // This link area matches the logo's box, so clicking the logo opens the
-                    // evaluation request page.
-                    PdfRectangle reactangleForDrawInTheLogo = new PdfRectangle(new XRect(0, pg.Height - 30, 100, 30));
+                    // evaluation request page. Link rectangles are in PDF page coordinates (origin
+                    // bottom left), so the logo's strip is 0 to 30 there.
+                    PdfRectangle reactangleForDrawInTheLogo = new PdfRectangle(new XRect(0, 0, 100, 30));
                     PdfLinkAnnotation PDFLinkforLogo = pg.AddWebLink(reactangleForDrawInTheLogo, "http://www.vendor.example/Extractor/?evaluation_request=true");
                 }
 

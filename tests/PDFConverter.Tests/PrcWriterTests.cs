@@ -96,6 +96,10 @@ namespace PDFConverter.Tests
             Assert.Equal(410, page.Height.Point);
             PdfRectangle rectangle = annotation.Elements.GetRectangle("/Rect");
             Assert.Equal(new[] { 5.0, 35, 645, 405 }, new[] { rectangle.X1, rectangle.Y1, rectangle.X2, rectangle.Y2 });
+            // The trial's logo link covers the logo in the strip below the 3D view.
+            PdfRectangle logoLink = page.Elements.GetArray("/Annots").Elements.Select(item => (PdfDictionary)((PdfReference)item).Value)
+                .Single(link => link.Elements.GetName("/Subtype") == "/Link").Elements.GetRectangle("/Rect");
+            Assert.Equal(new[] { 0.0, 0, 100, 30 }, new[] { logoLink.X1, logoLink.Y1, logoLink.X2, logoLink.Y2 });
             PdfDictionary stream = annotation.Elements.GetDictionary("/3DD");
             Assert.Equal("/PRC", stream.Elements.GetName("/Subtype"));
             PrcReader prc = new PrcReader(stream.Stream.UnfilteredValue);

@@ -111,7 +111,10 @@ namespace PDF_Creator
                     }
 
                     MemoryStream bitmapMemoryStreamPRC = new MemoryStream();
-                    PDF_Creator.Properties.Resources.GetLogo().Save(bitmapMemoryStreamPRC, System.Drawing.Imaging.ImageFormat.Jpeg);
+                    using (System.Drawing.Bitmap logo = PDF_Creator.Properties.Resources.GetLogo())
+                    {
+                        logo.Save(bitmapMemoryStreamPRC, System.Drawing.Imaging.ImageFormat.Jpeg);
+                    }
                     XImage img = XImage.FromStream(bitmapMemoryStreamPRC);
                     // The logo fills the left 100 x 30 points of the bottom strip, so it never
                     // overlaps the 3D view, which ends at y = 375.

@@ -1,6 +1,8 @@
 using System;
+using System.Diagnostics;
 using System.IO;
 using System.Linq;
+using System.Threading;
 using System.Windows.Forms;
 using Autodesk.Navisworks.Api.Plugins;
 using Xunit;
@@ -96,6 +98,29 @@ namespace PDFConverter.Tests
             {
                 plugin.ExecuteCommand("ID_Button_Help");
                 Assert.Equal(0, modal.Pending);
+            }
+        }
+
+        [Fact]
+        public void CommandHelpOpensTheHelpFileAboveThePluginsFolder()
+        {
+            // No .chm viewer here, so the help file is a script that leaves a mark when it is opened.
+            string help = Path.Combine(Path.GetDirectoryName(Path.GetDirectoryName(plugin.GetType().Assembly.Location)), "PDFConverter.chm");
+            string mark = Path.Combine(folder, "help-opened");
+            File.WriteAllText(help, "#!/bin/sh\ntouch '" + mark + "'\n");
+            try
+            {
+                Process.Start("chmod", "+x \"" + help + "\"").WaitForExit();
+                Assert.True(plugin.TryShowCommandHelp("ID_Button_SaveAsPDF"));
+                for (int i = 0; i < 50 && !File.Exists(mark); i++)
+                {
+                    Thread.Sleep(100);
+                }
+                Assert.True(File.Exists(mark));
+            }
+            finally
+            {
+                File.Delete(help);
             }
         }
     }

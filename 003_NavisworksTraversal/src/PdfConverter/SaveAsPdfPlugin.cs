@@ -139,9 +139,8 @@ namespace PdfConverter
                 string s_DirectoryPath = Assembly.GetExecutingAssembly().Location;
                 s_DirectoryPath = Path.GetDirectoryName(s_DirectoryPath);
                 s_DirectoryPath = Directory.GetParent(s_DirectoryPath).ToString();
-                // The file name is appended directly to the parent directory path with no
-                // separator added.
-                var fullName = s_DirectoryPath + file;
+                // The help file sits in the parent of the plug-in assembly's folder.
+                var fullName = Path.Combine(s_DirectoryPath, file);
                 if (!string.IsNullOrEmpty(fullName))
                 {
                     Process.Start(fullName);

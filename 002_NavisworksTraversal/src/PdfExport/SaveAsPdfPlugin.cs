@@ -121,7 +121,7 @@ namespace PdfExport
         }
         public override bool TryShowCommandHelp(string name)
         {
-            // Any failure while building the path or starting the process is swallowed.
+            // Any failure while building the path or starting the process gives false.
             try
             {
                 // The help path is the parent of the plugin assembly's folder with a string-table
@@ -136,8 +136,8 @@ namespace PdfExport
             }
             catch
             {
+                return false;
             }
-            // True is returned in every case, even when nothing was opened.
             return true;
         }
         /// <summary>

@@ -148,6 +148,7 @@ namespace PdfConverter
             }
             catch
             {
+                return false;
             }
             return true;
         }

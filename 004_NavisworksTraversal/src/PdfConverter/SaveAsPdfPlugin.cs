@@ -127,7 +127,7 @@ namespace PdfConverter
                 string path = (string)ConcatObjects(GetDirectoryParent(GetDirectoryName(GetAssemblyLocation(GetExecutingAssembly()))), GetString(666));
                 if (!IsNullOrEmptyString(path)) { StartProcess(path); }
             }
-            catch { }
+            catch { return false; }
             return true;
         }
 

@@ -104,7 +104,10 @@ namespace PdfExport
             {
                 // The help form is shown modally, so this command returns only after the form
                 // closes.
-                SaveAsPdfPlugin.ShowForm(new UserInterface.Help(false));
+                using (UserInterface.Help help = new UserInterface.Help(false))
+                {
+                    SaveAsPdfPlugin.ShowForm(help);
+                }
             }
             return 0;
         }

@@ -42,7 +42,10 @@ namespace PdfConverter
         {
             if (name.Equals("ID_Button_Help"))
             {
-                new UserInterface.Help(false).ShowDialog();
+                using (UserInterface.Help help = new UserInterface.Help(false))
+                {
+                    help.ShowDialog();
+                }
             }
             else if (name.Equals("ID_Button_SaveAsPDF"))
             {

@@ -100,7 +100,10 @@ namespace PdfConverter
                 else if (AreEqual(commandId, GetString(42)))
                 {
                     // The help form is shown modally and blocks until it is closed.
-                    ShowForm(new UserInterface.Help(false));
+                    using (UserInterface.Help help = new UserInterface.Help(false))
+                    {
+                        ShowForm(help);
+                    }
                 }
             return 0;
         }

@@ -88,8 +88,9 @@ namespace PdfExport
                 // follows.
                 SaveAsPdfPlugin.RunModelQuery(modelQuery, commonPDFWriteFactory);
                 // Existence is checked again after the export. If the file is absent at that
-                // point, the command ends without any timing message.
-                bool flag3 = !SaveAsPdfPlugin.FileExists(obj);
+                // point, or was absent before it so no stopwatch runs, the command ends without
+                // any timing message.
+                bool flag3 = stopwatch == null || !SaveAsPdfPlugin.FileExists(obj);
                 if (flag3)
                 {
                     return 0;

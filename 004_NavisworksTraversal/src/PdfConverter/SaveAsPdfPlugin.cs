@@ -89,9 +89,9 @@ namespace PdfConverter
                         RestartStopwatch(stopwatch);
                     }
                     RunModelQuery(modelQuery, writer);
-                    // The marker is checked a second time, so if it appears during the export, the
-                    // stopwatch is still null when it is stopped.
-                    if (FileExists(timingMarker))
+                    // The marker is checked a second time; one that appears during the export
+                    // started no stopwatch, so nothing is timed.
+                    if (stopwatch != null && FileExists(timingMarker))
                     {
                         StopStopwatch(stopwatch);
                         ShowMessage(ConcatObjects(GetString(604), (object)GetElapsed(stopwatch)), GetString(634));

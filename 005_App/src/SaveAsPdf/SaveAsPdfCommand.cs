@@ -190,9 +190,9 @@ namespace SaveAsPdf
 
 
 
-                // Checks the marker file again instead of testing l_clock, so the clock is only
-                // non-null here if the file still exists after the export.
-                if (File.Exists(timingFile))
+                // Checks the marker file again; one that appears during the export started no
+                // clock, so nothing is timed.
+                if (l_clock != null && File.Exists(timingFile))
 
                 {
 
@@ -208,9 +208,10 @@ namespace SaveAsPdf
 
             {
 
-                UserInterface.Help h = new UserInterface.Help(false);
-
-                h.ShowDialog();
+                using (UserInterface.Help h = new UserInterface.Help(false))
+                {
+                    h.ShowDialog();
+                }
 
                 return 0;
 

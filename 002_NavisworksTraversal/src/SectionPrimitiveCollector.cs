@@ -62,6 +62,11 @@ public class SectionPrimitiveCollector : InwSimplePrimitivesCB
     public void Triangle(InwSimpleVertex v1, InwSimpleVertex v2, InwSimpleVertex v3)
     {
         VMModelContainer.VMFace f = getdata(v1, v2, v3);
+        // A triangle whose corners or normals cannot be read is dropped, as one outside the box is.
+        if (f == null)
+        {
+            return;
+        }
         System.Windows.Media.Media3D.Point3D p1 = f.vertices[0];
         System.Windows.Media.Media3D.Point3D p2 = f.vertices[1];
         System.Windows.Media.Media3D.Point3D p3 = f.vertices[2];

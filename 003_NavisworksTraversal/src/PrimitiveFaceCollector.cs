@@ -67,6 +67,9 @@ public class PrimitiveFaceCollector : InwSimplePrimitivesCB
     public void Triangle(InwSimpleVertex v1, InwSimpleVertex v2, InwSimpleVertex v3)
     {
         VMFace face = getdata(v1, v2, v3);
+        // A triangle whose corners or normals cannot be read is dropped, as one outside the box is.
+        if (face == null)
+            return;
         Media3D.Point3D point1 = face.vertices[0];
         Media3D.Point3D point2 = face.vertices[1];
         Media3D.Point3D point3 = face.vertices[2];

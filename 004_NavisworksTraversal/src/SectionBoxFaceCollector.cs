@@ -57,6 +57,9 @@ public class SectionBoxFaceCollector : InwSimplePrimitivesCB
     public void Triangle(InwSimpleVertex v1, InwSimpleVertex v2, InwSimpleVertex v3)
     {
         VMFace data = getdata(v1, v2, v3);
+        // A triangle whose corners or normals cannot be read is dropped, as one outside the box is.
+        if (data == null)
+            return;
         Point3D p1 = data.vertices[0];
         Point3D p2 = data.vertices[1];
         Point3D p3 = data.vertices[2];

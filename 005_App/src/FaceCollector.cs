@@ -48,6 +48,11 @@ public class FaceCollector : InwSimplePrimitivesCB
     public void Triangle(InwSimpleVertex v1, InwSimpleVertex v2, InwSimpleVertex v3)
     {
         VMFace dat = getdata(v1, v2, v3);
+        // A triangle whose corners or normals cannot be read is dropped, as one outside the box is.
+        if (dat == null)
+        {
+            return;
+        }
         Point3D a = dat.vertices[0];
         Point3D b = dat.vertices[1];
         Point3D c = dat.vertices[2];

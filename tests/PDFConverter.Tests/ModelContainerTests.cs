@@ -239,6 +239,23 @@ namespace PDFConverter.Tests
             AssertPoints(Points(expected), collector.Facedata.vertices);
         }
 
+        /// <summary>
+        /// With normals on, corners that come without normals cannot be read: the triangle is left out.
+        /// </summary>
+        [Theory]
+        [InlineData(typeof(PrimitiveFaceCollector))]
+        [InlineData(typeof(SectionBoxFaceCollector))]
+        [InlineData(typeof(FaceCollector))]
+        public void ATriangleWhoseCornersCannotBeReadIsLeftOut(Type collectorType)
+        {
+            settings.Normals = true;
+            InwSimplePrimitivesCB collector = (InwSimplePrimitivesCB)Activator.CreateInstance(collectorType);
+
+            collector.Triangle(new Vertex(0, 0, 0), new Vertex(1, 0, 0), new Vertex(0, 1, 0));
+
+            Assert.Empty(((VMFace)collectorType.GetProperty("Facedata").GetValue(collector)).vertices);
+        }
+
         [Theory]
         [InlineData(NwApi.Units.Feet, "in", 0.3048 * 39.3701, 0.3048)]
         [InlineData(NwApi.Units.Millimeters, "m", 0.001, 0.001)]

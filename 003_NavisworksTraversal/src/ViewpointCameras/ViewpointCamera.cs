@@ -71,6 +71,8 @@ namespace ViewpointCameras
         {
             NavisworksBridge.ApplicationInit.QIijYpGz2d1vF();
             culture = ((CultureInfo)CultureInfo.InvariantCulture).Clone();
+            // The camera text is written with the separator that AddCameras sets.
+            ((CultureInfo)culture).NumberFormat.NumberDecimalSeparator = LookupString(1286);
             ViewName = viewName;
 
             // Every field below is cut out of this camera text between two markers found by

@@ -23,8 +23,7 @@ namespace ViewpointCameras
 
         public void AddSavedViewpoints(List<BaseCamera> cameras, BoundingBox bb)
         {
-            // This changes only this instance's separator. Each camera created below clones a
-            // fresh invariant culture in its constructor.
+            // Each camera created below sets the same separator on its own culture.
             culture.NumberFormat.NumberDecimalSeparator = LookupString(1286);
 
             // The current view is always added first and is the only one given the bounding box.
@@ -65,6 +64,8 @@ namespace ViewpointCameras
         public ViewpointCamera(Viewpoint viewpoint, string sName, BoundingBox bb = null)
         {
             culture = (CultureInfo)CultureInfo.InvariantCulture.Clone();
+            // The camera text is written with the separator that AddSavedViewpoints sets.
+            culture.NumberFormat.NumberDecimalSeparator = LookupString(1286);
             ViewName = sName;
 
             string tpString = (string)viewpoint.GetCamera();

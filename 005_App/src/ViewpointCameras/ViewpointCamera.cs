@@ -52,6 +52,8 @@ namespace ViewpointCameras
 
         public ViewpointCamera(Autodesk.Navisworks.Api.Viewpoint view, string displayName, BoundingBox box = null)
         {
+            // The camera text is written with the separator that CollectCameras sets.
+            (culture as CultureInfo).NumberFormat.NumberDecimalSeparator = ".";
             ViewName = displayName;
 
             string text = view.GetCamera();

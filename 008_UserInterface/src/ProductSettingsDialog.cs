@@ -216,8 +216,7 @@ namespace UserInterface
         /// </summary>
         private void SaveSettingsFromControls(object o, EventArgs s)
         {
-            // Every setting the load routine fills is written back here except OutputPath,
-            // AutoRefresh and Compact, so changes to those three controls are not stored.
+            // Every setting the load routine fills is written back here.
             Properties.Settings.Default.Accuracy = timeoutTrackBar.Value;
             Properties.Settings.Default.Normals = disabledRadioButton.Checked;
             Properties.Settings.Default.CheckBoxDontShowAtConvert = checkBoxEnableSound.Checked;
@@ -236,8 +235,11 @@ namespace UserInterface
             Properties.Settings.Default.Pdf2DViewQuality = comboBoxTheme.Text;
             Properties.Settings.Default.PropertyToPDF = checkBoxShowTooltips.Checked;
             Properties.Settings.Default.PropCSVExport = checkBoxRememberSize.Checked;
+            Properties.Settings.Default.SeparateOBJs = autoRefreshCheckBox.Checked;
+            Properties.Settings.Default.isGuidAsGroupName = checkBoxCompact.Checked;
             // The text is parsed through ParseDoubleOrDefault rather than double.Parse, so text
             // that is not a number does not throw from this handler.
+            Properties.Settings.Default.SeparateObjChunkSize = ParseDoubleOrDefault(textBoxPath.Text);
             Properties.Settings.Default.OBJScaleFactor = ParseDoubleOrDefault(pathTextBox.Text);
             Properties.Settings.Default.Save();
 	        ApplyConfiguration();

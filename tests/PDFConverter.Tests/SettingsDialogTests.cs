@@ -66,6 +66,9 @@ namespace PDFConverter.Tests
                 Find<TrackBar>(form, "trackBarVolume").Value = 5;
                 Find<Label>(form, "labelColorSample").BackColor = Color.FromArgb(10, 20, 30);
                 Find<TextBox>(form, "pathTextBox").Text = "2.5";
+                Find<CheckBox>(form, "autoRefreshCheckBox").Checked = true;
+                Find<CheckBox>(form, "checkBoxCompact").Checked = true;
+                Find<TextBox>(form, "textBoxPath").Text = "3.5";
                 Find<Button>(form, "okButton").PerformClick();
             });
 
@@ -81,6 +84,9 @@ namespace PDFConverter.Tests
             Assert.Equal(12, Settings.Default.LOD);
             Assert.Equal(Color.FromArgb(10, 20, 30).ToArgb(), Settings.Default.PdfBackGroundColor.ToArgb());
             Assert.Equal(2.5, Settings.Default.OBJScaleFactor);
+            Assert.True(Settings.Default.SeparateOBJs);
+            Assert.True(Settings.Default.isGuidAsGroupName);
+            Assert.Equal(3.5, Settings.Default.SeparateObjChunkSize);
             CommonSettings common = CommonSettings.getSettings;
             Assert.Equal("mm", common.Unit);
             Assert.True(common.Y_Z_Flip);
@@ -90,6 +96,9 @@ namespace PDFConverter.Tests
             Assert.Equal(12, common.lod);
             Assert.Equal(Color.FromArgb(10, 20, 30).ToArgb(), common.PdfBgColor.ToArgb());
             Assert.Equal(2.5, common.ObjScaleFactor);
+            Assert.True(common.SeparateOBJs);
+            Assert.True(common.IsGuidAsGroupName);
+            Assert.Equal(3.5, common.SeparateObjChunkSize);
         }
 
         [Fact]
@@ -120,7 +129,7 @@ namespace PDFConverter.Tests
         [Fact]
         public void DefaultsRestoresEverySavedSettingToItsDefault()
         {
-            string[] notWritten = { "SeparateOBJs", "isGuidAsGroupName", "SeparateObjChunkSize", "exportSelecterEntities" };
+            string[] notWritten = { "exportSelecterEntities" };
             Dictionary<string, object> defaults = Values();
             Settings.Default.Accuracy = 9;
             Settings.Default.LOD = 2;

@@ -105,6 +105,7 @@ namespace UserInterface {
             if (colorDialog.ShowDialog() == DialogResult.OK) {
                 labelColorSample.BackColor = colorDialog.Color;
             }
+            colorDialog.Dispose();
         }
 
         private void RefreshColorSample(object sender, System.EventArgs e) {

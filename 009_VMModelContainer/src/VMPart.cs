@@ -124,11 +124,6 @@ namespace VMModelContainer
                         break;
                     }
 
-                    if (face.faceMaterial.TexturePath != "")
-                    {
-                        mHaveTexture = true;
-                    }
-
                     if (!isMerged)
                     {
                         faceList.Add(face);
@@ -137,6 +132,11 @@ namespace VMModelContainer
                 else
                 {
                     faceList.Add(face);
+                }
+
+                if (face.faceMaterial.TexturePath != "")
+                {
+                    mHaveTexture = true;
                 }
 
                 // In merging mode each face holds a distinct material, so more than one face means
@@ -155,10 +155,10 @@ namespace VMModelContainer
                 {
                     mIsSameMaterial = false;
                 }
-                if (face.faceMaterial.TexturePath != "")
-                {
-                    mHaveTexture = true;
-                }
+            }
+            if (face.faceMaterial.TexturePath != "")
+            {
+                mHaveTexture = true;
             }
 
             faceList.Add(face);

@@ -144,6 +144,20 @@ namespace PDFConverter.Tests
             Assert.Equal(faceCount, part.faceList.Count);
         }
 
+        [Theory]
+        [InlineData(false)]
+        [InlineData(true)]
+        public void AddFaceNotesATexturedFirstFace(bool mergeFaces)
+        {
+            VMPart part = new VMPart("part");
+            VMMaterial textured = new VMMaterial();
+            textured.TexturePath = "wood.png";
+
+            part.AddFace(Face(textured, 0, 0, 0, 1, 0, 0, 0, 1, 0), mergeFaces);
+
+            Assert.True(part.HaveTexture);
+        }
+
         [Fact]
         public void AddFaceInMergeModeOffsetsTheIndicesOfTheJoiningFace()
         {

@@ -97,11 +97,10 @@ namespace VMModelContainer
         [MethodImpl(MethodImplOptions.NoInlining)]
         public BoundingBox()
         {
-            // Both corners start at the origin, not at infinities. Any box grown from here
-            // therefore always contains (0,0,0). For example, vertices at (5,5,5) and (6,7,8) give
-            // Min (0,0,0) and Max (6,7,8).
-            mMax = new Point3D();
-            mMin = new Point3D();
+            // The corners start past every coordinate, so the first vertex sets both. For example,
+            // vertices at (5,5,5) and (6,7,8) give Min (5,5,5) and Max (6,7,8).
+            mMax = new Point3D(double.MinValue, double.MinValue, double.MinValue);
+            mMin = new Point3D(double.MaxValue, double.MaxValue, double.MaxValue);
         }
 
     }

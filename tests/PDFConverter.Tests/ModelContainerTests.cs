@@ -211,7 +211,7 @@ namespace PDFConverter.Tests
         }
 
         [Fact]
-        public void BoundingBoxGrowsFromTheOriginAndGivesItsDiagonalAndCentre()
+        public void BoundingBoxGrowsOverTheVerticesAndGivesItsDiagonalAndCentre()
         {
             VMPart part = new VMPart("part");
             part.AddFace(Face(new VMMaterial(), 1, 2, 3, 3, 4, 12, 2, 2, 2));
@@ -219,9 +219,9 @@ namespace PDFConverter.Tests
 
             box.UpdateBoundingBox(part);
 
-            AssertPoints(Points(0, 0, 0, 3, 4, 12), new[] { box.Min, box.Max });
-            Assert.Equal(13, box.DiagonalLength());
-            AssertPoints(Points(1.5, 2, 6), new[] { box.Center() });
+            AssertPoints(Points(1, 2, 2, 3, 4, 12), new[] { box.Min, box.Max });
+            Assert.Equal(Math.Sqrt(108), box.DiagonalLength(), 5);
+            AssertPoints(Points(2, 3, 7), new[] { box.Center() });
         }
 
         /// <summary>

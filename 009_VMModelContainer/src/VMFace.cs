@@ -189,10 +189,13 @@ namespace VMModelContainer
                     out_face.normals.Add(new Point3D(n.Key.X, n.Key.Y, n.Key.Z));
                 }
 
-                // All normal triangles are kept, including those whose vertex triangle was dropped
-                // as degenerate, so after any drop normalIndices is longer than indices.
+                // A normal triangle is kept only where its vertex triangle was kept above, so
+                // normalIndices and indices stay the same length, triangle for triangle.
+                int triangle = 0;
                 foreach (var idx in normalTris)
                 {
+                    tridata corners = indices[triangle++];
+                    if (corners.Indices[0] == corners.Indices[1] || corners.Indices[1] == corners.Indices[2] || corners.Indices[2] == corners.Indices[0]) { continue; }
                     out_face.normalIndices.Add(idx.Indices[0]);
                     out_face.normalIndices.Add(idx.Indices[1]);
                     out_face.normalIndices.Add(idx.Indices[2]);

@@ -97,7 +97,7 @@ namespace PDFConverter.Tests
             AssertPoints(Points(0, 0, 0, 1, 0, 0, 0, 1, 0, 1, 1, 0), shared.vertices);
             Assert.Equal(new[] { 0, 1, 2, 1, 3, 2 }, shared.indices);
             AssertPoints(Points(0, 0, 1, 1, 0, 0), shared.normals);
-            Assert.Equal(new[] { 0, 0, 0, 0, 0, 0, 1, 1, 1 }, shared.normalIndices);
+            Assert.Equal(new[] { 0, 0, 0, 0, 0, 0 }, shared.normalIndices);
             Assert.Same(face.faceMaterial, shared.faceMaterial);
         }
 

@@ -97,7 +97,7 @@ namespace PDFConverter.Tests
             AssertPoints(Points(0, 0, 0, 1, 0, 0, 0, 1, 0, 1, 1, 0), shared.vertices);
             Assert.Equal(new[] { 0, 1, 2, 1, 3, 2 }, shared.indices);
             AssertPoints(Points(0, 0, 1, 1, 0, 0), shared.normals);
-            Assert.Equal(new[] { 0, 0, 0, 0, 0, 0, 1, 1, 1 }, shared.normalIndices);
+            Assert.Equal(new[] { 0, 0, 0, 0, 0, 0 }, shared.normalIndices);
             Assert.Same(face.faceMaterial, shared.faceMaterial);
         }
 
@@ -142,6 +142,20 @@ namespace PDFConverter.Tests
 
             Assert.Equal(isSameMaterial, part.IsSameMaterial);
             Assert.Equal(faceCount, part.faceList.Count);
+        }
+
+        [Theory]
+        [InlineData(false)]
+        [InlineData(true)]
+        public void AddFaceNotesATexturedFirstFace(bool mergeFaces)
+        {
+            VMPart part = new VMPart("part");
+            VMMaterial textured = new VMMaterial();
+            textured.TexturePath = "wood.png";
+
+            part.AddFace(Face(textured, 0, 0, 0, 1, 0, 0, 0, 1, 0), mergeFaces);
+
+            Assert.True(part.HaveTexture);
         }
 
         [Fact]
@@ -197,7 +211,7 @@ namespace PDFConverter.Tests
         }
 
         [Fact]
-        public void BoundingBoxGrowsFromTheOriginAndGivesItsDiagonalAndCentre()
+        public void BoundingBoxGrowsOverTheVerticesAndGivesItsDiagonalAndCentre()
         {
             VMPart part = new VMPart("part");
             part.AddFace(Face(new VMMaterial(), 1, 2, 3, 3, 4, 12, 2, 2, 2));
@@ -205,9 +219,9 @@ namespace PDFConverter.Tests
 
             box.UpdateBoundingBox(part);
 
-            AssertPoints(Points(0, 0, 0, 3, 4, 12), new[] { box.Min, box.Max });
-            Assert.Equal(13, box.DiagonalLength());
-            AssertPoints(Points(1.5, 2, 6), new[] { box.Center() });
+            AssertPoints(Points(1, 2, 2, 3, 4, 12), new[] { box.Min, box.Max });
+            Assert.Equal(Math.Sqrt(108), box.DiagonalLength(), 5);
+            AssertPoints(Points(2, 3, 7), new[] { box.Center() });
         }
 
         /// <summary>
@@ -237,6 +251,23 @@ namespace PDFConverter.Tests
             collector.Triangle(new Vertex(corners[0], corners[1], corners[2]), new Vertex(corners[3], corners[4], corners[5]), new Vertex(corners[6], corners[7], corners[8]));
 
             AssertPoints(Points(expected), collector.Facedata.vertices);
+        }
+
+        /// <summary>
+        /// With normals on, corners that come without normals cannot be read: the triangle is left out.
+        /// </summary>
+        [Theory]
+        [InlineData(typeof(PrimitiveFaceCollector))]
+        [InlineData(typeof(SectionBoxFaceCollector))]
+        [InlineData(typeof(FaceCollector))]
+        public void ATriangleWhoseCornersCannotBeReadIsLeftOut(Type collectorType)
+        {
+            settings.Normals = true;
+            InwSimplePrimitivesCB collector = (InwSimplePrimitivesCB)Activator.CreateInstance(collectorType);
+
+            collector.Triangle(new Vertex(0, 0, 0), new Vertex(1, 0, 0), new Vertex(0, 1, 0));
+
+            Assert.Empty(((VMFace)collectorType.GetProperty("Facedata").GetValue(collector)).vertices);
         }
 
         [Theory]

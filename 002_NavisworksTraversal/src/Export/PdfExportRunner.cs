@@ -1,5 +1,6 @@
 using System;
 using System.Diagnostics;
+using System.Globalization;
 using System.IO;
 using System.Reflection;
 using System.Text.RegularExpressions;
@@ -23,22 +24,23 @@ namespace Export
         private bool isCanceled;
 
         /// <summary>
-        /// Hands the open model to the converter for the writer's file and tells whether the user
-        /// did not cancel it.
+        /// Hands the open model to the converter for the writer's file and tells whether the PDF
+        /// was made: false when the user canceled it or the run failed.
         /// </summary>
         public bool PTXRBrN8C(WriterFactoryInterface writer, double scale)
         {
-            ExportPdf(Autodesk.Navisworks.Api.Application.ActiveDocument.FileName, (string)GetWriterFilePath(writer), scale);
-            return !isCanceled;
+            return ExportPdf(Autodesk.Navisworks.Api.Application.ActiveDocument.FileName, (string)GetWriterFilePath(writer), scale);
         }
 
         /// <summary>
         /// Runs the converter to produce an intermediate file, shows its progress, then builds the
-        /// PDF from it and deletes the intermediate file. Every exception is swallowed, so the
-        /// caller gets no sign of failure.
+        /// PDF from it and deletes the intermediate file. An exception is shown in a message box;
+        /// the result tells whether the PDF was built.
         /// </summary>
-        private void ExportPdf(string sourcePath, string outputPath, double setting)
+        private bool ExportPdf(string sourcePath, string outputPath, double setting)
         {
+            Process process = new Process();
+            Progress progress = null;
             try
             {
                 // The intermediate file goes to the user's temp folder and takes its name from the
@@ -56,7 +58,6 @@ namespace Export
                 }
                 string option = GetLocalizedString(2352);
 
-                Process process = new Process();
                 ProcessStartInfo processStartInfo = new ProcessStartInfo();
                 processStartInfo.FileName = exporterPath;
                 // The argument string is built by plain concatenation, so a path with spaces
@@ -72,7 +73,7 @@ namespace Export
                     GetLocalizedString(2420),
                     option,
                     GetLocalizedString(2412),
-                    setting.ToString()
+                    setting.ToString(CultureInfo.InvariantCulture)
                 });
                 // Shell execute must be off for standard output to be redirected; the window is
                 // hidden because progress is shown in the host's own bar.
@@ -82,9 +83,8 @@ namespace Export
                 process.StartInfo = processStartInfo;
                 process.Start();
 
-                // The progress bar is ended only on cancel; on a normal finish or an exception
-                // nothing here calls EndProgress.
-                Progress progress = BeginNavisworksProgress(GetLocalizedString(1292), GetLocalizedString(2428));
+                // The progress bar is ended on cancel, otherwise in the finally below.
+                progress = BeginNavisworksProgress(GetLocalizedString(1292), GetLocalizedString(2428));
                 // The loop runs until the converter closes its standard output, which normally
                 // happens when it exits; reading on this thread keeps the host busy for the whole
                 // conversion.
@@ -114,38 +114,55 @@ namespace Export
                     {
                         EndNavisworksProgress();
                         isCanceled = true;
+                        // A converter still running is stopped with the loop, and no PDF is built
+                        // below from its partial file.
+                        if (!process.HasExited)
+                        {
+                            process.Kill();
+                        }
                         ShowMessage(GetLocalizedString(2516), GetLocalizedString(1354));
-                        // Leaving the loop stops reading output but does not stop the converter
-                        // process, and the steps below still run after a cancel.
                         break;
                     }
                 }
+                process.WaitForExit();
 
-                // The final PDF is built after the loop whether the converter finished or the user
-                // canceled, using the intermediate file in the temp folder under the output file's
-                // base name.
+                // Once the converter has exited, the final PDF is built unless the user canceled,
+                // from the intermediate file in the temp folder under the output file's base name.
                 CreatePDFFromPRC_Second createPDFFromPRC_Second = new CreatePDFFromPRC_Second();
                 string outputBase = CombinePaths(GetDirectoryPath(outputPath), GetFileBaseName(outputPath));
-                CreatePdf(createPDFFromPRC_Second, outputBase, tempBase);
+                bool created = !isCanceled && CreatePdf(createPDFFromPRC_Second, outputBase, tempBase);
                 // The intermediate file is removed only after the PDF step returns; if that step
                 // throws, the catch skips the delete and the file stays in the temp folder.
                 if (FileExists(ConcatStrings(tempBase, GetLocalizedString(2270))))
                 {
                     DeleteFile(ConcatStrings(tempBase, GetLocalizedString(2270)));
                 }
+                return created;
             }
-            catch (Exception)
+            catch (Exception exception)
             {
+                ShowMessage(ConcatStringArray(new string[] { "Exception:", exception.Message, GetLocalizedString(1566) }), "Error saving the Pdf file");
+                return false;
+            }
+            finally
+            {
+                if (progress != null && !isCanceled)
+                {
+                    EndNavisworksProgress();
+                }
+                process.Dispose();
             }
         }
 
         /// <summary>
         /// Same run and progress handling as ExportPdf but with a different converter and switch,
-        /// writing straight to outputPath with no second PDF step or cleanup. Every exception is
-        /// swallowed.
+        /// writing straight to outputPath with no second PDF step or cleanup. It tells whether the
+        /// converter ran to its end.
         /// </summary>
-        public void ExportPdfViaProcess(string inputPath, string outputPath, double setting)
+        public bool ExportPdfViaProcess(string inputPath, string outputPath, double setting)
         {
+            Process process = new Process();
+            Progress progress = null;
             try
             {
                 string orientation = GetLocalizedString(2326);
@@ -156,7 +173,6 @@ namespace Export
                 }
                 string exporterPath = ConcatObjects(GetParentDirectory(GetDirectoryPath(GetAssemblyLocation(GetCurrentAssembly()))), GetLocalizedString(2552));
 
-                Process process = new Process();
                 ProcessStartInfo processStartInfo = new ProcessStartInfo();
                 processStartInfo.FileName = exporterPath;
                 processStartInfo.Arguments = ConcatStringArray(new string[]
@@ -170,7 +186,7 @@ namespace Export
                     GetLocalizedString(2420),
                     option,
                     GetLocalizedString(2412),
-                    setting.ToString()
+                    setting.ToString(CultureInfo.InvariantCulture)
                 });
                 processStartInfo.UseShellExecute = false;
                 processStartInfo.RedirectStandardOutput = true;
@@ -178,7 +194,7 @@ namespace Export
                 process.StartInfo = processStartInfo;
                 process.Start();
 
-                Progress progress = BeginNavisworksProgress(GetLocalizedString(1292), GetLocalizedString(2640));
+                progress = BeginNavisworksProgress(GetLocalizedString(1292), GetLocalizedString(2640));
                 while (!IsEndOfStream(GetStandardOutput(process)))
                 {
                     string line = ReadNextLine(GetStandardOutput(process));
@@ -195,13 +211,29 @@ namespace Export
                     {
                         EndNavisworksProgress();
                         isCanceled = true;
+                        if (!process.HasExited)
+                        {
+                            process.Kill();
+                        }
                         ShowMessage(GetLocalizedString(2516), GetLocalizedString(1354));
                         break;
                     }
                 }
+                process.WaitForExit();
+                return !isCanceled;
             }
-            catch
+            catch (Exception exception)
             {
+                ShowMessage(ConcatStringArray(new string[] { "Exception:", exception.Message, GetLocalizedString(1566) }), "Error saving the Pdf file");
+                return false;
+            }
+            finally
+            {
+                if (progress != null && !isCanceled)
+                {
+                    EndNavisworksProgress();
+                }
+                process.Dispose();
             }
         }
 

@@ -23,11 +23,13 @@ namespace Exporting
         /// </summary>
         private bool canceled = false;
 
-        //Convert Prc to Pdf:
+        //Convert Prc to Pdf (true once the PDF is built):
 
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-        private void convertPRCtoPDF(string batchFilePath, string finalPath, double distance)
+        private bool convertPRCtoPDF(string batchFilePath, string finalPath, double distance)
         {
+            var proc1 = new Process();
+            Progress progress = null;
             try
             {
                 string tempPath = Path.GetTempPath();
@@ -52,13 +54,12 @@ namespace Exporting
 
                 string optionArgument = (string)LookupResource(2166);
 
-                var proc1 = new Process();
                 ProcessStartInfo startInfo = new ProcessStartInfo();
                 startInfo.FileName = traduction_code_directory;
                 // The argument order is fixed: batch file, output path, flip option, option
-                // argument, then distance. The distance is formatted with the current culture, so
-                // its decimal separator follows the user's locale.
-                startInfo.Arguments = string.Concat(new string[] { (string)LookupResource(2818), batchFilePath, (string)LookupResource(2862), cmd_PRC, (string)LookupResource(2872), flipOption, (string)LookupResource(2880), optionArgument, (string)LookupResource(2872), distance.ToString() });
+                // argument, then distance. The distance is formatted with the invariant culture,
+                // so its decimal separator is always a point.
+                startInfo.Arguments = string.Concat(new string[] { (string)LookupResource(2818), batchFilePath, (string)LookupResource(2862), cmd_PRC, (string)LookupResource(2872), flipOption, (string)LookupResource(2880), optionArgument, (string)LookupResource(2872), distance.ToString(System.Globalization.CultureInfo.InvariantCulture) });
                 // Redirecting output needs UseShellExecute set to false. CreateNoWindow keeps the
                 // converter's console hidden while the progress bar shows its state.
                 startInfo.UseShellExecute = false;
@@ -67,7 +68,8 @@ namespace Exporting
                 proc1.StartInfo = startInfo;
                 proc1.Start();
 
-                Progress progress = Autodesk.Navisworks.Api.Application.BeginProgress((string)LookupResource(1292), (string)LookupResource(2888));
+                // The progress bar is ended on cancel, otherwise in the finally below.
+                progress = Autodesk.Navisworks.Api.Application.BeginProgress((string)LookupResource(1292), (string)LookupResource(2888));
 
                 // Standard output must be read until the end of the stream. With
                 // RedirectStandardOutput set, a full pipe buffer that nobody drains would block
@@ -82,7 +84,7 @@ namespace Exporting
                         // skipping the ':' and one following character. For "Progress: 42%" with
                         // ':' at 8 and '%' at 12, that is Substring(10, 2), which gives "42". A
                         // line lacking either character makes the length negative or out of range
-                        // and throws, which the outer catch swallows and so ends the whole export.
+                        // and throws, which the outer catch reports and so ends the whole export.
                         int start = line.IndexOf(':');
                         int end = line.IndexOf('%');
                         string percentText = line.Substring(start + 2, end - start - 2);
@@ -102,39 +104,56 @@ namespace Exporting
                     {
                         Autodesk.Navisworks.Api.Application.EndProgress();
                         canceled = true;
+                        // A converter still running is stopped, and once the reading loop is left
+                        // no PDF is built below from its partial file; the temp file is deleted.
+                        if (!proc1.HasExited)
+                        {
+                            proc1.Kill();
+                        }
                         MessageBox.Show((string)LookupResource(2976), (string)LookupResource(1354));
-                        // Only the reading loop is left here. The PDF creation and temp-file
-                        // deletion below still run after a cancel, and the canceled flag is not
-                        // checked before them.
                         break;
                     }
                 }
+                proc1.WaitForExit();
 
                 CreatePDFFromPRC_Second pdf_2 = new CreatePDFFromPRC_Second();
                 // The PDF creator is given the target folder and base name of finalPath, without
                 // an extension, together with the temp base name.
                 string prcfile = Path.Combine(System.IO.Path.GetDirectoryName(finalPath), Path.GetFileNameWithoutExtension(finalPath));
 
-                pdf_2.createPDF(prcfile, outFile);
+                bool created = !canceled && pdf_2.createPDF(prcfile, outFile);
 
                 if (File.Exists(outFile + (string)LookupResource(2736)))
                 {
                     File.Delete(outFile + (string)LookupResource(2736));
                 }
+                return created;
             }
-            catch (Exception)
+            catch (Exception e)
             {
+                MessageBox.Show("Error while exporting to PDF " + e.Message + ".", "Error");
+                return false;
+            }
+            finally
+            {
+                if (progress != null && !canceled)
+                {
+                    Autodesk.Navisworks.Api.Application.EndProgress();
+                }
+                proc1.Dispose();
             }
         }
         
         /// <summary>
         /// This runs a different converter that writes straight to finalPath, with no intermediate
         /// file and no later PDF step. It uses the same flip and option arguments and the same
-        /// progress parsing.
+        /// progress parsing, and tells whether the converter ran to its end.
         /// </summary>
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-        public void ExportPdfViaProcess(string batchFilePath, string finalPath, double distance)
+        public bool ExportPdfViaProcess(string batchFilePath, string finalPath, double distance)
         {
+            var proc4 = new Process();
+            Progress progress = null;
             try
             {
                 string flipOption = (string)LookupResource(2792);
@@ -149,17 +168,16 @@ namespace Exporting
                 // This converter executable is also found one folder above this assembly's folder.
                 String traduction_code_directory = Directory.GetParent(Curr_folder) + (string)LookupResource(3012);
 
-                var proc4 = new Process();
                 ProcessStartInfo startInfo = new ProcessStartInfo();
                 startInfo.FileName = traduction_code_directory;
-                startInfo.Arguments = string.Concat(new string[] { (string)LookupResource(3056), batchFilePath, (string)LookupResource(2862), finalPath, (string)LookupResource(2872), flipOption, (string)LookupResource(2880), optionArgument, (string)LookupResource(2872), distance.ToString() });
+                startInfo.Arguments = string.Concat(new string[] { (string)LookupResource(3056), batchFilePath, (string)LookupResource(2862), finalPath, (string)LookupResource(2872), flipOption, (string)LookupResource(2880), optionArgument, (string)LookupResource(2872), distance.ToString(System.Globalization.CultureInfo.InvariantCulture) });
                 startInfo.UseShellExecute = false;
                 startInfo.RedirectStandardOutput = true;
                 startInfo.CreateNoWindow = true;
                 proc4.StartInfo = startInfo;
                 proc4.Start();
 
-                Progress progress = Autodesk.Navisworks.Api.Application.BeginProgress((string)LookupResource(1292), (string)LookupResource(3100));
+                progress = Autodesk.Navisworks.Api.Application.BeginProgress((string)LookupResource(1292), (string)LookupResource(3100));
 
                 while (!proc4.StandardOutput.EndOfStream)
                 {
@@ -179,16 +197,31 @@ namespace Exporting
                     {
                         Autodesk.Navisworks.Api.Application.EndProgress();
                         canceled = true;
+                        // Unlike the conversion to PDF, this returns at once on cancel, after
+                        // stopping a converter still running.
+                        if (!proc4.HasExited)
+                        {
+                            proc4.Kill();
+                        }
                         MessageBox.Show((string)LookupResource(2976), (string)LookupResource(1354));
-                        // Unlike the conversion to PDF, this returns at once on cancel. Nothing
-                        // runs after the loop, so the converter process is left to finish on its
-                        // own.
-                        return;
+                        return false;
                     }
                 }
+                proc4.WaitForExit();
+                return true;
             }
-            catch
+            catch (Exception e)
             {
+                MessageBox.Show("Error while exporting to PDF " + e.Message + ".", "Error");
+                return false;
+            }
+            finally
+            {
+                if (progress != null && !canceled)
+                {
+                    Autodesk.Navisworks.Api.Application.EndProgress();
+                }
+                proc4.Dispose();
             }
         }
         

@@ -7,9 +7,14 @@ namespace PrcExport
 	{
 		private bool exportCanceled;
 
+		/// <summary>
+		/// This tells whether the PDF was built.
+		/// </summary>
 		[MethodImpl(MethodImplOptions.NoInlining)]
-		private void ExportPdfFromPrc(string input, string targetPath, double setting)
+		private bool ExportPdfFromPrc(string input, string targetPath, double setting)
 		{
+			System.Diagnostics.Process process = new System.Diagnostics.Process();
+			Autodesk.Navisworks.Api.Progress progress = null;
 			try
 			{
 				// The intermediate file goes in the temp folder under the target's base name. The
@@ -31,14 +36,12 @@ namespace PrcExport
 				}
 
 				string unitOption = (string)LookupString(2166);
-				System.Diagnostics.Process process = new System.Diagnostics.Process();
 				System.Diagnostics.ProcessStartInfo startInfo = new System.Diagnostics.ProcessStartInfo();
 				SetFileName(startInfo, converterPath);
 				// The command line is plain concatenation. EscapeArgument only backslash-escapes
 				// quotes, so any surrounding quotes come from the looked-up pieces.
-				// setting.ToString() uses the current culture, so the decimal separator may be a
-				// comma.
-				SetArguments(startInfo, JoinStrings(new string[] { (string)LookupString(2818), EscapeArgument(input), (string)LookupString(2862), EscapeArgument(prcPath), (string)LookupString(2872), axisOption, (string)LookupString(2880), unitOption, (string)LookupString(2872), setting.ToString() }));
+				// setting is written with the invariant culture, so the decimal separator is a point.
+				SetArguments(startInfo, JoinStrings(new string[] { (string)LookupString(2818), EscapeArgument(input), (string)LookupString(2862), EscapeArgument(prcPath), (string)LookupString(2872), axisOption, (string)LookupString(2880), unitOption, (string)LookupString(2872), setting.ToString(System.Globalization.CultureInfo.InvariantCulture) }));
 				// UseShellExecute must be false, otherwise .NET refuses to redirect standard
 				// output.
 				SetUseShellExecute(startInfo, false);
@@ -46,9 +49,10 @@ namespace PrcExport
 				SetCreateNoWindow(startInfo, true);
 				SetStartInfo(process, startInfo);
 				// The converter is started before the progress bar opens. If Start throws, the
-				// catch below swallows it and no progress bar is ever begun.
+				// catch below reports it and no progress bar is ever begun. A begun bar is ended on
+				// cancel, otherwise in the finally below.
 				StartProcessInstance(process);
-				Autodesk.Navisworks.Api.Progress progress = (Autodesk.Navisworks.Api.Progress)BeginProgress(LookupString(1292), LookupString(2888));
+				progress = (Autodesk.Navisworks.Api.Progress)BeginProgress(LookupString(1292), LookupString(2888));
 				// The loop runs until the converter closes its standard output. It also returns
 				// early when the user cancels.
 				while (!IsEndOfStream(GetStandardOutput(process)))
@@ -79,34 +83,55 @@ namespace PrcExport
 						EndProgress();
 						// Other code can read this flag to tell that the user stopped the export.
 						exportCanceled = true;
+						// A converter still running is stopped, and no PDF is built below from its
+						// partial file.
+						if (!process.HasExited)
+						{
+							process.Kill();
+						}
 						ShowMessage(LookupString(2976), LookupString(1354));
 						break;
 					}
 				}
+				process.WaitForExit();
 
 				PDF_Creator.CreatePDFFromPRC_Second creator = new PDF_Creator.CreatePDFFromPRC_Second();
 				// The PDF keeps the target's folder and base name. The extension is left to
 				// createPDF.
 				string pdfBasePath = (string)CombinePaths(GetDirectoryName(targetPath), GetFileNameWithoutExtension(targetPath));
-				CreatePdf(creator, pdfBasePath, tempBasePath);
+				bool created = !exportCanceled && CreatePdf(creator, pdfBasePath, tempBasePath);
 				// The existence check avoids calling File.Delete on a file the converter never
 				// wrote.
 				if (FileExists(ConcatStrings(tempBasePath, LookupString(2736))))
 				{
 					DeleteFile(ConcatStrings(tempBasePath, LookupString(2736)));
 				}
+				return created;
 			}
-			catch (System.Exception)
+			catch (System.Exception e)
 			{
+				ShowMessage("Error while exporting to PDF " + e.Message + ".", "Error");
+				return false;
+			}
+			finally
+			{
+				if (progress != null && !exportCanceled)
+				{
+					EndProgress();
+				}
+				process.Dispose();
 			}
 		}
 		/// <summary>
 		/// This variant runs a different bundled converter that writes straight to targetPath.
-		/// There is no intermediate file and no separate PDF-building step.
+		/// There is no intermediate file and no separate PDF-building step. It tells whether the
+		/// converter ran to its end.
 		/// </summary>
 		[MethodImpl(MethodImplOptions.NoInlining)]
-		public void ExportPdfFallback(string input, string targetPath, double setting)
+		public bool ExportPdfFallback(string input, string targetPath, double setting)
 		{
+			System.Diagnostics.Process process = new System.Diagnostics.Process();
+			Autodesk.Navisworks.Api.Progress progress = null;
 			try
 			{
 				string axisOption = (string)LookupString(2792);
@@ -117,18 +142,17 @@ namespace PrcExport
 				}
 
 				string converterPath = (string)ConcatObjects(GetParentDirectory(GetDirectoryName(GetAssemblyLocation(GetExecutingAssembly()))), LookupString(3012));
-				System.Diagnostics.Process process = new System.Diagnostics.Process();
 				System.Diagnostics.ProcessStartInfo startInfo = new System.Diagnostics.ProcessStartInfo();
 				SetFileName(startInfo, converterPath);
 				// The arguments are laid out as in ExportPdfFromPrc, except for the first
 				// looked-up piece and the output, which is targetPath itself.
-				SetArguments(startInfo, JoinStrings(new string[] { (string)LookupString(3056), EscapeArgument(input), (string)LookupString(2862), EscapeArgument(targetPath), (string)LookupString(2872), axisOption, (string)LookupString(2880), unitOption, (string)LookupString(2872), setting.ToString() }));
+				SetArguments(startInfo, JoinStrings(new string[] { (string)LookupString(3056), EscapeArgument(input), (string)LookupString(2862), EscapeArgument(targetPath), (string)LookupString(2872), axisOption, (string)LookupString(2880), unitOption, (string)LookupString(2872), setting.ToString(System.Globalization.CultureInfo.InvariantCulture) }));
 				SetUseShellExecute(startInfo, false);
 				SetRedirectStandardOutput(startInfo, true);
 				SetCreateNoWindow(startInfo, true);
 				SetStartInfo(process, startInfo);
 				StartProcessInstance(process);
-				Autodesk.Navisworks.Api.Progress progress = (Autodesk.Navisworks.Api.Progress)BeginProgress(LookupString(1292), LookupString(3100));
+				progress = (Autodesk.Navisworks.Api.Progress)BeginProgress(LookupString(1292), LookupString(3100));
 				while (!IsEndOfStream(GetStandardOutput(process)))
 				{
 					string line = (string)ReadOutputLine(GetStandardOutput(process));
@@ -146,13 +170,29 @@ namespace PrcExport
 					{
 						EndProgress();
 						exportCanceled = true;
+						if (!process.HasExited)
+						{
+							process.Kill();
+						}
 						ShowMessage(LookupString(2976), LookupString(1354));
 						break;
 					}
 				}
+				process.WaitForExit();
+				return !exportCanceled;
 			}
-			catch
+			catch (System.Exception e)
 			{
+				ShowMessage("Error while exporting to PDF " + e.Message + ".", "Error");
+				return false;
+			}
+			finally
+			{
+				if (progress != null && !exportCanceled)
+				{
+					EndProgress();
+				}
+				process.Dispose();
 			}
 		}
 		/// <summary>

@@ -34,16 +34,19 @@ namespace NavisworksTraversal
                 m_nPrevLevel = m_nLevel;
                 m_strNodeType = (string)Converters.NavisworksHelpers.GetItemKey(item);
 
-                // A sibling at the same depth replaces the open node at that level, but only when
-                // nCount already reaches this depth; otherwise nothing is opened.
+                // A sibling at the same depth closes the node still open at that level, when
+                // nCount reaches this depth; as below, only an item without geometry opens one.
                 if (nDiff == 0)
                 {
-                    if (nCount < m_nLevel)
+                    if (nCount >= m_nLevel)
+                    {
+                        iFactory.CloseTreeNode();
+                        nCount--;
+                    }
+                    if (item.HasGeometry)
                     {
                         return;
                     }
-                    iFactory.CloseTreeNode();
-                    nCount--;
                     iFactory.OpenTreeNode(m_strNodeType);
                     nCount++;
                 }
@@ -71,17 +74,17 @@ namespace NavisworksTraversal
                         }
                     }
 
-                    if (item.HasGeometry)
-                    {
-                        return;
-                    }
-
                     // After climbing, a sibling node may still be open at this depth; close it
-                    // before opening this item's node.
+                    // before this item's node opens, or before a geometry item is written.
                     if (m_nLevel <= nCount)
                     {
                         iFactory.CloseTreeNode();
                         nCount--;
+                    }
+
+                    if (item.HasGeometry)
+                    {
+                        return;
                     }
                     iFactory.OpenTreeNode(m_strNodeType);
                     nCount++;

@@ -36,11 +36,15 @@ namespace NavisworksTraversal
 
                 if (depthChange == 0)
                 {
-                    // the two nodes are on the same level
-                    if (level < oCount)
+                    // the two nodes are on the same level: a node still open at this depth is
+                    // closed, and only an item without geometry opens one
+                    if (level >= oCount)
+                    {
+                        iFactory.CloseTreeNode();
+                        level--;
+                    }
+                    if (item.HasGeometry)
                         return;
-                    iFactory.CloseTreeNode();
-                    level--;
                     iFactory.OpenTreeNode(nodeName);
                     level++;
                 }
@@ -66,16 +70,16 @@ namespace NavisworksTraversal
                         }
                     }
 
-                    if (item.HasGeometry)
-                        return;
-
                     // If the open level still reaches this depth, that node is a finished sibling,
-                    // so it is closed before this item's node is opened.
+                    // so it is closed before this item's node is opened or its geometry written.
                     if (oCount <= level)
                     {
                         iFactory.CloseTreeNode();
                         level--;
                     }
+
+                    if (item.HasGeometry)
+                        return;
                     iFactory.OpenTreeNode(nodeName);
                     level++;
                 }

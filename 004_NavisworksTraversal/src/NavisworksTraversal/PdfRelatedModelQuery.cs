@@ -46,12 +46,15 @@ namespace NavisworksTraversal
                 }
                 else if (subNodes == 0) // The item is on the same level as the last one
                 {
-                    // Replace the node of the previous sibling
+                    // Close the node of the previous sibling
                     if (openNodes >= nodeLevels)
                     {
-                        // This swap runs whether or not the item has geometry.
                         iFactory.CloseTreeNode();
                         openNodes--;
+                    }
+                    // Only an item without geometry gets its own node
+                    if (item.HasGeometry == false)
+                    {
                         iFactory.OpenTreeNode(name); //Open treenode
                         openNodes++;
                     }
@@ -81,6 +84,12 @@ namespace NavisworksTraversal
                         }
                         iFactory.OpenTreeNode(name); //Open treenode
                         openNodes++;
+                    }
+                    else if (nodeLevels <= openNodes)
+                    {
+                        // A geometry item closes a sibling's node still open at this depth.
+                        iFactory.CloseTreeNode();
+                        openNodes--;
                     }
                 }
             }

@@ -28,12 +28,15 @@ namespace NavisworksTraversal
 
                 if (depthChange == 0)
                 {
-                    // Sibling at the same depth: the previous sibling's node is closed and this
-                    // one opened, keeping openNodeCount unchanged.
+                    // Sibling at the same depth: the previous sibling's node, if still open, is
+                    // closed, and only an item without geometry opens one.
                     if (this.openNodeCount >= this.currentDepth)
                     {
                         iFactory.CloseTreeNode();
                         this.openNodeCount--;
+                    }
+                    if (!item.HasGeometry)
+                    {
                         iFactory.OpenTreeNode(this.nodeName);
                         this.openNodeCount++;
                     }
@@ -78,6 +81,12 @@ namespace NavisworksTraversal
                             iFactory.OpenTreeNode(this.nodeName);
                             this.openNodeCount++;
                         }
+                    }
+                    else if (this.currentDepth <= this.openNodeCount)
+                    {
+                        // A geometry item closes a sibling's node still open at this depth.
+                        iFactory.CloseTreeNode();
+                        this.openNodeCount--;
                     }
                 }
             }

@@ -152,9 +152,9 @@ namespace NavisworksTraversal
                                     }
 
                                     dtTime = prop.Value.ToDateTime();
-                                    // Keeps the part after the first colon of the short time, e.g.
-                                    // "14:05" gives "05".
-                                    strValue2 = dtTime.ToShortTimeString().Split(':')[1];
+                                    // Keeps the date and time in the invariant culture, e.g.
+                                    // "01/02/2024 14:05:00", the same in every culture.
+                                    strValue2 = dtTime.ToString(System.Globalization.CultureInfo.InvariantCulture);
 
                                     if (String.IsNullOrEmpty(strValue2))
                                     {

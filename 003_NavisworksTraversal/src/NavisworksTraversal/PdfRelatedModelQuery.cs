@@ -148,9 +148,9 @@ namespace NavisworksTraversal
                                     if (!part.PropertyList.ContainsKey(property.DisplayName))
                                     {
                                         System.DateTime dt = property.Value.ToDateTime();
-                                        // This keeps the part of the short time string after the
-                                        // first colon.
-                                        time = dt.ToShortTimeString().Split(':')[1];
+                                        // This keeps the date and time in the invariant culture,
+                                        // the same in every culture.
+                                        time = dt.ToString(System.Globalization.CultureInfo.InvariantCulture);
                                         if (!string.IsNullOrEmpty(time))
                                             part.PropertyList.Add(property.DisplayName, time);
                                     }

@@ -165,13 +165,9 @@ namespace NavisworksTraversal
                                     if (!part.PropertyList.ContainsKey(dataPropertie.DisplayName))
                                     {
                                         DateTime dt = dataPropertie.Value.ToDateTime();//converting the time into a showable time
-                                        // The short time text depends on the current culture, for
-                                        // example "14:05".
-                                        string t = dt.ToShortTimeString();
-                                        string[] timeParts = t.Split(':');//cut the string into a shorter one
-                                        // Takes the part after the first colon, for example "05"
-                                        // from "14:05".
-                                        time = timeParts[1];
+                                        // The date and time in the invariant culture, the same in
+                                        // every culture, for example "01/02/2024 14:05:00".
+                                        time = dt.ToString(System.Globalization.CultureInfo.InvariantCulture);
                                         if (!string.IsNullOrEmpty(time))
                                         {
                                             part.PropertyList.Add(dataPropertie.DisplayName, time);//add the property to the Part class

@@ -143,9 +143,9 @@ namespace NavisworksTraversal
                                 if (property.Value.IsDateTime && !part.PropertyList.ContainsKey(property.DisplayName))
                                 {
                                     DateTime dateValue = property.Value.ToDateTime();
-                                    // Keeps the part of the short time string after the first
-                                    // colon.
-                                    string timeValue = dateValue.ToShortTimeString().Split(new char[] { ':' })[1];
+                                    // Keeps the date and time in the invariant culture, the same
+                                    // in every culture.
+                                    string timeValue = dateValue.ToString(System.Globalization.CultureInfo.InvariantCulture);
                                     if (!string.IsNullOrEmpty(timeValue))
                                     {
                                         part.PropertyList.Add(property.DisplayName, timeValue);

@@ -133,10 +133,10 @@ namespace NavisworksTraversal
                                     // duplicates are skipped.
                                     if (!part.PropertyList.ContainsKey(prop.DisplayName))
                                     {
-                                        // Keeps only the text after the first colon, e.g.
+                                        // Keeps all the text after the first colon, e.g.
                                         // "DisplayString:Wall" gives "Wall". With no colon the
                                         // index throws and the inner catch reports it.
-                                        strValue = prop.Value.ToString().Split(':')[1];
+                                        strValue = prop.Value.ToString().Split(new char[] { ':' }, 2)[1];
                                         if (!String.IsNullOrEmpty(strValue))
                                         {
                                             part.PropertyList.Add(prop.DisplayName, strValue);

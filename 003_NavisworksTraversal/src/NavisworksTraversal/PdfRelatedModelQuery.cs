@@ -135,10 +135,10 @@ namespace NavisworksTraversal
                                     // duplicates from other categories are skipped.
                                     if (!part.PropertyList.ContainsKey(property.DisplayName))
                                     {
-                                        // Only the text after the first colon is kept. A value
+                                        // All the text after the first colon is kept. A value
                                         // with no colon throws here and is reported by the inner
                                         // catch.
-                                        name = property.Value.ToString().Split(':')[1];
+                                        name = property.Value.ToString().Split(new char[] { ':' }, 2)[1];
                                         if (!string.IsNullOrEmpty(name))
                                             part.PropertyList.Add(property.DisplayName, name);
                                     }

@@ -148,10 +148,10 @@ namespace NavisworksTraversal
                                     if (!part.PropertyList.ContainsKey(dataPropertie.DisplayName))
                                     {
                                         string valueText = dataPropertie.Value.ToString(); // The value of the property
-                                        // Keeps only the text between the first and second colon:
+                                        // Keeps all the text after the first colon:
                                         // "DisplayString:Wall" gives "Wall". A value without a
                                         // colon throws at the index and goes to the inner catch.
-                                        string[] valueParts = valueText.Split(':'); //cut the string into a shorter one
+                                        string[] valueParts = valueText.Split(new char[] { ':' }, 2); //cut the string into a shorter one
                                         data = valueParts[1];
                                         // Leaves the name unset, so a later property with the same
                                         // name can still fill it.

@@ -130,10 +130,9 @@ namespace NavisworksTraversal
                                 // supplies a display name wins and later duplicates are ignored.
                                 if (property.Value.IsDisplayString && !part.PropertyList.ContainsKey(property.DisplayName))
                                 {
-                                    // Keeps only the text after the first colon and drops anything
-                                    // after a second; a value with no colon throws here and is
-                                    // reported by the inner catch.
-                                    string displayValue = property.Value.ToString().Split(new char[] { ':' })[1];
+                                    // Keeps all the text after the first colon; a value with no
+                                    // colon throws here and is reported by the inner catch.
+                                    string displayValue = property.Value.ToString().Split(new char[] { ':' }, 2)[1];
                                     if (!string.IsNullOrEmpty(displayValue))
                                     {
                                         part.PropertyList.Add(property.DisplayName, displayValue);

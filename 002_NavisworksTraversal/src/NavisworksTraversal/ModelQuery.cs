@@ -157,6 +157,7 @@ namespace NavisworksTraversal
                 ModelItem fragment;
                 Dictionary<int, VMPart> partList = new Dictionary<int, VMPart>();
                 Dictionary<int, int> partFragments = new Dictionary<int, int>();
+                instancedParts.Clear();
                 Array itemPathData = null;
                 int index = 0;
                 double progressDouble = 0;
@@ -260,9 +261,9 @@ namespace NavisworksTraversal
                     int instanceCount = 1;
                     bool isInstanced = false;
 
-                    // instancedParts lives for the whole ModelQuery, but partFragments and
-                    // partList are local to one save. A cached hash from an earlier run on this
-                    // object would reach partFragments[instanceHash] below without an entry.
+                    // instancedParts lives for the whole ModelQuery but is emptied at the start
+                    // of each save, as partFragments and partList are new, so a hash found here
+                    // always has its partFragments entry below.
                     if (instancedParts.ContainsKey(instanceHash))
                     {
                         instanceCount = instancedParts[instanceHash];

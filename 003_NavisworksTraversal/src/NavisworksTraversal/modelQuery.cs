@@ -127,6 +127,7 @@ namespace NavisworksTraversal
                 long allPartsCount = items.Count();
                 Dictionary<int, VMModelContainer.VMPart> writtenParts = new Dictionary<int, VMModelContainer.VMPart>();
                 Dictionary<int, int> fragmentOffsets = new Dictionary<int, int>();
+                instanceCounts.Clear();
                 Array instancePath = null;
 
                 for (int currentIndex = 0; currentIndex < allPartsCount; currentIndex++)
@@ -485,8 +486,7 @@ namespace NavisworksTraversal
         public ModelQuery()
         { 
             detailingLevel = 1d;
-            // Instance counts live on this object and so persist across exports made with the same
-            // ModelQuery.
+            // Instance counts live on this object; each export empties them before its walk.
             instanceCounts = new Dictionary<long, int>();
         }
     }

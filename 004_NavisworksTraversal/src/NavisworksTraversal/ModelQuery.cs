@@ -150,6 +150,7 @@ namespace NavisworksTraversal
 				int descendantCount = 0;
 				Dictionary<int, VMPart> instanceParts = new Dictionary<int, VMPart>();
 				Dictionary<int, int> instanceFragmentOffsets = new Dictionary<int, int>();
+				m_InstanceCounts.Clear();
 				Array instancePath = null;
 
 				for (int itemIndex = 0; itemIndex < itemCount; itemIndex++)
@@ -245,9 +246,9 @@ namespace NavisworksTraversal
 					int instanceCount = 1;
 					bool bInstanced = false;
 
-					// m_InstanceCounts is a field, so it keeps its entries across calls on the
-					// same ModelQuery. instanceFragmentOffsets starts fresh on each export. Both
-					// are filled only for items with more than one instance.
+					// m_InstanceCounts is a field, emptied at the start of each export as
+					// instanceFragmentOffsets starts fresh. Both are filled only for items with
+					// more than one instance.
 					if (m_InstanceCounts.ContainsKey(hashCode))
 					{
 						instanceCount = m_InstanceCounts[hashCode];

@@ -226,8 +226,7 @@ namespace NavisworksTraversal
                         }
                     }
 
-                    // Cancelling here closes the open files. The later cancel check only ends
-                    // progress.
+                    // Cancelling here, or at the later cancel check, closes the open files.
                     if (IsProgressCanceled(progressBar))
                     {
                         EndProgress();
@@ -294,6 +293,7 @@ namespace NavisworksTraversal
                     {
                         EndProgress();
                         ShowMessageBox(GetLocalizedString(1316), GetLocalizedString(1354));
+                        CloseOpenFiles2(factory);
                         return false;
                     }
 
@@ -594,6 +594,7 @@ namespace NavisworksTraversal
                 ShowMessageBox(ConcatErrorText("Exception:", GetExceptionMessage(exp10).ToString(), GetLocalizedString(1566)), "Error saving the Pdf file");
 
                 EndProgress();
+                CloseOpenFiles2(factory);
 
                 result = false;
             }

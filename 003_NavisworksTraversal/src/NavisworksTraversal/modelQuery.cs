@@ -231,6 +231,7 @@ namespace NavisworksTraversal
                     {
                         Autodesk.Navisworks.Api.Application.EndProgress();
                         MessageBox.Show(GetResourceText(1316), GetResourceText(1354));
+                        o.CloseOpenFiles();
                         return false;
                     }
 
@@ -468,10 +469,11 @@ namespace NavisworksTraversal
             }
             catch (Exception ex)
             {
-                // Any failure ends progress and reports the message. It returns false instead of
-                // throwing to the caller.
+                // Any failure ends progress, reports the message and closes the output files. It
+                // returns false instead of throwing to the caller.
                 MessageBox.Show(GetResourceText(1516) + ex.Message + GetResourceText(1566), GetResourceText(1658));
                 Autodesk.Navisworks.Api.Application.EndProgress();
+                o.CloseOpenFiles();
                 success = false;
             }
 

@@ -278,6 +278,7 @@ namespace NavisworksTraversal
 					{
 						Autodesk.Navisworks.Api.Application.EndProgress();
 						System.Windows.Forms.MessageBox.Show(StringTable.GetString(1316), StringTable.GetString(1354));
+						iFactory.CloseOpenFiles();
 						return false;
 					}
 
@@ -570,6 +571,7 @@ namespace NavisworksTraversal
 			{
 				System.Windows.Forms.MessageBox.Show("Error while exporting to PDF " + e.Message + ".", "Error");
 				Autodesk.Navisworks.Api.Application.EndProgress();
+				iFactory.CloseOpenFiles();
 				bResult = false;
 			}
 

@@ -676,7 +676,7 @@ namespace NavisworksTraversal
         internal static object FindPropertyByName2(object o, object s, object u) => ((Autodesk.Navisworks.Api.PropertyCategoryCollection)o).FindPropertyByName((string)s, (string)u);
         internal static bool NativeHandleNotEquals(object o, object s) => (Autodesk.Navisworks.Api.NativeHandle)o != (Autodesk.Navisworks.Api.NativeHandle)s;
         internal static object GetDataPropertyValue(object o) => ((Autodesk.Navisworks.Api.DataProperty)o).Value;
-        internal static object SplitString(object o, object s) => ((string)o).Split((char[])s);
+        internal static object SplitString(object o, object s) => ((string)o).Split((char[])s, 2);
         internal static object GetItemCategoryName() => Autodesk.Navisworks.Api.PropertyCategoryNames.Item;
         internal static object GetItemLayerName() => Autodesk.Navisworks.Api.DataPropertyNames.ItemLayer;
         internal static object GetItemMaterialName() => Autodesk.Navisworks.Api.DataPropertyNames.ItemMaterial;

@@ -264,11 +264,11 @@ namespace NavisworksTraversal
 
                         DataProperty layerProperty = item.Parent.PropertyCategories.FindPropertyByName(PropertyCategoryNames.Item, DataPropertyNames.ItemLayer);
                         if (layerProperty != null)
-                            layerName = layerProperty.Value.ToString().Split(new char[] { ':' })[1];
+                            layerName = layerProperty.Value.ToString().Split(new char[] { ':' }, 2)[1];
 
                         DataProperty materialProperty = item.Parent.PropertyCategories.FindPropertyByName(PropertyCategoryNames.Item, DataPropertyNames.ItemMaterial);
                         if (materialProperty != null)
-                            materialName = materialProperty.Value.ToString().Split(new char[] { ':' })[1];
+                            materialName = materialProperty.Value.ToString().Split(new char[] { ':' }, 2)[1];
 
                         string propertyLine = string.Format(GetResourceText(1378), partNumber, partName, item.ClassDisplayName, groupName, revitElementId, layerName, materialName);
                         if (o.WritePropertyCSV(propertyLine) == -1)

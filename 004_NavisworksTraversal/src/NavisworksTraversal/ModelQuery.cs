@@ -321,14 +321,14 @@ namespace NavisworksTraversal
 
 						if (layerProperty != null)
 						{
-							layerName = layerProperty.Value.ToString().Split(new char[] { ':' })[1];
+							layerName = layerProperty.Value.ToString().Split(new char[] { ':' }, 2)[1];
 						}
 
 						DataProperty materialProperty = item.Parent.PropertyCategories.FindPropertyByName(PropertyCategoryNames.Item, DataPropertyNames.ItemMaterial);
 
 						if (materialProperty != null)
 						{
-							materialName = materialProperty.Value.ToString().Split(new char[] { ':' })[1];
+							materialName = materialProperty.Value.ToString().Split(new char[] { ':' }, 2)[1];
 						}
 
 						string csvLine = string.Format(StringTable.GetString(1378), partIndex, partName, item.ClassDisplayName, itemName, revitElementId, layerName, materialName);

@@ -157,6 +157,7 @@ namespace NavisworksTraversal
                 ModelItem fragment;
                 Dictionary<int, VMPart> partList = new Dictionary<int, VMPart>();
                 Dictionary<int, int> partFragments = new Dictionary<int, int>();
+                instancedParts.Clear();
                 Array itemPathData = null;
                 int index = 0;
                 double progressDouble = 0;
@@ -225,8 +226,7 @@ namespace NavisworksTraversal
                         }
                     }
 
-                    // Cancelling here closes the open files. The later cancel check only ends
-                    // progress.
+                    // Cancelling here, or at the later cancel check, closes the open files.
                     if (IsProgressCanceled(progressBar))
                     {
                         EndProgress();
@@ -260,9 +260,9 @@ namespace NavisworksTraversal
                     int instanceCount = 1;
                     bool isInstanced = false;
 
-                    // instancedParts lives for the whole ModelQuery, but partFragments and
-                    // partList are local to one save. A cached hash from an earlier run on this
-                    // object would reach partFragments[instanceHash] below without an entry.
+                    // instancedParts lives for the whole ModelQuery but is emptied at the start
+                    // of each save, as partFragments and partList are new, so a hash found here
+                    // always has its partFragments entry below.
                     if (instancedParts.ContainsKey(instanceHash))
                     {
                         instanceCount = instancedParts[instanceHash];
@@ -293,6 +293,7 @@ namespace NavisworksTraversal
                     {
                         EndProgress();
                         ShowMessageBox(GetLocalizedString(1316), GetLocalizedString(1354));
+                        CloseOpenFiles2(factory);
                         return false;
                     }
 
@@ -593,6 +594,7 @@ namespace NavisworksTraversal
                 ShowMessageBox(ConcatErrorText("Exception:", GetExceptionMessage(exp10).ToString(), GetLocalizedString(1566)), "Error saving the Pdf file");
 
                 EndProgress();
+                CloseOpenFiles2(factory);
 
                 result = false;
             }
@@ -674,7 +676,7 @@ namespace NavisworksTraversal
         internal static object FindPropertyByName2(object o, object s, object u) => ((Autodesk.Navisworks.Api.PropertyCategoryCollection)o).FindPropertyByName((string)s, (string)u);
         internal static bool NativeHandleNotEquals(object o, object s) => (Autodesk.Navisworks.Api.NativeHandle)o != (Autodesk.Navisworks.Api.NativeHandle)s;
         internal static object GetDataPropertyValue(object o) => ((Autodesk.Navisworks.Api.DataProperty)o).Value;
-        internal static object SplitString(object o, object s) => ((string)o).Split((char[])s);
+        internal static object SplitString(object o, object s) => ((string)o).Split((char[])s, 2);
         internal static object GetItemCategoryName() => Autodesk.Navisworks.Api.PropertyCategoryNames.Item;
         internal static object GetItemLayerName() => Autodesk.Navisworks.Api.DataPropertyNames.ItemLayer;
         internal static object GetItemMaterialName() => Autodesk.Navisworks.Api.DataPropertyNames.ItemMaterial;

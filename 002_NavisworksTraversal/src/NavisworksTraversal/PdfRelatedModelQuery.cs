@@ -34,16 +34,19 @@ namespace NavisworksTraversal
                 m_nPrevLevel = m_nLevel;
                 m_strNodeType = (string)Converters.NavisworksHelpers.GetItemKey(item);
 
-                // A sibling at the same depth replaces the open node at that level, but only when
-                // nCount already reaches this depth; otherwise nothing is opened.
+                // A sibling at the same depth closes the node still open at that level, when
+                // nCount reaches this depth; as below, only an item without geometry opens one.
                 if (nDiff == 0)
                 {
-                    if (nCount < m_nLevel)
+                    if (nCount >= m_nLevel)
+                    {
+                        iFactory.CloseTreeNode();
+                        nCount--;
+                    }
+                    if (item.HasGeometry)
                     {
                         return;
                     }
-                    iFactory.CloseTreeNode();
-                    nCount--;
                     iFactory.OpenTreeNode(m_strNodeType);
                     nCount++;
                 }
@@ -71,17 +74,17 @@ namespace NavisworksTraversal
                         }
                     }
 
-                    if (item.HasGeometry)
-                    {
-                        return;
-                    }
-
                     // After climbing, a sibling node may still be open at this depth; close it
-                    // before opening this item's node.
+                    // before this item's node opens, or before a geometry item is written.
                     if (m_nLevel <= nCount)
                     {
                         iFactory.CloseTreeNode();
                         nCount--;
+                    }
+
+                    if (item.HasGeometry)
+                    {
+                        return;
                     }
                     iFactory.OpenTreeNode(m_strNodeType);
                     nCount++;
@@ -130,10 +133,10 @@ namespace NavisworksTraversal
                                     // duplicates are skipped.
                                     if (!part.PropertyList.ContainsKey(prop.DisplayName))
                                     {
-                                        // Keeps only the text after the first colon, e.g.
+                                        // Keeps all the text after the first colon, e.g.
                                         // "DisplayString:Wall" gives "Wall". With no colon the
                                         // index throws and the inner catch reports it.
-                                        strValue = prop.Value.ToString().Split(':')[1];
+                                        strValue = prop.Value.ToString().Split(new char[] { ':' }, 2)[1];
                                         if (!String.IsNullOrEmpty(strValue))
                                         {
                                             part.PropertyList.Add(prop.DisplayName, strValue);
@@ -149,9 +152,9 @@ namespace NavisworksTraversal
                                     }
 
                                     dtTime = prop.Value.ToDateTime();
-                                    // Keeps the part after the first colon of the short time, e.g.
-                                    // "14:05" gives "05".
-                                    strValue2 = dtTime.ToShortTimeString().Split(':')[1];
+                                    // Keeps the date and time in the invariant culture, e.g.
+                                    // "01/02/2024 14:05:00", the same in every culture.
+                                    strValue2 = dtTime.ToString(System.Globalization.CultureInfo.InvariantCulture);
 
                                     if (String.IsNullOrEmpty(strValue2))
                                     {

@@ -36,11 +36,15 @@ namespace NavisworksTraversal
 
                 if (depthChange == 0)
                 {
-                    // the two nodes are on the same level
-                    if (level < oCount)
+                    // the two nodes are on the same level: a node still open at this depth is
+                    // closed, and only an item without geometry opens one
+                    if (level >= oCount)
+                    {
+                        iFactory.CloseTreeNode();
+                        level--;
+                    }
+                    if (item.HasGeometry)
                         return;
-                    iFactory.CloseTreeNode();
-                    level--;
                     iFactory.OpenTreeNode(nodeName);
                     level++;
                 }
@@ -66,16 +70,16 @@ namespace NavisworksTraversal
                         }
                     }
 
-                    if (item.HasGeometry)
-                        return;
-
                     // If the open level still reaches this depth, that node is a finished sibling,
-                    // so it is closed before this item's node is opened.
+                    // so it is closed before this item's node is opened or its geometry written.
                     if (oCount <= level)
                     {
                         iFactory.CloseTreeNode();
                         level--;
                     }
+
+                    if (item.HasGeometry)
+                        return;
                     iFactory.OpenTreeNode(nodeName);
                     level++;
                 }
@@ -131,10 +135,10 @@ namespace NavisworksTraversal
                                     // duplicates from other categories are skipped.
                                     if (!part.PropertyList.ContainsKey(property.DisplayName))
                                     {
-                                        // Only the text after the first colon is kept. A value
+                                        // All the text after the first colon is kept. A value
                                         // with no colon throws here and is reported by the inner
                                         // catch.
-                                        name = property.Value.ToString().Split(':')[1];
+                                        name = property.Value.ToString().Split(new char[] { ':' }, 2)[1];
                                         if (!string.IsNullOrEmpty(name))
                                             part.PropertyList.Add(property.DisplayName, name);
                                     }
@@ -144,9 +148,9 @@ namespace NavisworksTraversal
                                     if (!part.PropertyList.ContainsKey(property.DisplayName))
                                     {
                                         System.DateTime dt = property.Value.ToDateTime();
-                                        // This keeps the part of the short time string after the
-                                        // first colon.
-                                        time = dt.ToShortTimeString().Split(':')[1];
+                                        // This keeps the date and time in the invariant culture,
+                                        // the same in every culture.
+                                        time = dt.ToString(System.Globalization.CultureInfo.InvariantCulture);
                                         if (!string.IsNullOrEmpty(time))
                                             part.PropertyList.Add(property.DisplayName, time);
                                     }

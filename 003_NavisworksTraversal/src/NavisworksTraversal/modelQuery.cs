@@ -127,6 +127,7 @@ namespace NavisworksTraversal
                 long allPartsCount = items.Count();
                 Dictionary<int, VMModelContainer.VMPart> writtenParts = new Dictionary<int, VMModelContainer.VMPart>();
                 Dictionary<int, int> fragmentOffsets = new Dictionary<int, int>();
+                instanceCounts.Clear();
                 Array instancePath = null;
 
                 for (int currentIndex = 0; currentIndex < allPartsCount; currentIndex++)
@@ -230,6 +231,7 @@ namespace NavisworksTraversal
                     {
                         Autodesk.Navisworks.Api.Application.EndProgress();
                         MessageBox.Show(GetResourceText(1316), GetResourceText(1354));
+                        o.CloseOpenFiles();
                         return false;
                     }
 
@@ -262,11 +264,11 @@ namespace NavisworksTraversal
 
                         DataProperty layerProperty = item.Parent.PropertyCategories.FindPropertyByName(PropertyCategoryNames.Item, DataPropertyNames.ItemLayer);
                         if (layerProperty != null)
-                            layerName = layerProperty.Value.ToString().Split(new char[] { ':' })[1];
+                            layerName = layerProperty.Value.ToString().Split(new char[] { ':' }, 2)[1];
 
                         DataProperty materialProperty = item.Parent.PropertyCategories.FindPropertyByName(PropertyCategoryNames.Item, DataPropertyNames.ItemMaterial);
                         if (materialProperty != null)
-                            materialName = materialProperty.Value.ToString().Split(new char[] { ':' })[1];
+                            materialName = materialProperty.Value.ToString().Split(new char[] { ':' }, 2)[1];
 
                         string propertyLine = string.Format(GetResourceText(1378), partNumber, partName, item.ClassDisplayName, groupName, revitElementId, layerName, materialName);
                         if (o.WritePropertyCSV(propertyLine) == -1)
@@ -467,10 +469,11 @@ namespace NavisworksTraversal
             }
             catch (Exception ex)
             {
-                // Any failure ends progress and reports the message. It returns false instead of
-                // throwing to the caller.
+                // Any failure ends progress, reports the message and closes the output files. It
+                // returns false instead of throwing to the caller.
                 MessageBox.Show(GetResourceText(1516) + ex.Message + GetResourceText(1566), GetResourceText(1658));
                 Autodesk.Navisworks.Api.Application.EndProgress();
+                o.CloseOpenFiles();
                 success = false;
             }
 
@@ -485,8 +488,7 @@ namespace NavisworksTraversal
         public ModelQuery()
         { 
             detailingLevel = 1d;
-            // Instance counts live on this object and so persist across exports made with the same
-            // ModelQuery.
+            // Instance counts live on this object; each export empties them before its walk.
             instanceCounts = new Dictionary<long, int>();
         }
     }

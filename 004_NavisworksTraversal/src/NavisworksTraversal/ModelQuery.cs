@@ -150,6 +150,7 @@ namespace NavisworksTraversal
 				int descendantCount = 0;
 				Dictionary<int, VMPart> instanceParts = new Dictionary<int, VMPart>();
 				Dictionary<int, int> instanceFragmentOffsets = new Dictionary<int, int>();
+				m_InstanceCounts.Clear();
 				Array instancePath = null;
 
 				for (int itemIndex = 0; itemIndex < itemCount; itemIndex++)
@@ -245,9 +246,9 @@ namespace NavisworksTraversal
 					int instanceCount = 1;
 					bool bInstanced = false;
 
-					// m_InstanceCounts is a field, so it keeps its entries across calls on the
-					// same ModelQuery. instanceFragmentOffsets starts fresh on each export. Both
-					// are filled only for items with more than one instance.
+					// m_InstanceCounts is a field, emptied at the start of each export as
+					// instanceFragmentOffsets starts fresh. Both are filled only for items with
+					// more than one instance.
 					if (m_InstanceCounts.ContainsKey(hashCode))
 					{
 						instanceCount = m_InstanceCounts[hashCode];
@@ -277,6 +278,7 @@ namespace NavisworksTraversal
 					{
 						Autodesk.Navisworks.Api.Application.EndProgress();
 						System.Windows.Forms.MessageBox.Show(StringTable.GetString(1316), StringTable.GetString(1354));
+						iFactory.CloseOpenFiles();
 						return false;
 					}
 
@@ -319,14 +321,14 @@ namespace NavisworksTraversal
 
 						if (layerProperty != null)
 						{
-							layerName = layerProperty.Value.ToString().Split(new char[] { ':' })[1];
+							layerName = layerProperty.Value.ToString().Split(new char[] { ':' }, 2)[1];
 						}
 
 						DataProperty materialProperty = item.Parent.PropertyCategories.FindPropertyByName(PropertyCategoryNames.Item, DataPropertyNames.ItemMaterial);
 
 						if (materialProperty != null)
 						{
-							materialName = materialProperty.Value.ToString().Split(new char[] { ':' })[1];
+							materialName = materialProperty.Value.ToString().Split(new char[] { ':' }, 2)[1];
 						}
 
 						string csvLine = string.Format(StringTable.GetString(1378), partIndex, partName, item.ClassDisplayName, itemName, revitElementId, layerName, materialName);
@@ -569,6 +571,7 @@ namespace NavisworksTraversal
 			{
 				System.Windows.Forms.MessageBox.Show("Error while exporting to PDF " + e.Message + ".", "Error");
 				Autodesk.Navisworks.Api.Application.EndProgress();
+				iFactory.CloseOpenFiles();
 				bResult = false;
 			}
 

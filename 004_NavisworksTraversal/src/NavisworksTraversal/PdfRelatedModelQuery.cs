@@ -46,12 +46,15 @@ namespace NavisworksTraversal
                 }
                 else if (subNodes == 0) // The item is on the same level as the last one
                 {
-                    // Replace the node of the previous sibling
+                    // Close the node of the previous sibling
                     if (openNodes >= nodeLevels)
                     {
-                        // This swap runs whether or not the item has geometry.
                         iFactory.CloseTreeNode();
                         openNodes--;
+                    }
+                    // Only an item without geometry gets its own node
+                    if (item.HasGeometry == false)
+                    {
                         iFactory.OpenTreeNode(name); //Open treenode
                         openNodes++;
                     }
@@ -81,6 +84,12 @@ namespace NavisworksTraversal
                         }
                         iFactory.OpenTreeNode(name); //Open treenode
                         openNodes++;
+                    }
+                    else if (nodeLevels <= openNodes)
+                    {
+                        // A geometry item closes a sibling's node still open at this depth.
+                        iFactory.CloseTreeNode();
+                        openNodes--;
                     }
                 }
             }
@@ -139,10 +148,10 @@ namespace NavisworksTraversal
                                     if (!part.PropertyList.ContainsKey(dataPropertie.DisplayName))
                                     {
                                         string valueText = dataPropertie.Value.ToString(); // The value of the property
-                                        // Keeps only the text between the first and second colon:
+                                        // Keeps all the text after the first colon:
                                         // "DisplayString:Wall" gives "Wall". A value without a
                                         // colon throws at the index and goes to the inner catch.
-                                        string[] valueParts = valueText.Split(':'); //cut the string into a shorter one
+                                        string[] valueParts = valueText.Split(new char[] { ':' }, 2); //cut the string into a shorter one
                                         data = valueParts[1];
                                         // Leaves the name unset, so a later property with the same
                                         // name can still fill it.
@@ -156,13 +165,9 @@ namespace NavisworksTraversal
                                     if (!part.PropertyList.ContainsKey(dataPropertie.DisplayName))
                                     {
                                         DateTime dt = dataPropertie.Value.ToDateTime();//converting the time into a showable time
-                                        // The short time text depends on the current culture, for
-                                        // example "14:05".
-                                        string t = dt.ToShortTimeString();
-                                        string[] timeParts = t.Split(':');//cut the string into a shorter one
-                                        // Takes the part after the first colon, for example "05"
-                                        // from "14:05".
-                                        time = timeParts[1];
+                                        // The date and time in the invariant culture, the same in
+                                        // every culture, for example "01/02/2024 14:05:00".
+                                        time = dt.ToString(System.Globalization.CultureInfo.InvariantCulture);
                                         if (!string.IsNullOrEmpty(time))
                                         {
                                             part.PropertyList.Add(dataPropertie.DisplayName, time);//add the property to the Part class

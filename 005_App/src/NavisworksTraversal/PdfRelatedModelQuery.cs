@@ -28,12 +28,15 @@ namespace NavisworksTraversal
 
                 if (depthChange == 0)
                 {
-                    // Sibling at the same depth: the previous sibling's node is closed and this
-                    // one opened, keeping openNodeCount unchanged.
+                    // Sibling at the same depth: the previous sibling's node, if still open, is
+                    // closed, and only an item without geometry opens one.
                     if (this.openNodeCount >= this.currentDepth)
                     {
                         iFactory.CloseTreeNode();
                         this.openNodeCount--;
+                    }
+                    if (!item.HasGeometry)
+                    {
                         iFactory.OpenTreeNode(this.nodeName);
                         this.openNodeCount++;
                     }
@@ -79,6 +82,12 @@ namespace NavisworksTraversal
                             this.openNodeCount++;
                         }
                     }
+                    else if (this.currentDepth <= this.openNodeCount)
+                    {
+                        // A geometry item closes a sibling's node still open at this depth.
+                        iFactory.CloseTreeNode();
+                        this.openNodeCount--;
+                    }
                 }
             }
             catch
@@ -121,10 +130,9 @@ namespace NavisworksTraversal
                                 // supplies a display name wins and later duplicates are ignored.
                                 if (property.Value.IsDisplayString && !part.PropertyList.ContainsKey(property.DisplayName))
                                 {
-                                    // Keeps only the text after the first colon and drops anything
-                                    // after a second; a value with no colon throws here and is
-                                    // reported by the inner catch.
-                                    string displayValue = property.Value.ToString().Split(new char[] { ':' })[1];
+                                    // Keeps all the text after the first colon; a value with no
+                                    // colon throws here and is reported by the inner catch.
+                                    string displayValue = property.Value.ToString().Split(new char[] { ':' }, 2)[1];
                                     if (!string.IsNullOrEmpty(displayValue))
                                     {
                                         part.PropertyList.Add(property.DisplayName, displayValue);
@@ -134,9 +142,9 @@ namespace NavisworksTraversal
                                 if (property.Value.IsDateTime && !part.PropertyList.ContainsKey(property.DisplayName))
                                 {
                                     DateTime dateValue = property.Value.ToDateTime();
-                                    // Keeps the part of the short time string after the first
-                                    // colon.
-                                    string timeValue = dateValue.ToShortTimeString().Split(new char[] { ':' })[1];
+                                    // Keeps the date and time in the invariant culture, the same
+                                    // in every culture.
+                                    string timeValue = dateValue.ToString(System.Globalization.CultureInfo.InvariantCulture);
                                     if (!string.IsNullOrEmpty(timeValue))
                                     {
                                         part.PropertyList.Add(property.DisplayName, timeValue);

@@ -15,12 +15,12 @@ namespace WriterFactory
     public class CommonPDFWriteFactory : WriterFactoryInterface
     {
         #region Local Variables
-        string m_TempfilePath;
+        string m_OutputFilePath;
         double m_UnitScaleFactor;
         public CultureInfo m_Culture;
         bool m_IsLicenseFull;
         public string m_rootNodeName;
-        CreatePRC m_Wr;
+        CreatePRC m_PrcWriter;
         #endregion
 
         #region PDF File Creation
@@ -33,7 +33,7 @@ namespace WriterFactory
             m_Culture = (CultureInfo)CultureInfo.InvariantCulture.Clone();
             m_Culture.NumberFormat.NumberDecimalSeparator = ".";
 
-            m_TempfilePath = FilePath = iOutputFilePath;
+            m_OutputFilePath = FilePath = iOutputFilePath;
 
             // SaveFile finds this temp file again from FilePath's name without extension, so both
             // must give the same file name.
@@ -41,7 +41,7 @@ namespace WriterFactory
             string filename = Path.GetFileName(iActiveDocPath);
 
             // Create streamwriter for PRC file.
-            m_Wr = new CreatePRC(prcFilePath, filename);
+            m_PrcWriter = new CreatePRC(prcFilePath, filename);
 
             m_UnitScaleFactor = iUnitScaleFactor;
             m_IsLicenseFull = isLicenseFull;
@@ -51,12 +51,12 @@ namespace WriterFactory
 
         public override void OpenTreeNode(string iNodeName)
         {
-            m_Wr.begingroup(iNodeName);
+            m_PrcWriter.begingroup(iNodeName);
         }
 
         public override void CloseTreeNode()
         {
-            m_Wr.endgroup();
+            m_PrcWriter.endgroup();
         }
 
         public override int WritePartToFile(ref VMPart iPart)
@@ -67,11 +67,11 @@ namespace WriterFactory
             {
                 VMPart actualPart = new VMPart(iPart);
                 ShareVerticesNWPDF.mergePartVertices(ref actualPart);
-                m_Wr.write(actualPart, m_UnitScaleFactor);
+                m_PrcWriter.write(actualPart, m_UnitScaleFactor);
             }
             else
             {
-                m_Wr.write(iPart, m_UnitScaleFactor);
+                m_PrcWriter.write(iPart, m_UnitScaleFactor);
             }
             return 1;
 
@@ -84,7 +84,7 @@ namespace WriterFactory
         public override void SaveFile(bool isSelectedExport, bool isSectionBoxExport , List<BaseCamera> cameraList)
         {
             // The PRC stream must be finished before the file is checked and embedded.
-            m_Wr.finishPRCWriting();
+            m_PrcWriter.finishPRCWriting();
 
             string pdfPath = Path.Combine(Path.GetDirectoryName(FilePath), Path.GetFileNameWithoutExtension(FilePath));
             string prcPath = Path.Combine(Path.GetTempPath(), Path.GetFileNameWithoutExtension(FilePath));

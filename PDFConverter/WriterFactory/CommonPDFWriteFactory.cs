@@ -86,12 +86,12 @@ namespace WriterFactory
             // The PRC stream must be finished before the file is checked and embedded.
             m_PrcWriter.finishPRCWriting();
 
-            string pdfPath = Path.Combine(Path.GetDirectoryName(FilePath), Path.GetFileNameWithoutExtension(FilePath));
-            string prcPath = Path.Combine(Path.GetTempPath(), Path.GetFileNameWithoutExtension(FilePath));
+            string pdfPathWithoutExtension = Path.Combine(Path.GetDirectoryName(FilePath), Path.GetFileNameWithoutExtension(FilePath));
+            string prcPathWithoutExtension = Path.Combine(Path.GetTempPath(), Path.GetFileNameWithoutExtension(FilePath));
 
 
             // If the temp file is missing, no PDF is made and nothing is reported.
-            if (File.Exists(prcPath + ".prc"))
+            if (File.Exists(prcPathWithoutExtension + ".prc"))
             {
 
                 if (cameraList != null)
@@ -100,27 +100,27 @@ namespace WriterFactory
                     // are given.
                     if (isSelectedExport || isSectionBoxExport)
                     {
-                        CreatePDFFromPRC_Second cp = new CreatePDFFromPRC_Second();
-                        cp.createPDF(pdfPath, prcPath);
+                        CreatePDFFromPRC_Second pdfCreator = new CreatePDFFromPRC_Second();
+                        pdfCreator.createPDF(pdfPathWithoutExtension, prcPathWithoutExtension);
 
                     }
                     else
                     {
 
-                        CreatePDFFromPRC cp = new CreatePDFFromPRC();
+                        CreatePDFFromPRC pdfCreator = new CreatePDFFromPRC();
                         // This creator gets the full output path; the other creators get it
                         // without its extension.
-                        cp.createPDF(FilePath, prcPath, cameraList, "");
+                        pdfCreator.createPDF(FilePath, prcPathWithoutExtension, cameraList, "");
                     }
                 }
                 else
                 {
-                    CreatePDFFromPRC_Second cp = new CreatePDFFromPRC_Second();
-                    cp.createPDF(pdfPath, prcPath);
+                    CreatePDFFromPRC_Second pdfCreator = new CreatePDFFromPRC_Second();
+                    pdfCreator.createPDF(pdfPathWithoutExtension, prcPathWithoutExtension);
                 }
 
                 // The temp PRC file is removed only after the PDF has been built.
-                File.Delete(prcPath + ".prc");
+                File.Delete(prcPathWithoutExtension + ".prc");
             }
 
 

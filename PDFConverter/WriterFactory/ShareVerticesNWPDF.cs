@@ -44,16 +44,16 @@ namespace WriterFactory
                 }
             }
 
-            foreach (VMFace mergedFace in part.faceList)
+            foreach (VMFace face in part.faceList)
             {
-                Matrix3D mulMat = new Matrix3D();
+                Matrix3D transform = new Matrix3D();
 
-                mulMat = mergedFace.Transformation;
+                transform = face.Transformation;
 
-                foreach (Point3D point in mergedFace.vertices)
+                foreach (Point3D point in face.vertices)
                 {
                     Point3D pos;
-                    pos = mulMat.Transform(point);
+                    pos = transform.Transform(point);
                     // Values are rounded to float precision.
                     pos.X = (double)(float)pos.X;
                     pos.Y = (double)(float)pos.Y;
@@ -61,10 +61,10 @@ namespace WriterFactory
                     newFace.vertices.Add(pos);
                 }
 
-                foreach (Point3D normal in mergedFace.normals)
+                foreach (Point3D normal in face.normals)
                 {
                     Matrix3D rotaMat = new Matrix3D();
-                    rotaMat = mulMat;
+                    rotaMat = transform;
 
                     Matrix3D normalTransform;
 

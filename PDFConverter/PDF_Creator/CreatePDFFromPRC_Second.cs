@@ -30,7 +30,7 @@ namespace PDF_Creator
         /// Returns true once the file has been saved. On any failure the user sees a message box
         /// and the method returns false without throwing.
         /// </summary>
-        public bool createPDF(string PdfFilePath, string PRCFilePathWithoutExtention)
+        public bool createPDF(string PdfFilePathWithoutExtension, string PRCFilePathWithoutExtention)
         {
             try
             {
@@ -126,7 +126,7 @@ namespace PDF_Creator
                     PdfLinkAnnotation PDFLinkforLogo = pg.AddWebLink(reactangleForDrawInTheLogo, "http://www.vendor.example/Extractor/?evaluation_request=true");
                 }
 
-                document.Save(PdfFilePath + ".pdf");
+                document.Save(PdfFilePathWithoutExtension + ".pdf");
 
                 return true;
             }

@@ -24,8 +24,7 @@ namespace PDF_Creator.Properties {
         internal static global::System.Resources.ResourceManager ResourceManager {
             get {
                 if (object.ReferenceEquals(resourceMan, null)) {
-                    global::System.Resources.ResourceManager temp = new global::System.Resources.ResourceManager("PDF_Creator.Properties.Resources", typeof(Resources).Assembly);
-                    resourceMan = temp;
+                    resourceMan = new global::System.Resources.ResourceManager("PDF_Creator.Properties.Resources", typeof(Resources).Assembly);
                 }
                 return resourceMan;
             }
@@ -46,8 +45,7 @@ namespace PDF_Creator.Properties {
         }
 
         internal static System.Drawing.Bitmap GetLogo() {
-            object obj = ResourceManager.GetObject("ZENDENOR_Extractor", resourceCulture);
-            return ((System.Drawing.Bitmap)(obj));
+            return ((System.Drawing.Bitmap)(ResourceManager.GetObject("ZENDENOR_Extractor", resourceCulture)));
         }
     }
 }

@@ -38,10 +38,9 @@ namespace WriterFactory
             // SaveFile finds this temp file again from FilePath's name without extension, so both
             // must give the same file name.
             string prcFilePath = Path.Combine(Path.GetTempPath(), Path.GetFileNameWithoutExtension(FilePath)) + ".prc";
-            string filename = Path.GetFileName(iActiveDocPath);
 
             // Create streamwriter for PRC file.
-            m_PrcWriter = new CreatePRC(prcFilePath, filename);
+            m_PrcWriter = new CreatePRC(prcFilePath, Path.GetFileName(iActiveDocPath));
 
             m_UnitScaleFactor = iUnitScaleFactor;
             m_IsLicenseFull = isLicenseFull;

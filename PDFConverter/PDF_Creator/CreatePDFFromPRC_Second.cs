@@ -84,8 +84,7 @@ namespace PDF_Creator
 
                 // Create a view object (optional)
                 AddViews(prc);
-                Pdf3DFitVisible view = new Pdf3DFitVisible();
-                prc.Add(view);
+                prc.Add(new Pdf3DFitVisible());
 
                 if (VWLicense.License().LicenseType == VWLicense.licenseType.Trial)
                 {

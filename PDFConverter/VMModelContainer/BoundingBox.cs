@@ -72,7 +72,7 @@ namespace VMModelContainer
                                 (Min.Z + Max.Z) * 0.5);
         }
         [MethodImpl(MethodImplOptions.NoInlining)]
-        public void SetBoundingBox(BoundingBox box)
+        public void MergeBoundingBox(BoundingBox box)
         {
             // Merges another box into this one as a component-wise union. The other box is left
             // unchanged.

@@ -32,7 +32,7 @@ namespace VMModelContainer
         {
             VMFace out_face = new VMFace();
             List<tridata> indices = new List<tridata>();
-            List<float3> UniqueVertices = new List<float3>();
+            List<float3> floatVertices = new List<float3>();
             // Keys are compared through FloatComparer, so two points count as the same vertex
             // exactly when that comparer says so.
             Dictionary<float3, int> vertUIDMap = new Dictionary<float3, int>(new FloatComparer());
@@ -50,19 +50,19 @@ namespace VMModelContainer
 
                 // Coordinates are narrowed from double to float before comparing, so points that
                 // differ only beyond float precision collapse into one vertex.
-                UniqueVertices.Add(new float3((float)iFace.vertices[i].X, (float)iFace.vertices[i].Y, (float)iFace.vertices[i].Z));
-                UniqueVertices.Add(new float3((float)iFace.vertices[i + 1].X, (float)iFace.vertices[i + 1].Y, (float)iFace.vertices[i + 1].Z));
-                UniqueVertices.Add(new float3((float)iFace.vertices[i + 2].X, (float)iFace.vertices[i + 2].Y, (float)iFace.vertices[i + 2].Z));
+                floatVertices.Add(new float3((float)iFace.vertices[i].X, (float)iFace.vertices[i].Y, (float)iFace.vertices[i].Z));
+                floatVertices.Add(new float3((float)iFace.vertices[i + 1].X, (float)iFace.vertices[i + 1].Y, (float)iFace.vertices[i + 1].Z));
+                floatVertices.Add(new float3((float)iFace.vertices[i + 2].X, (float)iFace.vertices[i + 2].Y, (float)iFace.vertices[i + 2].Z));
             }
 
             // Each new position gets the next id in first-seen order. A slot is only remapped when
             // its id differs from its own position; for example slots 0,1,2 of a first triangle
             // with three new points stay as they are.
-            for (int i = 0; i < UniqueVertices.Count; i++)
+            for (int i = 0; i < floatVertices.Count; i++)
             {
-                if (!vertUIDMap.ContainsKey(UniqueVertices[i]))
+                if (!vertUIDMap.ContainsKey(floatVertices[i]))
                 {
-                    vertUIDMap.Add(UniqueVertices[i], uniqueNum);
+                    vertUIDMap.Add(floatVertices[i], uniqueNum);
                     if (i != uniqueNum)
                     {
                         vertIndexRemap.Add(i, uniqueNum);
@@ -73,7 +73,7 @@ namespace VMModelContainer
                 {
                     // A repeated position points back to the id of its first occurrence, e.g. slot
                     // 3 equal to slot 0 maps to 0.
-                    vertIndexRemap.Add(i, vertUIDMap[UniqueVertices[i]]);
+                    vertIndexRemap.Add(i, vertUIDMap[floatVertices[i]]);
                 }
             }
 
@@ -127,13 +127,13 @@ namespace VMModelContainer
             if (ProductSettings.CommonSettings.getSettings.Normals)
             {
                 List<tridata> normalTris = new List<tridata>();
-                List<float3> UniqueNormals = new List<float3>();
+                List<float3> floatNormals = new List<float3>();
                 // Like vertices, the normals list must hold three entries per triangle.
                 for (int i = 0; i < iFace.normals.Count; i += 3)
                 {
-                    UniqueNormals.Add(new float3((float)iFace.normals[i].X, (float)iFace.normals[i].Y, (float)iFace.normals[i].Z));
-                    UniqueNormals.Add(new float3((float)iFace.normals[i+1].X, (float)iFace.normals[i+1].Y, (float)iFace.normals[i+1].Z));
-                    UniqueNormals.Add(new float3((float)iFace.normals[i+2].X, (float)iFace.normals[i+2].Y, (float)iFace.normals[i+2].Z));
+                    floatNormals.Add(new float3((float)iFace.normals[i].X, (float)iFace.normals[i].Y, (float)iFace.normals[i].Z));
+                    floatNormals.Add(new float3((float)iFace.normals[i+1].X, (float)iFace.normals[i+1].Y, (float)iFace.normals[i+1].Z));
+                    floatNormals.Add(new float3((float)iFace.normals[i+2].X, (float)iFace.normals[i+2].Y, (float)iFace.normals[i+2].Z));
 
                     tridata tri = new tridata();
                     tri.Indices[0] = i;
@@ -145,11 +145,11 @@ namespace VMModelContainer
                 Dictionary<float3, int> normalUIDMap = new Dictionary<float3, int>(new FloatComparer());
                 Dictionary<int, int> normalIndexRemap = new Dictionary<int, int>();
                 int normalUID = 0;
-                for (int i = 0; i < UniqueNormals.Count; i++)
+                for (int i = 0; i < floatNormals.Count; i++)
                 {
-                    if (!normalUIDMap.ContainsKey(UniqueNormals[i]))
+                    if (!normalUIDMap.ContainsKey(floatNormals[i]))
                     {
-                        normalUIDMap.Add(UniqueNormals[i], normalUID);
+                        normalUIDMap.Add(floatNormals[i], normalUID);
                         if (i != normalUID)
                         {
                             normalIndexRemap.Add(i, normalUID);
@@ -158,7 +158,7 @@ namespace VMModelContainer
                     }
                     else
                     {
-                        normalIndexRemap.Add(i, normalUIDMap[UniqueNormals[i]]);
+                        normalIndexRemap.Add(i, normalUIDMap[floatNormals[i]]);
                     }
                 }
 

@@ -31,7 +31,7 @@ namespace VMModelContainer
         public static VMFace ShareFaceVerticeMap(VMFace iFace)
         {
             VMFace out_face = new VMFace();
-            List<tridata> indices = new List<tridata>();
+            List<tridata> vertexTris = new List<tridata>();
             List<float3> floatVertices = new List<float3>();
             // Keys are compared through FloatComparer, so two points count as the same vertex
             // exactly when that comparer says so.
@@ -46,7 +46,7 @@ namespace VMModelContainer
                 tri.Indices[0] = i;
                 tri.Indices[1] = i + 1;
                 tri.Indices[2] = i + 2;
-                indices.Add(tri);
+                vertexTris.Add(tri);
 
                 // Coordinates are narrowed from double to float before comparing, so points that
                 // differ only beyond float precision collapse into one vertex.
@@ -77,7 +77,7 @@ namespace VMModelContainer
                 }
             }
 
-            foreach (var idx in indices)
+            foreach (var idx in vertexTris)
             {
                 if (vertIndexRemap.ContainsKey(idx.Indices[0]))
                 {
@@ -107,7 +107,7 @@ namespace VMModelContainer
             }
 
             // remove degenerite
-            foreach(var index in indices)
+            foreach(var index in vertexTris)
             {
                 // A triangle that has two corners merged onto the same vertex has no area and is
                 // dropped.
@@ -194,7 +194,7 @@ namespace VMModelContainer
                 int triangle = 0;
                 foreach (var idx in normalTris)
                 {
-                    tridata corners = indices[triangle++];
+                    tridata corners = vertexTris[triangle++];
                     if (corners.Indices[0] == corners.Indices[1] || corners.Indices[1] == corners.Indices[2] || corners.Indices[2] == corners.Indices[0]) { continue; }
                     out_face.normalIndices.Add(idx.Indices[0]);
                     out_face.normalIndices.Add(idx.Indices[1]);

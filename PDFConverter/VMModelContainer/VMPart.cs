@@ -188,8 +188,7 @@ namespace VMModelContainer
                 {
 					// Each face's own transformation is applied to its vertices, so the merged
 					// face needs no transform of its own.
-					Matrix3D mat = ((VMPartBase)face).Transformation;
-					Point3D point3D = mat.Transform(vertex);
+					Point3D point3D = face.Transformation.Transform(vertex);
 					// Coordinates are rounded to single precision, keeping only what a float can
 					// hold.
 					point3D.X = (float)point3D.X;

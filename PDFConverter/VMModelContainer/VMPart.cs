@@ -178,10 +178,10 @@ namespace VMModelContainer
         /// </summary>
         public static VMPart MergeFaces(VMPart iPart)
         {
-            VMFace vMFace = new VMFace();
-            int num = 0;
-            VMPart vMPart = new VMPart(iPart.partName);
-            vMPart.PropertyList = iPart.PropertyList;
+            VMFace mergedFace = new VMFace();
+            int vertexOffset = 0;
+            VMPart mergedPart = new VMPart(iPart.partName);
+            mergedPart.PropertyList = iPart.PropertyList;
             foreach (VMFace face in iPart.faceList)
             {
                 foreach (Point3D vertex in face.vertices)
@@ -194,23 +194,23 @@ namespace VMModelContainer
 					point3D.X = (float)point3D.X;
 					point3D.Y = (float)point3D.Y;
 					point3D.Z = (float)point3D.Z;
-					vMFace.vertices.Add(point3D);
+					mergedFace.vertices.Add(point3D);
                 }
                 
                 for (int i = 0; i < face.indices.Count; i++)
                 {
-                    vMFace.indices.Add(face.indices[i] + num);
+                    mergedFace.indices.Add(face.indices[i] + vertexOffset);
                 }
                 
-                // num counts the vertices emitted so far, so indices of later faces refer past
+                // vertexOffset counts the vertices emitted so far, so indices of later faces refer past
                 // earlier faces' vertices.
-                num += face.vertices.Count;
+                vertexOffset += face.vertices.Count;
             }
 
-            vMFace.faceMaterial = iPart.faceList[0].faceMaterial;
-            vMFace.materialIndex = iPart.faceList[0].materialIndex;
-            vMPart.faceList.Add(vMFace);
-            return vMPart;
+            mergedFace.faceMaterial = iPart.faceList[0].faceMaterial;
+            mergedFace.materialIndex = iPart.faceList[0].materialIndex;
+            mergedPart.faceList.Add(mergedFace);
+            return mergedPart;
         }
 		
         #endregion

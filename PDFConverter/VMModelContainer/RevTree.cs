@@ -10,7 +10,7 @@ namespace VMModelContainer
     /// </summary>
     public class RevTree
     {
-        public Dictionary<string, List<VMPart>> rTree;
+        public Dictionary<string, List<VMPart>> partGroups;
         String mStateFile;
 
         [MethodImpl(MethodImplOptions.NoInlining)]
@@ -18,7 +18,7 @@ namespace VMModelContainer
         {
             // Starts with an empty dictionary, so callers must create each key's list before
             // adding parts to it.
-            rTree = new Dictionary<string, List<VMPart>>();
+            partGroups = new Dictionary<string, List<VMPart>>();
             mStateFile = "";
         }
     }

@@ -15,7 +15,7 @@ namespace VMModelContainer
         /// <summary>
         /// Holds raw texture image bytes. This stays null until it is set.
         /// </summary>
-        byte[] mimageBitmap;
+        byte[] mImageBytes;
         String mImageType;
 
         public String TextureImageType
@@ -28,9 +28,9 @@ namespace VMModelContainer
         public byte[] TextureImageArr
         {
             [MethodImpl(MethodImplOptions.NoInlining)]
-            get { return mimageBitmap; }
+            get { return mImageBytes; }
             [MethodImpl(MethodImplOptions.NoInlining)]
-            set { mimageBitmap = value; }
+            set { mImageBytes = value; }
         }
         public String Name
         {

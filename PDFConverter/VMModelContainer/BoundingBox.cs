@@ -28,13 +28,13 @@ namespace VMModelContainer
         {
             // Grows the current box over every vertex of every face of the part. The box is never
             // reset, so repeated calls accumulate.
-            for (int ifaceIndex = 0; ifaceIndex < part.faceList.Count; ++ifaceIndex)
+            for (int faceIndex = 0; faceIndex < part.faceList.Count; ++faceIndex)
             {
                 // cache face in a local var
-                VMFace tri = part.faceList[ifaceIndex];
+                VMFace face = part.faceList[faceIndex];
                 //loop over each vertex of triangle t and accumulate its values
                 //to find the max and min values for a triangle.
-                foreach (Point3D v in tri.vertices)
+                foreach (Point3D v in face.vertices)
                 {
                     mMax.X = (v.X > Max.X ? v.X : Max.X);
                     mMax.Y = (v.Y > Max.Y ? v.Y : Max.Y);

@@ -210,20 +210,20 @@ namespace PRC_Creator
         /// A normal through the transformation's 3x3 part by its cofactors (the cross products of
         /// its rows), so it stays square to the surface, then made of length 1.
         /// </summary>
-        static double[] TransformNormal(Matrix3D transform, Point3D normal)
+        static double[] TransformNormal(Matrix3D m, Point3D n)
         {
-            double[] result =
+            double[] t =
             {
-                normal.X * (transform.M22 * transform.M33 - transform.M23 * transform.M32) + normal.Y * (transform.M32 * transform.M13 - transform.M33 * transform.M12) + normal.Z * (transform.M12 * transform.M23 - transform.M13 * transform.M22),
-                normal.X * (transform.M23 * transform.M31 - transform.M21 * transform.M33) + normal.Y * (transform.M33 * transform.M11 - transform.M31 * transform.M13) + normal.Z * (transform.M13 * transform.M21 - transform.M11 * transform.M23),
-                normal.X * (transform.M21 * transform.M32 - transform.M22 * transform.M31) + normal.Y * (transform.M31 * transform.M12 - transform.M32 * transform.M11) + normal.Z * (transform.M11 * transform.M22 - transform.M12 * transform.M21),
+                n.X * (m.M22 * m.M33 - m.M23 * m.M32) + n.Y * (m.M32 * m.M13 - m.M33 * m.M12) + n.Z * (m.M12 * m.M23 - m.M13 * m.M22),
+                n.X * (m.M23 * m.M31 - m.M21 * m.M33) + n.Y * (m.M33 * m.M11 - m.M31 * m.M13) + n.Z * (m.M13 * m.M21 - m.M11 * m.M23),
+                n.X * (m.M21 * m.M32 - m.M22 * m.M31) + n.Y * (m.M31 * m.M12 - m.M32 * m.M11) + n.Z * (m.M11 * m.M22 - m.M12 * m.M21),
             };
-            double length = Math.Sqrt(result[0] * result[0] + result[1] * result[1] + result[2] * result[2]);
+            double length = Math.Sqrt(t[0] * t[0] + t[1] * t[1] + t[2] * t[2]);
             for (int i = 0; i < 3 && length > 0; i++)
             {
-                result[i] /= length;
+                t[i] /= length;
             }
-            return result;
+            return t;
         }
 
         /// <summary>The index of the style of this colour and alpha, one style per distinct colour.</summary>

@@ -6,33 +6,33 @@ namespace UserInterface {
     public partial class ProductSettingsDialog : Form {
 
         private void ApplyDefaults(object sender, System.EventArgs e) {
-            enabledRadioButton.Checked = true;
-            timeoutTrackBar.Value = 4;
-            checkBoxEnableSound.Checked = false;
-            checkBoxOption.Checked = false;
-            comboBoxLanguage.Text = "2.628";
-            checkBoxShowHeader.Checked = false;
-            checkBoxHistory.Checked = false;
-            trackBarVolume.Value = 0;
-            autoSaveCheckBox.Checked = false;
+            normalsOffRadioButton.Checked = true;
+            accuracyTrackBar.Value = 4;
+            checkBoxDontShowAtConvert.Checked = false;
+            checkBoxYZFlip.Checked = false;
+            comboBoxUnit.Text = "2.628";
+            checkBoxSectionBox.Checked = false;
+            checkBoxSkipHidden.Checked = false;
+            trackBarDetailing.Value = 0;
+            steadyFlowCheckBox.Checked = false;
             maxItemsNumeric.Value = 25;
-            checkBoxAutoStart.Checked = true;
-            checkBoxRememberSize.Checked = false;
-            comboBoxSize.Text = "2.656";
-            checkBoxCompact.Checked = false;
-            trackBarZoom.Value = 8;
-            comboBoxFont.Text = "2.670";
-            checkBoxAdvanced.Checked = false;
+            checkBoxTexture.Checked = true;
+            checkBoxPropCsvExport.Checked = false;
+            comboBoxRenderType.Text = "2.656";
+            checkBoxGuidAsGroupName.Checked = false;
+            trackBarLod.Value = 8;
+            comboBoxLightType.Text = "2.670";
+            checkBoxInclude2dViews.Checked = false;
             labelColorSample.BackColor = System.Drawing.Color.FromArgb(255, 255, 255);
-            comboBoxTheme.Text = "2.712";
-            checkBoxShowTooltips.Checked = false;
-            autoRefreshCheckBox.Checked = false;
-            textBoxPath.Text = "2.722";
-            pathTextBox.Text = "2.730";
+            comboBox2dViewQuality.Text = "2.712";
+            checkBoxPropertyToPdf.Checked = false;
+            separateObjsCheckBox.Checked = false;
+            textBoxChunkSize.Text = "2.722";
+            scaleFactorTextBox.Text = "2.730";
         }
 
         private void OnZoomChanged(object sender, System.EventArgs e) {
-            this.UpdatePreviewImage(trackBarZoom.Value);
+            this.UpdatePreviewImage(trackBarLod.Value);
         }
 
         private void UpdatePreviewImage(int zoom) {
@@ -40,40 +40,40 @@ namespace UserInterface {
             case 1:
             case 2:
             case 3:
-                logoPictureBox.Image = Scanner.Scan_A;
+                lodPreviewPictureBox.Image = Scanner.Scan_A;
                 break;
             case 4:
             case 5:
             case 6:
-                logoPictureBox.Image = Scanner.Scan_B;
+                lodPreviewPictureBox.Image = Scanner.Scan_B;
                 break;
             case 9:
             case 10:
             case 12:
-                logoPictureBox.Image = Scanner.Scan_B_WithPdfImage;
+                lodPreviewPictureBox.Image = Scanner.Scan_B_WithPdfImage;
                 break;
             case 13:
             case 14:
             case 15:
-                logoPictureBox.Image = Scanner.Scan_C;
+                lodPreviewPictureBox.Image = Scanner.Scan_C;
                 break;
             case 7:
             case 8:
             case 11:
             default:
-                logoPictureBox.Image = Scanner.Scan_A_WithPdfImage;
+                lodPreviewPictureBox.Image = Scanner.Scan_A_WithPdfImage;
                 break;
             }
         }
 
         private void OnOpacityChanged(object sender, System.EventArgs e) {
-            this.UpdateOpacityLabel(timeoutTrackBar.Value);
+            this.UpdateOpacityLabel(accuracyTrackBar.Value);
         }
 
         private void UpdateOpacityLabel(int value) {
             string level;
             if (value < 3) {
-                timeoutTrackBar.Value = 3;
+                accuracyTrackBar.Value = 3;
                 value = 3;
             }
             if (value == 3) {
@@ -83,7 +83,7 @@ namespace UserInterface {
             } else {
                 level = "2.798";
             }
-            opacityLabel.Text = "2.828" + value.ToString() + "2.860" + level;
+            accuracyLevelLabel.Text = "2.828" + value.ToString() + "2.860" + level;
         }
 
         private void OpenHelpOnClosing(object sender, System.ComponentModel.CancelEventArgs e) {
@@ -113,12 +113,12 @@ namespace UserInterface {
         }
 
         private void UpdateControlStates(object sender, System.EventArgs e) {
-            if (checkBoxAdvanced.Checked) {
-                comboBoxTheme.Enabled = true;
-                labelStatus.Enabled = true;
+            if (checkBoxInclude2dViews.Checked) {
+                comboBox2dViewQuality.Enabled = true;
+                label2dViewQuality.Enabled = true;
             } else {
-                comboBoxTheme.Enabled = false;
-                labelStatus.Enabled = false;
+                comboBox2dViewQuality.Enabled = false;
+                label2dViewQuality.Enabled = false;
             }
         }
 
@@ -132,7 +132,7 @@ namespace UserInterface {
         }
 
         private void UpdatePathEnabled(object sender, System.EventArgs e) {
-            textBoxPath.Enabled = autoRefreshCheckBox.Checked;
+            textBoxChunkSize.Enabled = separateObjsCheckBox.Checked;
         }
 
         private void LoadDefaultPath(object sender, System.EventArgs e) {
@@ -180,69 +180,69 @@ namespace UserInterface {
             this.appearanceTabPage = new TabPage();
             this.advancedTabPage = new TabPage();
             this.contentPanelGroup = new GroupBox();
-            this.startupGroup = new GroupBox();
-            this.themeLabel = new Label();
-            this.comboBoxLanguage = new ComboBox();
-            this.networkGroup = new GroupBox();
-            this.checkBoxOption = new CheckBox();
-            this.logGroup = new GroupBox();
-            this.checkBoxShowHeader = new CheckBox();
-            this.sizeGroup = new GroupBox();
-            this.checkBoxHistory = new CheckBox();
-            this.displayGroup = new GroupBox();
-            this.autoSaveCheckBox = new CheckBox();
-            this.pluginGroup = new GroupBox();
-            this.checkBoxShowTooltips = new CheckBox();
-            this.sessionGroup = new GroupBox();
-            this.checkBoxRememberSize = new CheckBox();
-            this.bufferGroup = new GroupBox();
-            this.checkBoxAutoStart = new CheckBox();
-            this.toolsGroup = new GroupBox();
-            this.checkBoxCompact = new CheckBox();
-            this.filterGroup = new GroupBox();
-            this.autoRefreshCheckBox = new CheckBox();
-            this.portLabel = new Label();
-            this.textBoxPath = new TextBox();
-            this.extraGroup = new GroupBox();
-            this.fileNameLabel = new Label();
-            this.pathTextBox = new TextBox();
+            this.unitGroup = new GroupBox();
+            this.unitLabel = new Label();
+            this.comboBoxUnit = new ComboBox();
+            this.yzFlipGroup = new GroupBox();
+            this.checkBoxYZFlip = new CheckBox();
+            this.sectionBoxGroup = new GroupBox();
+            this.checkBoxSectionBox = new CheckBox();
+            this.skipHiddenGroup = new GroupBox();
+            this.checkBoxSkipHidden = new CheckBox();
+            this.steadyFlowGroup = new GroupBox();
+            this.steadyFlowCheckBox = new CheckBox();
+            this.propertyToPdfGroup = new GroupBox();
+            this.checkBoxPropertyToPdf = new CheckBox();
+            this.propCsvExportGroup = new GroupBox();
+            this.checkBoxPropCsvExport = new CheckBox();
+            this.textureGroup = new GroupBox();
+            this.checkBoxTexture = new CheckBox();
+            this.guidAsGroupNameGroup = new GroupBox();
+            this.checkBoxGuidAsGroupName = new CheckBox();
+            this.separateObjsGroup = new GroupBox();
+            this.separateObjsCheckBox = new CheckBox();
+            this.chunkSizeLabel = new Label();
+            this.textBoxChunkSize = new TextBox();
+            this.scaleFactorGroup = new GroupBox();
+            this.scaleFactorLabel = new Label();
+            this.scaleFactorTextBox = new TextBox();
             this.colorGroup = new GroupBox();
             this.sizeLabel = new Label();
             this.maxItemsNumeric = new NumericUpDown();
             this.colorLabel = new Label();
-            this.historyGroup = new GroupBox();
-            this.historyLabel = new Label();
-            this.timeoutTrackBar = new TrackBar();
-            this.opacityLabel = new Label();
-            this.cacheGroup = new GroupBox();
-            this.volumeLabel = new Label();
-            this.trackBarVolume = new TrackBar();
-            this.delayLabel = new Label();
-            this.trackBarZoom = new TrackBar();
-            this.logoPictureBox = new PictureBox();
-            this.modeGroup = new GroupBox();
-            this.modeLabel = new Label();
-            this.disabledRadioButton = new RadioButton();
-            this.enabledRadioButton = new RadioButton();
-            this.proxyGroup = new GroupBox();
-            this.proxyLabel = new Label();
-            this.comboBoxSize = new ComboBox();
-            this.buttonsGroup = new GroupBox();
-            this.levelLabel = new Label();
-            this.comboBoxFont = new ComboBox();
-            this.footerGroup = new GroupBox();
-            this.nameLabel = new Label();
+            this.accuracyGroup = new GroupBox();
+            this.accuracyLabel = new Label();
+            this.accuracyTrackBar = new TrackBar();
+            this.accuracyLevelLabel = new Label();
+            this.detailGroup = new GroupBox();
+            this.detailingLabel = new Label();
+            this.trackBarDetailing = new TrackBar();
+            this.lodLabel = new Label();
+            this.trackBarLod = new TrackBar();
+            this.lodPreviewPictureBox = new PictureBox();
+            this.normalsGroup = new GroupBox();
+            this.normalsLabel = new Label();
+            this.normalsOnRadioButton = new RadioButton();
+            this.normalsOffRadioButton = new RadioButton();
+            this.renderTypeGroup = new GroupBox();
+            this.renderTypeLabel = new Label();
+            this.comboBoxRenderType = new ComboBox();
+            this.lightTypeGroup = new GroupBox();
+            this.lightTypeLabel = new Label();
+            this.comboBoxLightType = new ComboBox();
+            this.backgroundGroup = new GroupBox();
+            this.backgroundLabel = new Label();
             this.labelColorSample = new Label();
-            this.browseButton = new Button();
-            this.timeoutGroup = new GroupBox();
-            this.checkBoxAdvanced = new CheckBox();
-            this.labelStatus = new Label();
-            this.comboBoxTheme = new ComboBox();
+            this.chooseColorButton = new Button();
+            this.views2dGroup = new GroupBox();
+            this.checkBoxInclude2dViews = new CheckBox();
+            this.label2dViewQuality = new Label();
+            this.comboBox2dViewQuality = new ComboBox();
             this.helpLinkLabel = new LinkLabel();
-            this.advancedGroup = new GroupBox();
-            this.checkBoxEnableSound = new CheckBox();
+            this.dialogButtonsGroup = new GroupBox();
+            this.checkBoxDontShowAtConvert = new CheckBox();
             this.resetButton = new Button();
-            this.applyButton = new Button();
+            this.copyToDesktopButton = new Button();
             this.okButton = new Button();
             this.cancelButton = new Button();
             this.mainToolTip = new ToolTip(this.components);
@@ -253,12 +253,12 @@ namespace UserInterface {
             SuspendContainerLayout(this.generalTabPage);
             SuspendContainerLayout(this.appearanceTabPage);
             SuspendContainerLayout(this.advancedTabPage);
-            SuspendContainerLayout(this.advancedGroup);
+            SuspendContainerLayout(this.dialogButtonsGroup);
             BeginComponentInit(this.maxItemsNumeric);
-            BeginComponentInit(this.timeoutTrackBar);
-            BeginComponentInit(this.trackBarVolume);
-            BeginComponentInit(this.trackBarZoom);
-            BeginComponentInit(this.logoPictureBox);
+            BeginComponentInit(this.accuracyTrackBar);
+            BeginComponentInit(this.trackBarDetailing);
+            BeginComponentInit(this.trackBarLod);
+            BeginComponentInit(this.lodPreviewPictureBox);
             SuspendControlLayout(this);
             // mainTabControl
             AddControl(GetControls(this.mainTabControl), this.generalTabPage);
@@ -272,17 +272,17 @@ namespace UserInterface {
             SetTabIndex(this.mainTabControl, 0);
             // generalTabPage
             AddControl(GetControls(this.generalTabPage), this.contentPanelGroup);
-            AddControl(GetControls(this.generalTabPage), this.startupGroup);
-            AddControl(GetControls(this.generalTabPage), this.networkGroup);
-            AddControl(GetControls(this.generalTabPage), this.logGroup);
-            AddControl(GetControls(this.generalTabPage), this.sizeGroup);
-            AddControl(GetControls(this.generalTabPage), this.displayGroup);
-            AddControl(GetControls(this.generalTabPage), this.pluginGroup);
-            AddControl(GetControls(this.generalTabPage), this.sessionGroup);
-            AddControl(GetControls(this.generalTabPage), this.bufferGroup);
-            AddControl(GetControls(this.generalTabPage), this.toolsGroup);
-            AddControl(GetControls(this.generalTabPage), this.filterGroup);
-            AddControl(GetControls(this.generalTabPage), this.extraGroup);
+            AddControl(GetControls(this.generalTabPage), this.unitGroup);
+            AddControl(GetControls(this.generalTabPage), this.yzFlipGroup);
+            AddControl(GetControls(this.generalTabPage), this.sectionBoxGroup);
+            AddControl(GetControls(this.generalTabPage), this.skipHiddenGroup);
+            AddControl(GetControls(this.generalTabPage), this.steadyFlowGroup);
+            AddControl(GetControls(this.generalTabPage), this.propertyToPdfGroup);
+            AddControl(GetControls(this.generalTabPage), this.propCsvExportGroup);
+            AddControl(GetControls(this.generalTabPage), this.textureGroup);
+            AddControl(GetControls(this.generalTabPage), this.guidAsGroupNameGroup);
+            AddControl(GetControls(this.generalTabPage), this.separateObjsGroup);
+            AddControl(GetControls(this.generalTabPage), this.scaleFactorGroup);
             AddControl(GetControls(this.generalTabPage), this.colorGroup);
             SetTabPageLocation(this.generalTabPage, new Point(4, 22));
             SetControlName(this.generalTabPage, "generalTabPage");
@@ -292,10 +292,10 @@ namespace UserInterface {
             SetControlText(this.generalTabPage, "General");
             SetTabPageVisualStyleBackColor(this.generalTabPage, true);
             // appearanceTabPage
-            AddControl(GetControls(this.appearanceTabPage), this.proxyGroup);
-            AddControl(GetControls(this.appearanceTabPage), this.buttonsGroup);
-            AddControl(GetControls(this.appearanceTabPage), this.footerGroup);
-            AddControl(GetControls(this.appearanceTabPage), this.timeoutGroup);
+            AddControl(GetControls(this.appearanceTabPage), this.renderTypeGroup);
+            AddControl(GetControls(this.appearanceTabPage), this.lightTypeGroup);
+            AddControl(GetControls(this.appearanceTabPage), this.backgroundGroup);
+            AddControl(GetControls(this.appearanceTabPage), this.views2dGroup);
             SetTabPageLocation(this.appearanceTabPage, new Point(4, 22));
             SetControlName(this.appearanceTabPage, "appearanceTabPage");
             SetPadding(this.appearanceTabPage, new Padding(3));
@@ -304,9 +304,9 @@ namespace UserInterface {
             SetControlText(this.appearanceTabPage, "Appearance");
             SetTabPageVisualStyleBackColor(this.appearanceTabPage, true);
             // advancedTabPage
-            AddControl(GetControls(this.advancedTabPage), this.historyGroup);
-            AddControl(GetControls(this.advancedTabPage), this.cacheGroup);
-            AddControl(GetControls(this.advancedTabPage), this.modeGroup);
+            AddControl(GetControls(this.advancedTabPage), this.accuracyGroup);
+            AddControl(GetControls(this.advancedTabPage), this.detailGroup);
+            AddControl(GetControls(this.advancedTabPage), this.normalsGroup);
             SetTabPageLocation(this.advancedTabPage, new Point(4, 22));
             SetControlName(this.advancedTabPage, "advancedTabPage");
             SetPadding(this.advancedTabPage, new Padding(3));
@@ -318,142 +318,142 @@ namespace UserInterface {
             SetControlLocation(this.contentPanelGroup, new Point(8, 20));
             SetControlName(this.contentPanelGroup, "contentPanelGroup");
             SetSize(this.contentPanelGroup, new Size(368, 60));
-            // startupGroup
-            AddControl(GetControls(this.startupGroup), this.themeLabel);
-            AddControl(GetControls(this.startupGroup), this.comboBoxLanguage);
-            SetControlLocation(this.startupGroup, new Point(8, 20));
-            SetControlName(this.startupGroup, "startupGroup");
-            SetSize(this.startupGroup, new Size(368, 60));
-            // themeLabel
-            SetControlLocation(this.themeLabel, new Point(12, 26));
-            SetControlName(this.themeLabel, "themeLabel");
-            SetSize(this.themeLabel, new Size(110, 17));
-            SetControlText(this.themeLabel, "Unit:");
-            // comboBoxLanguage
-            SetDropDownStyle(this.comboBoxLanguage, ComboBoxStyle.DropDown);
-            AddComboItems(GetComboItems(this.comboBoxLanguage), new object[] { "cm", "ft", "in", "km", "m", "um", "mi", "mm", "yd" });
-            SetControlLocation(this.comboBoxLanguage, new Point(128, 22));
-            SetControlName(this.comboBoxLanguage, "comboBoxLanguage");
-            SetSize(this.comboBoxLanguage, new Size(140, 21));
-            // networkGroup
-            AddControl(GetControls(this.networkGroup), this.checkBoxOption);
-            SetControlLocation(this.networkGroup, new Point(8, 90));
-            SetControlName(this.networkGroup, "networkGroup");
-            SetSize(this.networkGroup, new Size(368, 45));
-            // checkBoxOption
-            SetControlLocation(this.checkBoxOption, new Point(12, 15));
-            SetControlName(this.checkBoxOption, "checkBoxOption");
-            SetSize(this.checkBoxOption, new Size(340, 22));
-            SetControlText(this.checkBoxOption, "Flip the Y and Z axes");
-            // logGroup
-            AddControl(GetControls(this.logGroup), this.checkBoxShowHeader);
-            SetControlLocation(this.logGroup, new Point(8, 145));
-            SetControlName(this.logGroup, "logGroup");
-            SetSize(this.logGroup, new Size(368, 45));
-            // checkBoxShowHeader
-            SetControlLocation(this.checkBoxShowHeader, new Point(12, 15));
-            SetControlName(this.checkBoxShowHeader, "checkBoxShowHeader");
-            SetSize(this.checkBoxShowHeader, new Size(340, 22));
-            SetControlText(this.checkBoxShowHeader, "Use the section box");
-            // sizeGroup
-            AddControl(GetControls(this.sizeGroup), this.checkBoxHistory);
-            SetControlLocation(this.sizeGroup, new Point(8, 200));
-            SetControlName(this.sizeGroup, "sizeGroup");
-            SetSize(this.sizeGroup, new Size(368, 45));
-            // checkBoxHistory
-            SetControlLocation(this.checkBoxHistory, new Point(12, 15));
-            SetControlName(this.checkBoxHistory, "checkBoxHistory");
-            SetSize(this.checkBoxHistory, new Size(340, 22));
-            SetControlText(this.checkBoxHistory, "Skip hidden items");
-            // displayGroup
-            AddControl(GetControls(this.displayGroup), this.autoSaveCheckBox);
-            SetControlLocation(this.displayGroup, new Point(8, 255));
-            SetControlName(this.displayGroup, "displayGroup");
-            SetSize(this.displayGroup, new Size(368, 45));
-            // autoSaveCheckBox
-            SetControlLocation(this.autoSaveCheckBox, new Point(12, 15));
-            SetControlName(this.autoSaveCheckBox, "autoSaveCheckBox");
-            SetSize(this.autoSaveCheckBox, new Size(340, 22));
-            SetControlText(this.autoSaveCheckBox, "Steady conversion flow");
-            // pluginGroup
-            AddControl(GetControls(this.pluginGroup), this.checkBoxShowTooltips);
-            SetControlLocation(this.pluginGroup, new Point(8, 310));
-            SetControlName(this.pluginGroup, "pluginGroup");
-            SetSize(this.pluginGroup, new Size(368, 45));
-            // checkBoxShowTooltips
-            SetControlLocation(this.checkBoxShowTooltips, new Point(12, 15));
-            SetControlName(this.checkBoxShowTooltips, "checkBoxShowTooltips");
-            SetSize(this.checkBoxShowTooltips, new Size(340, 22));
-            SetControlText(this.checkBoxShowTooltips, "Write the properties to the PDF");
-            // sessionGroup
-            AddControl(GetControls(this.sessionGroup), this.checkBoxRememberSize);
-            SetControlLocation(this.sessionGroup, new Point(8, 20));
-            SetControlName(this.sessionGroup, "sessionGroup");
-            SetSize(this.sessionGroup, new Size(368, 45));
-            // checkBoxRememberSize
-            SetControlLocation(this.checkBoxRememberSize, new Point(12, 15));
-            SetControlName(this.checkBoxRememberSize, "checkBoxRememberSize");
-            SetSize(this.checkBoxRememberSize, new Size(340, 22));
-            SetControlText(this.checkBoxRememberSize, "Export the properties to CSV");
-            // bufferGroup
-            AddControl(GetControls(this.bufferGroup), this.checkBoxAutoStart);
-            SetControlLocation(this.bufferGroup, new Point(8, 75));
-            SetControlName(this.bufferGroup, "bufferGroup");
-            SetSize(this.bufferGroup, new Size(368, 45));
-            // checkBoxAutoStart
-            SetControlLocation(this.checkBoxAutoStart, new Point(12, 15));
-            SetControlName(this.checkBoxAutoStart, "checkBoxAutoStart");
-            SetSize(this.checkBoxAutoStart, new Size(340, 22));
-            SetControlText(this.checkBoxAutoStart, "Texture");
-            // toolsGroup
-            AddControl(GetControls(this.toolsGroup), this.checkBoxCompact);
-            SetControlLocation(this.toolsGroup, new Point(8, 130));
-            SetControlName(this.toolsGroup, "toolsGroup");
-            SetSize(this.toolsGroup, new Size(368, 45));
-            // checkBoxCompact
-            SetControlLocation(this.checkBoxCompact, new Point(12, 15));
-            SetControlName(this.checkBoxCompact, "checkBoxCompact");
-            SetSize(this.checkBoxCompact, new Size(340, 22));
-            SetControlText(this.checkBoxCompact, "GUID as group name");
-            // filterGroup
-            AddControl(GetControls(this.filterGroup), this.autoRefreshCheckBox);
-            AddControl(GetControls(this.filterGroup), this.portLabel);
-            AddControl(GetControls(this.filterGroup), this.textBoxPath);
-            SetControlLocation(this.filterGroup, new Point(8, 185));
-            SetControlName(this.filterGroup, "filterGroup");
-            SetSize(this.filterGroup, new Size(368, 75));
-            // autoRefreshCheckBox
-            AddCheckedChangedHandler(this.autoRefreshCheckBox, new EventHandler(this.UpdatePathEnabled));
-            SetControlLocation(this.autoRefreshCheckBox, new Point(12, 15));
-            SetControlName(this.autoRefreshCheckBox, "autoRefreshCheckBox");
-            SetSize(this.autoRefreshCheckBox, new Size(340, 22));
-            SetControlText(this.autoRefreshCheckBox, "Separate OBJs");
-            // portLabel
-            SetControlLocation(this.portLabel, new Point(12, 46));
-            SetControlName(this.portLabel, "portLabel");
-            SetSize(this.portLabel, new Size(110, 17));
-            SetControlText(this.portLabel, "Chunk size:");
-            // textBoxPath
-            this.textBoxPath.KeyPress += new KeyPressEventHandler(this.FilterDecimalInput);
-            SetControlLocation(this.textBoxPath, new Point(128, 43));
-            SetControlName(this.textBoxPath, "textBoxPath");
-            SetSize(this.textBoxPath, new Size(80, 20));
-            // extraGroup
-            AddControl(GetControls(this.extraGroup), this.fileNameLabel);
-            AddControl(GetControls(this.extraGroup), this.pathTextBox);
-            SetControlLocation(this.extraGroup, new Point(8, 270));
-            SetControlName(this.extraGroup, "extraGroup");
-            SetSize(this.extraGroup, new Size(368, 45));
-            // fileNameLabel
-            SetControlLocation(this.fileNameLabel, new Point(12, 19));
-            SetControlName(this.fileNameLabel, "fileNameLabel");
-            SetSize(this.fileNameLabel, new Size(110, 17));
-            SetControlText(this.fileNameLabel, "Scale factor:");
-            // pathTextBox
-            this.pathTextBox.KeyPress += new KeyPressEventHandler(this.FilterDecimalInput);
-            SetControlLocation(this.pathTextBox, new Point(128, 16));
-            SetControlName(this.pathTextBox, "pathTextBox");
-            SetSize(this.pathTextBox, new Size(80, 20));
+            // unitGroup
+            AddControl(GetControls(this.unitGroup), this.unitLabel);
+            AddControl(GetControls(this.unitGroup), this.comboBoxUnit);
+            SetControlLocation(this.unitGroup, new Point(8, 20));
+            SetControlName(this.unitGroup, "startupGroup");
+            SetSize(this.unitGroup, new Size(368, 60));
+            // unitLabel
+            SetControlLocation(this.unitLabel, new Point(12, 26));
+            SetControlName(this.unitLabel, "themeLabel");
+            SetSize(this.unitLabel, new Size(110, 17));
+            SetControlText(this.unitLabel, "Unit:");
+            // comboBoxUnit
+            SetDropDownStyle(this.comboBoxUnit, ComboBoxStyle.DropDown);
+            AddComboItems(GetComboItems(this.comboBoxUnit), new object[] { "cm", "ft", "in", "km", "m", "um", "mi", "mm", "yd" });
+            SetControlLocation(this.comboBoxUnit, new Point(128, 22));
+            SetControlName(this.comboBoxUnit, "comboBoxLanguage");
+            SetSize(this.comboBoxUnit, new Size(140, 21));
+            // yzFlipGroup
+            AddControl(GetControls(this.yzFlipGroup), this.checkBoxYZFlip);
+            SetControlLocation(this.yzFlipGroup, new Point(8, 90));
+            SetControlName(this.yzFlipGroup, "networkGroup");
+            SetSize(this.yzFlipGroup, new Size(368, 45));
+            // checkBoxYZFlip
+            SetControlLocation(this.checkBoxYZFlip, new Point(12, 15));
+            SetControlName(this.checkBoxYZFlip, "checkBoxOption");
+            SetSize(this.checkBoxYZFlip, new Size(340, 22));
+            SetControlText(this.checkBoxYZFlip, "Flip the Y and Z axes");
+            // sectionBoxGroup
+            AddControl(GetControls(this.sectionBoxGroup), this.checkBoxSectionBox);
+            SetControlLocation(this.sectionBoxGroup, new Point(8, 145));
+            SetControlName(this.sectionBoxGroup, "logGroup");
+            SetSize(this.sectionBoxGroup, new Size(368, 45));
+            // checkBoxSectionBox
+            SetControlLocation(this.checkBoxSectionBox, new Point(12, 15));
+            SetControlName(this.checkBoxSectionBox, "checkBoxShowHeader");
+            SetSize(this.checkBoxSectionBox, new Size(340, 22));
+            SetControlText(this.checkBoxSectionBox, "Use the section box");
+            // skipHiddenGroup
+            AddControl(GetControls(this.skipHiddenGroup), this.checkBoxSkipHidden);
+            SetControlLocation(this.skipHiddenGroup, new Point(8, 200));
+            SetControlName(this.skipHiddenGroup, "sizeGroup");
+            SetSize(this.skipHiddenGroup, new Size(368, 45));
+            // checkBoxSkipHidden
+            SetControlLocation(this.checkBoxSkipHidden, new Point(12, 15));
+            SetControlName(this.checkBoxSkipHidden, "checkBoxHistory");
+            SetSize(this.checkBoxSkipHidden, new Size(340, 22));
+            SetControlText(this.checkBoxSkipHidden, "Skip hidden items");
+            // steadyFlowGroup
+            AddControl(GetControls(this.steadyFlowGroup), this.steadyFlowCheckBox);
+            SetControlLocation(this.steadyFlowGroup, new Point(8, 255));
+            SetControlName(this.steadyFlowGroup, "displayGroup");
+            SetSize(this.steadyFlowGroup, new Size(368, 45));
+            // steadyFlowCheckBox
+            SetControlLocation(this.steadyFlowCheckBox, new Point(12, 15));
+            SetControlName(this.steadyFlowCheckBox, "autoSaveCheckBox");
+            SetSize(this.steadyFlowCheckBox, new Size(340, 22));
+            SetControlText(this.steadyFlowCheckBox, "Steady conversion flow");
+            // propertyToPdfGroup
+            AddControl(GetControls(this.propertyToPdfGroup), this.checkBoxPropertyToPdf);
+            SetControlLocation(this.propertyToPdfGroup, new Point(8, 310));
+            SetControlName(this.propertyToPdfGroup, "pluginGroup");
+            SetSize(this.propertyToPdfGroup, new Size(368, 45));
+            // checkBoxPropertyToPdf
+            SetControlLocation(this.checkBoxPropertyToPdf, new Point(12, 15));
+            SetControlName(this.checkBoxPropertyToPdf, "checkBoxShowTooltips");
+            SetSize(this.checkBoxPropertyToPdf, new Size(340, 22));
+            SetControlText(this.checkBoxPropertyToPdf, "Write the properties to the PDF");
+            // propCsvExportGroup
+            AddControl(GetControls(this.propCsvExportGroup), this.checkBoxPropCsvExport);
+            SetControlLocation(this.propCsvExportGroup, new Point(8, 20));
+            SetControlName(this.propCsvExportGroup, "sessionGroup");
+            SetSize(this.propCsvExportGroup, new Size(368, 45));
+            // checkBoxPropCsvExport
+            SetControlLocation(this.checkBoxPropCsvExport, new Point(12, 15));
+            SetControlName(this.checkBoxPropCsvExport, "checkBoxRememberSize");
+            SetSize(this.checkBoxPropCsvExport, new Size(340, 22));
+            SetControlText(this.checkBoxPropCsvExport, "Export the properties to CSV");
+            // textureGroup
+            AddControl(GetControls(this.textureGroup), this.checkBoxTexture);
+            SetControlLocation(this.textureGroup, new Point(8, 75));
+            SetControlName(this.textureGroup, "bufferGroup");
+            SetSize(this.textureGroup, new Size(368, 45));
+            // checkBoxTexture
+            SetControlLocation(this.checkBoxTexture, new Point(12, 15));
+            SetControlName(this.checkBoxTexture, "checkBoxAutoStart");
+            SetSize(this.checkBoxTexture, new Size(340, 22));
+            SetControlText(this.checkBoxTexture, "Texture");
+            // guidAsGroupNameGroup
+            AddControl(GetControls(this.guidAsGroupNameGroup), this.checkBoxGuidAsGroupName);
+            SetControlLocation(this.guidAsGroupNameGroup, new Point(8, 130));
+            SetControlName(this.guidAsGroupNameGroup, "toolsGroup");
+            SetSize(this.guidAsGroupNameGroup, new Size(368, 45));
+            // checkBoxGuidAsGroupName
+            SetControlLocation(this.checkBoxGuidAsGroupName, new Point(12, 15));
+            SetControlName(this.checkBoxGuidAsGroupName, "checkBoxCompact");
+            SetSize(this.checkBoxGuidAsGroupName, new Size(340, 22));
+            SetControlText(this.checkBoxGuidAsGroupName, "GUID as group name");
+            // separateObjsGroup
+            AddControl(GetControls(this.separateObjsGroup), this.separateObjsCheckBox);
+            AddControl(GetControls(this.separateObjsGroup), this.chunkSizeLabel);
+            AddControl(GetControls(this.separateObjsGroup), this.textBoxChunkSize);
+            SetControlLocation(this.separateObjsGroup, new Point(8, 185));
+            SetControlName(this.separateObjsGroup, "filterGroup");
+            SetSize(this.separateObjsGroup, new Size(368, 75));
+            // separateObjsCheckBox
+            AddCheckedChangedHandler(this.separateObjsCheckBox, new EventHandler(this.UpdatePathEnabled));
+            SetControlLocation(this.separateObjsCheckBox, new Point(12, 15));
+            SetControlName(this.separateObjsCheckBox, "autoRefreshCheckBox");
+            SetSize(this.separateObjsCheckBox, new Size(340, 22));
+            SetControlText(this.separateObjsCheckBox, "Separate OBJs");
+            // chunkSizeLabel
+            SetControlLocation(this.chunkSizeLabel, new Point(12, 46));
+            SetControlName(this.chunkSizeLabel, "portLabel");
+            SetSize(this.chunkSizeLabel, new Size(110, 17));
+            SetControlText(this.chunkSizeLabel, "Chunk size:");
+            // textBoxChunkSize
+            this.textBoxChunkSize.KeyPress += new KeyPressEventHandler(this.FilterDecimalInput);
+            SetControlLocation(this.textBoxChunkSize, new Point(128, 43));
+            SetControlName(this.textBoxChunkSize, "textBoxPath");
+            SetSize(this.textBoxChunkSize, new Size(80, 20));
+            // scaleFactorGroup
+            AddControl(GetControls(this.scaleFactorGroup), this.scaleFactorLabel);
+            AddControl(GetControls(this.scaleFactorGroup), this.scaleFactorTextBox);
+            SetControlLocation(this.scaleFactorGroup, new Point(8, 270));
+            SetControlName(this.scaleFactorGroup, "extraGroup");
+            SetSize(this.scaleFactorGroup, new Size(368, 45));
+            // scaleFactorLabel
+            SetControlLocation(this.scaleFactorLabel, new Point(12, 19));
+            SetControlName(this.scaleFactorLabel, "fileNameLabel");
+            SetSize(this.scaleFactorLabel, new Size(110, 17));
+            SetControlText(this.scaleFactorLabel, "Scale factor:");
+            // scaleFactorTextBox
+            this.scaleFactorTextBox.KeyPress += new KeyPressEventHandler(this.FilterDecimalInput);
+            SetControlLocation(this.scaleFactorTextBox, new Point(128, 16));
+            SetControlName(this.scaleFactorTextBox, "pathTextBox");
+            SetSize(this.scaleFactorTextBox, new Size(80, 20));
             // colorGroup
             AddControl(GetControls(this.colorGroup), this.sizeLabel);
             AddControl(GetControls(this.colorGroup), this.maxItemsNumeric);
@@ -473,137 +473,137 @@ namespace UserInterface {
             SetControlLocation(this.colorLabel, new Point(194, 19));
             SetControlName(this.colorLabel, "colorLabel");
             SetSize(this.colorLabel, new Size(160, 17));
-            // historyGroup
-            AddControl(GetControls(this.historyGroup), this.historyLabel);
-            AddControl(GetControls(this.historyGroup), this.timeoutTrackBar);
-            AddControl(GetControls(this.historyGroup), this.opacityLabel);
-            SetControlLocation(this.historyGroup, new Point(8, 20));
-            SetControlName(this.historyGroup, "historyGroup");
-            SetSize(this.historyGroup, new Size(368, 70));
-            // historyLabel
-            SetControlLocation(this.historyLabel, new Point(12, 26));
-            SetControlName(this.historyLabel, "historyLabel");
-            SetSize(this.historyLabel, new Size(110, 17));
-            SetControlText(this.historyLabel, "Accuracy:");
-            // timeoutTrackBar
-            SetTrackLargeChange(this.timeoutTrackBar, 1);
-            SetTrackMinimum(this.timeoutTrackBar, 1);
-            SetTrackMaximum(this.timeoutTrackBar, 10);
-            SetTrackBarValue(this.timeoutTrackBar, 4);
-            SetControlLocation(this.timeoutTrackBar, new Point(128, 16));
-            SetControlName(this.timeoutTrackBar, "timeoutTrackBar");
-            SetSize(this.timeoutTrackBar, new Size(120, 45));
-            AddTrackValueChangedHandler(this.timeoutTrackBar, new EventHandler(this.OnOpacityChanged));
-            // opacityLabel
-            SetControlLocation(this.opacityLabel, new Point(252, 26));
-            SetControlName(this.opacityLabel, "opacityLabel");
-            SetSize(this.opacityLabel, new Size(112, 17));
-            // cacheGroup
-            AddControl(GetControls(this.cacheGroup), this.volumeLabel);
-            AddControl(GetControls(this.cacheGroup), this.trackBarVolume);
-            AddControl(GetControls(this.cacheGroup), this.delayLabel);
-            AddControl(GetControls(this.cacheGroup), this.trackBarZoom);
-            AddControl(GetControls(this.cacheGroup), this.logoPictureBox);
-            SetControlLocation(this.cacheGroup, new Point(8, 100));
-            SetControlName(this.cacheGroup, "cacheGroup");
-            SetSize(this.cacheGroup, new Size(368, 130));
-            // volumeLabel
-            SetControlLocation(this.volumeLabel, new Point(12, 26));
-            SetControlName(this.volumeLabel, "volumeLabel");
-            SetSize(this.volumeLabel, new Size(110, 17));
-            SetControlText(this.volumeLabel, "Detailing:");
-            // trackBarVolume
-            SetTrackLargeChange(this.trackBarVolume, 1);
-            SetTrackMaximum(this.trackBarVolume, 10);
-            SetControlLocation(this.trackBarVolume, new Point(128, 16));
-            SetControlName(this.trackBarVolume, "trackBarVolume");
-            SetSize(this.trackBarVolume, new Size(120, 45));
-            // delayLabel
-            SetControlLocation(this.delayLabel, new Point(12, 76));
-            SetControlName(this.delayLabel, "delayLabel");
-            SetSize(this.delayLabel, new Size(110, 17));
-            SetControlText(this.delayLabel, "Level of detail:");
-            // trackBarZoom
-            SetTrackLargeChange(this.trackBarZoom, 1);
-            SetTrackMinimum(this.trackBarZoom, 1);
-            SetTrackMaximum(this.trackBarZoom, 15);
-            SetTrackBarValue(this.trackBarZoom, 8);
-            SetControlLocation(this.trackBarZoom, new Point(128, 66));
-            SetControlName(this.trackBarZoom, "trackBarZoom");
-            SetSize(this.trackBarZoom, new Size(120, 45));
-            AddTrackValueChangedHandler(this.trackBarZoom, new EventHandler(this.OnZoomChanged));
-            // logoPictureBox
-            this.logoPictureBox.BorderStyle = BorderStyle.FixedSingle;
-            SetControlLocation(this.logoPictureBox, new Point(264, 58));
-            SetControlName(this.logoPictureBox, "logoPictureBox");
-            SetSize(this.logoPictureBox, new Size(88, 62));
-            SetPictureSizeMode(this.logoPictureBox, PictureBoxSizeMode.Zoom);
-            // modeGroup
-            AddControl(GetControls(this.modeGroup), this.modeLabel);
-            AddControl(GetControls(this.modeGroup), this.disabledRadioButton);
-            AddControl(GetControls(this.modeGroup), this.enabledRadioButton);
-            SetControlLocation(this.modeGroup, new Point(8, 240));
-            SetControlName(this.modeGroup, "modeGroup");
-            SetSize(this.modeGroup, new Size(368, 50));
-            // modeLabel
-            SetControlLocation(this.modeLabel, new Point(12, 21));
-            SetControlName(this.modeLabel, "modeLabel");
-            SetSize(this.modeLabel, new Size(110, 17));
-            SetControlText(this.modeLabel, "Normals:");
-            // disabledRadioButton
-            SetControlLocation(this.disabledRadioButton, new Point(128, 17));
-            SetControlName(this.disabledRadioButton, "disabledRadioButton");
-            SetSize(this.disabledRadioButton, new Size(70, 22));
-            SetControlText(this.disabledRadioButton, "On");
-            // enabledRadioButton
-            SetControlLocation(this.enabledRadioButton, new Point(204, 17));
-            SetControlName(this.enabledRadioButton, "enabledRadioButton");
-            SetSize(this.enabledRadioButton, new Size(70, 22));
-            SetControlText(this.enabledRadioButton, "Off");
-            // proxyGroup
-            AddControl(GetControls(this.proxyGroup), this.proxyLabel);
-            AddControl(GetControls(this.proxyGroup), this.comboBoxSize);
-            SetControlLocation(this.proxyGroup, new Point(8, 20));
-            SetControlName(this.proxyGroup, "proxyGroup");
-            SetSize(this.proxyGroup, new Size(368, 60));
-            // proxyLabel
-            SetControlLocation(this.proxyLabel, new Point(12, 26));
-            SetControlName(this.proxyLabel, "proxyLabel");
-            SetSize(this.proxyLabel, new Size(110, 17));
-            SetControlText(this.proxyLabel, "Render type:");
-            // comboBoxSize
-            SetDropDownStyle(this.comboBoxSize, ComboBoxStyle.DropDown);
-            SetControlLocation(this.comboBoxSize, new Point(128, 22));
-            SetControlName(this.comboBoxSize, "comboBoxSize");
-            SetSize(this.comboBoxSize, new Size(140, 21));
-            // buttonsGroup
-            AddControl(GetControls(this.buttonsGroup), this.levelLabel);
-            AddControl(GetControls(this.buttonsGroup), this.comboBoxFont);
-            SetControlLocation(this.buttonsGroup, new Point(8, 90));
-            SetControlName(this.buttonsGroup, "buttonsGroup");
-            SetSize(this.buttonsGroup, new Size(368, 60));
-            // levelLabel
-            SetControlLocation(this.levelLabel, new Point(12, 26));
-            SetControlName(this.levelLabel, "levelLabel");
-            SetSize(this.levelLabel, new Size(110, 17));
-            SetControlText(this.levelLabel, "Light type:");
-            // comboBoxFont
-            SetDropDownStyle(this.comboBoxFont, ComboBoxStyle.DropDown);
-            SetControlLocation(this.comboBoxFont, new Point(128, 22));
-            SetControlName(this.comboBoxFont, "comboBoxFont");
-            SetSize(this.comboBoxFont, new Size(140, 21));
-            // footerGroup
-            AddControl(GetControls(this.footerGroup), this.nameLabel);
-            AddControl(GetControls(this.footerGroup), this.labelColorSample);
-            AddControl(GetControls(this.footerGroup), this.browseButton);
-            SetControlLocation(this.footerGroup, new Point(8, 160));
-            SetControlName(this.footerGroup, "footerGroup");
-            SetSize(this.footerGroup, new Size(368, 60));
-            // nameLabel
-            SetControlLocation(this.nameLabel, new Point(12, 26));
-            SetControlName(this.nameLabel, "nameLabel");
-            SetSize(this.nameLabel, new Size(110, 17));
-            SetControlText(this.nameLabel, "Background:");
+            // accuracyGroup
+            AddControl(GetControls(this.accuracyGroup), this.accuracyLabel);
+            AddControl(GetControls(this.accuracyGroup), this.accuracyTrackBar);
+            AddControl(GetControls(this.accuracyGroup), this.accuracyLevelLabel);
+            SetControlLocation(this.accuracyGroup, new Point(8, 20));
+            SetControlName(this.accuracyGroup, "historyGroup");
+            SetSize(this.accuracyGroup, new Size(368, 70));
+            // accuracyLabel
+            SetControlLocation(this.accuracyLabel, new Point(12, 26));
+            SetControlName(this.accuracyLabel, "historyLabel");
+            SetSize(this.accuracyLabel, new Size(110, 17));
+            SetControlText(this.accuracyLabel, "Accuracy:");
+            // accuracyTrackBar
+            SetTrackLargeChange(this.accuracyTrackBar, 1);
+            SetTrackMinimum(this.accuracyTrackBar, 1);
+            SetTrackMaximum(this.accuracyTrackBar, 10);
+            SetTrackBarValue(this.accuracyTrackBar, 4);
+            SetControlLocation(this.accuracyTrackBar, new Point(128, 16));
+            SetControlName(this.accuracyTrackBar, "timeoutTrackBar");
+            SetSize(this.accuracyTrackBar, new Size(120, 45));
+            AddTrackValueChangedHandler(this.accuracyTrackBar, new EventHandler(this.OnOpacityChanged));
+            // accuracyLevelLabel
+            SetControlLocation(this.accuracyLevelLabel, new Point(252, 26));
+            SetControlName(this.accuracyLevelLabel, "opacityLabel");
+            SetSize(this.accuracyLevelLabel, new Size(112, 17));
+            // detailGroup
+            AddControl(GetControls(this.detailGroup), this.detailingLabel);
+            AddControl(GetControls(this.detailGroup), this.trackBarDetailing);
+            AddControl(GetControls(this.detailGroup), this.lodLabel);
+            AddControl(GetControls(this.detailGroup), this.trackBarLod);
+            AddControl(GetControls(this.detailGroup), this.lodPreviewPictureBox);
+            SetControlLocation(this.detailGroup, new Point(8, 100));
+            SetControlName(this.detailGroup, "cacheGroup");
+            SetSize(this.detailGroup, new Size(368, 130));
+            // detailingLabel
+            SetControlLocation(this.detailingLabel, new Point(12, 26));
+            SetControlName(this.detailingLabel, "volumeLabel");
+            SetSize(this.detailingLabel, new Size(110, 17));
+            SetControlText(this.detailingLabel, "Detailing:");
+            // trackBarDetailing
+            SetTrackLargeChange(this.trackBarDetailing, 1);
+            SetTrackMaximum(this.trackBarDetailing, 10);
+            SetControlLocation(this.trackBarDetailing, new Point(128, 16));
+            SetControlName(this.trackBarDetailing, "trackBarVolume");
+            SetSize(this.trackBarDetailing, new Size(120, 45));
+            // lodLabel
+            SetControlLocation(this.lodLabel, new Point(12, 76));
+            SetControlName(this.lodLabel, "delayLabel");
+            SetSize(this.lodLabel, new Size(110, 17));
+            SetControlText(this.lodLabel, "Level of detail:");
+            // trackBarLod
+            SetTrackLargeChange(this.trackBarLod, 1);
+            SetTrackMinimum(this.trackBarLod, 1);
+            SetTrackMaximum(this.trackBarLod, 15);
+            SetTrackBarValue(this.trackBarLod, 8);
+            SetControlLocation(this.trackBarLod, new Point(128, 66));
+            SetControlName(this.trackBarLod, "trackBarZoom");
+            SetSize(this.trackBarLod, new Size(120, 45));
+            AddTrackValueChangedHandler(this.trackBarLod, new EventHandler(this.OnZoomChanged));
+            // lodPreviewPictureBox
+            this.lodPreviewPictureBox.BorderStyle = BorderStyle.FixedSingle;
+            SetControlLocation(this.lodPreviewPictureBox, new Point(264, 58));
+            SetControlName(this.lodPreviewPictureBox, "logoPictureBox");
+            SetSize(this.lodPreviewPictureBox, new Size(88, 62));
+            SetPictureSizeMode(this.lodPreviewPictureBox, PictureBoxSizeMode.Zoom);
+            // normalsGroup
+            AddControl(GetControls(this.normalsGroup), this.normalsLabel);
+            AddControl(GetControls(this.normalsGroup), this.normalsOnRadioButton);
+            AddControl(GetControls(this.normalsGroup), this.normalsOffRadioButton);
+            SetControlLocation(this.normalsGroup, new Point(8, 240));
+            SetControlName(this.normalsGroup, "modeGroup");
+            SetSize(this.normalsGroup, new Size(368, 50));
+            // normalsLabel
+            SetControlLocation(this.normalsLabel, new Point(12, 21));
+            SetControlName(this.normalsLabel, "modeLabel");
+            SetSize(this.normalsLabel, new Size(110, 17));
+            SetControlText(this.normalsLabel, "Normals:");
+            // normalsOnRadioButton
+            SetControlLocation(this.normalsOnRadioButton, new Point(128, 17));
+            SetControlName(this.normalsOnRadioButton, "disabledRadioButton");
+            SetSize(this.normalsOnRadioButton, new Size(70, 22));
+            SetControlText(this.normalsOnRadioButton, "On");
+            // normalsOffRadioButton
+            SetControlLocation(this.normalsOffRadioButton, new Point(204, 17));
+            SetControlName(this.normalsOffRadioButton, "enabledRadioButton");
+            SetSize(this.normalsOffRadioButton, new Size(70, 22));
+            SetControlText(this.normalsOffRadioButton, "Off");
+            // renderTypeGroup
+            AddControl(GetControls(this.renderTypeGroup), this.renderTypeLabel);
+            AddControl(GetControls(this.renderTypeGroup), this.comboBoxRenderType);
+            SetControlLocation(this.renderTypeGroup, new Point(8, 20));
+            SetControlName(this.renderTypeGroup, "proxyGroup");
+            SetSize(this.renderTypeGroup, new Size(368, 60));
+            // renderTypeLabel
+            SetControlLocation(this.renderTypeLabel, new Point(12, 26));
+            SetControlName(this.renderTypeLabel, "proxyLabel");
+            SetSize(this.renderTypeLabel, new Size(110, 17));
+            SetControlText(this.renderTypeLabel, "Render type:");
+            // comboBoxRenderType
+            SetDropDownStyle(this.comboBoxRenderType, ComboBoxStyle.DropDown);
+            SetControlLocation(this.comboBoxRenderType, new Point(128, 22));
+            SetControlName(this.comboBoxRenderType, "comboBoxSize");
+            SetSize(this.comboBoxRenderType, new Size(140, 21));
+            // lightTypeGroup
+            AddControl(GetControls(this.lightTypeGroup), this.lightTypeLabel);
+            AddControl(GetControls(this.lightTypeGroup), this.comboBoxLightType);
+            SetControlLocation(this.lightTypeGroup, new Point(8, 90));
+            SetControlName(this.lightTypeGroup, "buttonsGroup");
+            SetSize(this.lightTypeGroup, new Size(368, 60));
+            // lightTypeLabel
+            SetControlLocation(this.lightTypeLabel, new Point(12, 26));
+            SetControlName(this.lightTypeLabel, "levelLabel");
+            SetSize(this.lightTypeLabel, new Size(110, 17));
+            SetControlText(this.lightTypeLabel, "Light type:");
+            // comboBoxLightType
+            SetDropDownStyle(this.comboBoxLightType, ComboBoxStyle.DropDown);
+            SetControlLocation(this.comboBoxLightType, new Point(128, 22));
+            SetControlName(this.comboBoxLightType, "comboBoxFont");
+            SetSize(this.comboBoxLightType, new Size(140, 21));
+            // backgroundGroup
+            AddControl(GetControls(this.backgroundGroup), this.backgroundLabel);
+            AddControl(GetControls(this.backgroundGroup), this.labelColorSample);
+            AddControl(GetControls(this.backgroundGroup), this.chooseColorButton);
+            SetControlLocation(this.backgroundGroup, new Point(8, 160));
+            SetControlName(this.backgroundGroup, "footerGroup");
+            SetSize(this.backgroundGroup, new Size(368, 60));
+            // backgroundLabel
+            SetControlLocation(this.backgroundLabel, new Point(12, 26));
+            SetControlName(this.backgroundLabel, "nameLabel");
+            SetSize(this.backgroundLabel, new Size(110, 17));
+            SetControlText(this.backgroundLabel, "Background:");
             // labelColorSample
             SetControlBackColor(this.labelColorSample, GetWhiteColor());
             SetLabelBorderStyle(this.labelColorSample, BorderStyle.FixedSingle);
@@ -611,35 +611,35 @@ namespace UserInterface {
             SetControlName(this.labelColorSample, "labelColorSample");
             SetSize(this.labelColorSample, new Size(100, 21));
             AddBackColorChangedHandler(this.labelColorSample, new EventHandler(this.RefreshColorSample));
-            // browseButton
-            SetControlLocation(this.browseButton, new Point(234, 21));
-            SetControlName(this.browseButton, "browseButton");
-            SetSize(this.browseButton, new Size(34, 23));
-            SetControlText(this.browseButton, "...");
-            AddClickHandler(this.browseButton, new EventHandler(this.ChooseColor));
-            // timeoutGroup
-            AddControl(GetControls(this.timeoutGroup), this.checkBoxAdvanced);
-            AddControl(GetControls(this.timeoutGroup), this.labelStatus);
-            AddControl(GetControls(this.timeoutGroup), this.comboBoxTheme);
-            SetControlLocation(this.timeoutGroup, new Point(8, 230));
-            SetControlName(this.timeoutGroup, "timeoutGroup");
-            SetSize(this.timeoutGroup, new Size(368, 75));
-            // checkBoxAdvanced
-            AddCheckedChangedHandler(this.checkBoxAdvanced, new EventHandler(this.UpdateControlStates));
-            SetControlLocation(this.checkBoxAdvanced, new Point(12, 15));
-            SetControlName(this.checkBoxAdvanced, "checkBoxAdvanced");
-            SetSize(this.checkBoxAdvanced, new Size(340, 22));
-            SetControlText(this.checkBoxAdvanced, "Include the 2D views");
-            // labelStatus
-            SetControlLocation(this.labelStatus, new Point(12, 46));
-            SetControlName(this.labelStatus, "labelStatus");
-            SetSize(this.labelStatus, new Size(110, 17));
-            SetControlText(this.labelStatus, "2D view quality:");
-            // comboBoxTheme
-            SetDropDownStyle(this.comboBoxTheme, ComboBoxStyle.DropDown);
-            SetControlLocation(this.comboBoxTheme, new Point(128, 43));
-            SetControlName(this.comboBoxTheme, "comboBoxTheme");
-            SetSize(this.comboBoxTheme, new Size(140, 21));
+            // chooseColorButton
+            SetControlLocation(this.chooseColorButton, new Point(234, 21));
+            SetControlName(this.chooseColorButton, "browseButton");
+            SetSize(this.chooseColorButton, new Size(34, 23));
+            SetControlText(this.chooseColorButton, "...");
+            AddClickHandler(this.chooseColorButton, new EventHandler(this.ChooseColor));
+            // views2dGroup
+            AddControl(GetControls(this.views2dGroup), this.checkBoxInclude2dViews);
+            AddControl(GetControls(this.views2dGroup), this.label2dViewQuality);
+            AddControl(GetControls(this.views2dGroup), this.comboBox2dViewQuality);
+            SetControlLocation(this.views2dGroup, new Point(8, 230));
+            SetControlName(this.views2dGroup, "timeoutGroup");
+            SetSize(this.views2dGroup, new Size(368, 75));
+            // checkBoxInclude2dViews
+            AddCheckedChangedHandler(this.checkBoxInclude2dViews, new EventHandler(this.UpdateControlStates));
+            SetControlLocation(this.checkBoxInclude2dViews, new Point(12, 15));
+            SetControlName(this.checkBoxInclude2dViews, "checkBoxAdvanced");
+            SetSize(this.checkBoxInclude2dViews, new Size(340, 22));
+            SetControlText(this.checkBoxInclude2dViews, "Include the 2D views");
+            // label2dViewQuality
+            SetControlLocation(this.label2dViewQuality, new Point(12, 46));
+            SetControlName(this.label2dViewQuality, "labelStatus");
+            SetSize(this.label2dViewQuality, new Size(110, 17));
+            SetControlText(this.label2dViewQuality, "2D view quality:");
+            // comboBox2dViewQuality
+            SetDropDownStyle(this.comboBox2dViewQuality, ComboBoxStyle.DropDown);
+            SetControlLocation(this.comboBox2dViewQuality, new Point(128, 43));
+            SetControlName(this.comboBox2dViewQuality, "comboBoxTheme");
+            SetSize(this.comboBox2dViewQuality, new Size(140, 21));
             // helpLinkLabel
             SetCursor(this.helpLinkLabel, GetHandCursor());
             SetControlLocation(this.helpLinkLabel, new Point(8, 416));
@@ -647,32 +647,32 @@ namespace UserInterface {
             SetSize(this.helpLinkLabel, new Size(100, 17));
             SetControlText(this.helpLinkLabel, "Help");
             AddLinkClickedHandler(this.helpLinkLabel, new LinkLabelLinkClickedEventHandler(this.OpenHelpLink));
-            // advancedGroup
-            AddControl(GetControls(this.advancedGroup), this.checkBoxEnableSound);
-            AddControl(GetControls(this.advancedGroup), this.resetButton);
-            AddControl(GetControls(this.advancedGroup), this.applyButton);
-            AddControl(GetControls(this.advancedGroup), this.okButton);
-            AddControl(GetControls(this.advancedGroup), this.cancelButton);
-            SetControlLocation(this.advancedGroup, new Point(8, 443));
-            SetControlName(this.advancedGroup, "advancedGroup");
-            SetSize(this.advancedGroup, new Size(392, 76));
-            // checkBoxEnableSound
-            SetControlLocation(this.checkBoxEnableSound, new Point(12, 14));
-            SetControlName(this.checkBoxEnableSound, "checkBoxEnableSound");
-            SetSize(this.checkBoxEnableSound, new Size(368, 22));
-            SetControlText(this.checkBoxEnableSound, "Do not show these settings at convert");
+            // dialogButtonsGroup
+            AddControl(GetControls(this.dialogButtonsGroup), this.checkBoxDontShowAtConvert);
+            AddControl(GetControls(this.dialogButtonsGroup), this.resetButton);
+            AddControl(GetControls(this.dialogButtonsGroup), this.copyToDesktopButton);
+            AddControl(GetControls(this.dialogButtonsGroup), this.okButton);
+            AddControl(GetControls(this.dialogButtonsGroup), this.cancelButton);
+            SetControlLocation(this.dialogButtonsGroup, new Point(8, 443));
+            SetControlName(this.dialogButtonsGroup, "advancedGroup");
+            SetSize(this.dialogButtonsGroup, new Size(392, 76));
+            // checkBoxDontShowAtConvert
+            SetControlLocation(this.checkBoxDontShowAtConvert, new Point(12, 14));
+            SetControlName(this.checkBoxDontShowAtConvert, "checkBoxEnableSound");
+            SetSize(this.checkBoxDontShowAtConvert, new Size(368, 22));
+            SetControlText(this.checkBoxDontShowAtConvert, "Do not show these settings at convert");
             // resetButton
             SetControlLocation(this.resetButton, new Point(12, 42));
             SetControlName(this.resetButton, "resetButton");
             SetSize(this.resetButton, new Size(75, 25));
             SetControlText(this.resetButton, "Defaults");
             AddClickHandler(this.resetButton, new EventHandler(this.ApplyDefaults));
-            // applyButton
-            SetControlLocation(this.applyButton, new Point(93, 42));
-            SetControlName(this.applyButton, "applyButton");
-            SetSize(this.applyButton, new Size(110, 25));
-            SetControlText(this.applyButton, "Copy to Desktop");
-            AddClickHandler(this.applyButton, new EventHandler(this.LoadDefaultPath));
+            // copyToDesktopButton
+            SetControlLocation(this.copyToDesktopButton, new Point(93, 42));
+            SetControlName(this.copyToDesktopButton, "applyButton");
+            SetSize(this.copyToDesktopButton, new Size(110, 25));
+            SetControlText(this.copyToDesktopButton, "Copy to Desktop");
+            AddClickHandler(this.copyToDesktopButton, new EventHandler(this.LoadDefaultPath));
             // okButton
             SetButtonDialogResult(this.okButton, DialogResult.OK);
             SetControlLocation(this.okButton, new Point(224, 42));
@@ -693,7 +693,7 @@ namespace UserInterface {
             SetClientSize(this, new Size(408, 521));
             AddControl(GetChildControls(this), this.mainTabControl);
             AddControl(GetChildControls(this), this.helpLinkLabel);
-            AddControl(GetChildControls(this), this.advancedGroup);
+            AddControl(GetChildControls(this), this.dialogButtonsGroup);
             this.FormBorderStyle = FormBorderStyle.FixedDialog;
             SetHelpButton(this, true);
             SetMaximizeBox(this, false);
@@ -705,11 +705,11 @@ namespace UserInterface {
             AddFormLoadHandler(this, new EventHandler(this.OnDialogLoad));
             AddFormLoadHandler(this, new EventHandler(this.LoadSettingsToControls));
             EndComponentInit(this.maxItemsNumeric);
-            EndComponentInit(this.timeoutTrackBar);
-            EndComponentInit(this.trackBarVolume);
-            EndComponentInit(this.trackBarZoom);
-            EndComponentInit(this.logoPictureBox);
-            ResumeContainerLayout(this.advancedGroup, false);
+            EndComponentInit(this.accuracyTrackBar);
+            EndComponentInit(this.trackBarDetailing);
+            EndComponentInit(this.trackBarLod);
+            EndComponentInit(this.lodPreviewPictureBox);
+            ResumeContainerLayout(this.dialogButtonsGroup, false);
             ResumeContainerLayout(this.advancedTabPage, false);
             ResumeContainerLayout(this.appearanceTabPage, false);
             ResumeContainerLayout(this.generalTabPage, false);

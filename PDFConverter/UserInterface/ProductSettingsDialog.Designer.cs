@@ -31,12 +31,12 @@ namespace UserInterface {
             scaleFactorTextBox.Text = "2.730";
         }
 
-        private void OnZoomChanged(object sender, System.EventArgs e) {
+        private void OnLodChanged(object sender, System.EventArgs e) {
             this.UpdatePreviewImage(trackBarLod.Value);
         }
 
-        private void UpdatePreviewImage(int zoom) {
-            switch (zoom) {
+        private void UpdatePreviewImage(int lod) {
+            switch (lod) {
             case 1:
             case 2:
             case 3:
@@ -66,11 +66,11 @@ namespace UserInterface {
             }
         }
 
-        private void OnOpacityChanged(object sender, System.EventArgs e) {
-            this.UpdateOpacityLabel(accuracyTrackBar.Value);
+        private void OnAccuracyChanged(object sender, System.EventArgs e) {
+            this.UpdateAccuracyLabel(accuracyTrackBar.Value);
         }
 
-        private void UpdateOpacityLabel(int value) {
+        private void UpdateAccuracyLabel(int value) {
             string level;
             if (value < 3) {
                 accuracyTrackBar.Value = 3;
@@ -86,7 +86,7 @@ namespace UserInterface {
             accuracyLevelLabel.Text = "2.828" + value.ToString() + "2.860" + level;
         }
 
-        private void OpenHelpOnClosing(object sender, System.ComponentModel.CancelEventArgs e) {
+        private void OpenHelpOnHelpButton(object sender, System.ComponentModel.CancelEventArgs e) {
             try {
                 System.Diagnostics.Process.Start("product-settings");
             } catch {
@@ -112,7 +112,7 @@ namespace UserInterface {
             labelColorSample.ForeColor = labelColorSample.BackColor;
         }
 
-        private void UpdateControlStates(object sender, System.EventArgs e) {
+        private void Update2dViewQualityEnabled(object sender, System.EventArgs e) {
             if (checkBoxInclude2dViews.Checked) {
                 comboBox2dViewQuality.Enabled = true;
                 label2dViewQuality.Enabled = true;
@@ -131,11 +131,11 @@ namespace UserInterface {
             }
         }
 
-        private void UpdatePathEnabled(object sender, System.EventArgs e) {
+        private void UpdateChunkSizeEnabled(object sender, System.EventArgs e) {
             textBoxChunkSize.Enabled = separateObjsCheckBox.Checked;
         }
 
-        private void LoadDefaultPath(object sender, System.EventArgs e) {
+        private void CopyFileToDesktop(object sender, System.EventArgs e) {
             string destination;
             string source = "";
             try {
@@ -423,7 +423,7 @@ namespace UserInterface {
             SetControlName(this.separateObjsGroup, "filterGroup");
             SetSize(this.separateObjsGroup, new Size(368, 75));
             // separateObjsCheckBox
-            AddCheckedChangedHandler(this.separateObjsCheckBox, new EventHandler(this.UpdatePathEnabled));
+            AddCheckedChangedHandler(this.separateObjsCheckBox, new EventHandler(this.UpdateChunkSizeEnabled));
             SetControlLocation(this.separateObjsCheckBox, new Point(12, 15));
             SetControlName(this.separateObjsCheckBox, "autoRefreshCheckBox");
             SetSize(this.separateObjsCheckBox, new Size(340, 22));
@@ -493,7 +493,7 @@ namespace UserInterface {
             SetControlLocation(this.accuracyTrackBar, new Point(128, 16));
             SetControlName(this.accuracyTrackBar, "timeoutTrackBar");
             SetSize(this.accuracyTrackBar, new Size(120, 45));
-            AddTrackValueChangedHandler(this.accuracyTrackBar, new EventHandler(this.OnOpacityChanged));
+            AddTrackValueChangedHandler(this.accuracyTrackBar, new EventHandler(this.OnAccuracyChanged));
             // accuracyLevelLabel
             SetControlLocation(this.accuracyLevelLabel, new Point(252, 26));
             SetControlName(this.accuracyLevelLabel, "opacityLabel");
@@ -531,7 +531,7 @@ namespace UserInterface {
             SetControlLocation(this.trackBarLod, new Point(128, 66));
             SetControlName(this.trackBarLod, "trackBarZoom");
             SetSize(this.trackBarLod, new Size(120, 45));
-            AddTrackValueChangedHandler(this.trackBarLod, new EventHandler(this.OnZoomChanged));
+            AddTrackValueChangedHandler(this.trackBarLod, new EventHandler(this.OnLodChanged));
             // lodPreviewPictureBox
             this.lodPreviewPictureBox.BorderStyle = BorderStyle.FixedSingle;
             SetControlLocation(this.lodPreviewPictureBox, new Point(264, 58));
@@ -625,7 +625,7 @@ namespace UserInterface {
             SetControlName(this.views2dGroup, "timeoutGroup");
             SetSize(this.views2dGroup, new Size(368, 75));
             // checkBoxInclude2dViews
-            AddCheckedChangedHandler(this.checkBoxInclude2dViews, new EventHandler(this.UpdateControlStates));
+            AddCheckedChangedHandler(this.checkBoxInclude2dViews, new EventHandler(this.Update2dViewQualityEnabled));
             SetControlLocation(this.checkBoxInclude2dViews, new Point(12, 15));
             SetControlName(this.checkBoxInclude2dViews, "checkBoxAdvanced");
             SetSize(this.checkBoxInclude2dViews, new Size(340, 22));
@@ -672,7 +672,7 @@ namespace UserInterface {
             SetControlName(this.copyToDesktopButton, "applyButton");
             SetSize(this.copyToDesktopButton, new Size(110, 25));
             SetControlText(this.copyToDesktopButton, "Copy to Desktop");
-            AddClickHandler(this.copyToDesktopButton, new EventHandler(this.LoadDefaultPath));
+            AddClickHandler(this.copyToDesktopButton, new EventHandler(this.CopyFileToDesktop));
             // okButton
             SetButtonDialogResult(this.okButton, DialogResult.OK);
             SetControlLocation(this.okButton, new Point(224, 42));
@@ -701,7 +701,7 @@ namespace UserInterface {
             SetDisplayName(this, "ProductSettingsDialog");
             this.StartPosition = FormStartPosition.CenterScreen;
             SetControlText(this, "Settings");
-            AddHelpButtonClickedHandler(this, new System.ComponentModel.CancelEventHandler(this.OpenHelpOnClosing));
+            AddHelpButtonClickedHandler(this, new System.ComponentModel.CancelEventHandler(this.OpenHelpOnHelpButton));
             AddFormLoadHandler(this, new EventHandler(this.OnDialogLoad));
             AddFormLoadHandler(this, new EventHandler(this.LoadSettingsToControls));
             EndComponentInit(this.maxItemsNumeric);

@@ -205,7 +205,7 @@ namespace UserInterface
 
             accuracyTrackBar.Value = Properties.Settings.Default.Accuracy;
             // The label and preview are refreshed by hand here with the new values.
-            UpdateOpacityLabel(accuracyTrackBar.Value);
+            UpdateAccuracyLabel(accuracyTrackBar.Value);
             trackBarLod.Value = Properties.Settings.Default.LOD;
             UpdatePreviewImage(trackBarLod.Value);
         }

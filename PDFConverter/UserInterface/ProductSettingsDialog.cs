@@ -214,7 +214,7 @@ namespace UserInterface
         /// Writes the control values back, persists them with Save, and only then calls
         /// ApplyConfiguration, so the applied configuration reads the values just stored.
         /// </summary>
-        private void SaveSettingsFromControls(object o, EventArgs s)
+        private void SaveSettingsFromControls(object sender, EventArgs e)
         {
             // Every setting the load routine fills is written back here.
             Properties.Settings.Default.Accuracy = accuracyTrackBar.Value;

@@ -103,11 +103,6 @@ namespace UserInterface
 			((ISupportInitialize)component).BeginInit();
 		}
 
-		internal static void SuspendContainerLayout(object control)
-		{
-			((Control)control).SuspendLayout();
-		}
-
 		internal static void SetTabAlignment(object tabControl, TabAlignment alignment)
 		{
 			((TabControl)tabControl).Alignment = alignment;
@@ -409,11 +404,6 @@ namespace UserInterface
 			((Form)form).ClientSize = size;
 		}
 
-		internal static object GetChildControls(object control)
-		{
-			return ((Control)control).Controls;
-		}
-
 		/// <summary>
 		/// Windows draws the help button only when MaximizeBox and MinimizeBox are both false, so
 		/// those two must also be cleared.
@@ -436,11 +426,6 @@ namespace UserInterface
 		internal static void SetMinimizeBox(object form, bool minimizeBox)
 		{
 			((Form)form).MinimizeBox = minimizeBox;
-		}
-
-		internal static void SetDisplayName(object control, object name)
-		{
-			((Control)control).Name = (string)name;
 		}
 
 		internal static void AddHelpButtonClickedHandler(object form, object handler)
@@ -466,16 +451,6 @@ namespace UserInterface
 		internal static void EndComponentInit(object component)
 		{
 			((ISupportInitialize)component).EndInit();
-		}
-
-		internal static void ResumeContainerLayout(object control, bool performLayout)
-		{
-			((Control)control).ResumeLayout(performLayout);
-		}
-
-		internal static void PerformContainerLayout(object control)
-		{
-			((Control)control).PerformLayout();
 		}
 	}
 }

@@ -27,15 +27,7 @@ namespace UserInterface
             ((Control)control).Visible = visible;
         }
 
-        /// <summary>
-        /// Behaves the same as SetControlHeightOther.
-        /// </summary>
         internal static void SetControlHeight(object control, int height)
-        {
-            ((Control)control).Height = height;
-        }
-
-        internal static void SetControlHeightOther(object control, int height)
         {
             ((Control)control).Height = height;
         }

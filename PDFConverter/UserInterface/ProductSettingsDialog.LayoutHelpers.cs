@@ -103,11 +103,6 @@ namespace UserInterface
 			((ISupportInitialize)component).BeginInit();
 		}
 
-		internal static void SuspendContainerLayout(object control)
-		{
-			((Control)control).SuspendLayout();
-		}
-
 		internal static void SetTabAlignment(object tabControl, TabAlignment alignment)
 		{
 			((TabControl)tabControl).Alignment = alignment;
@@ -409,11 +404,6 @@ namespace UserInterface
 			((Form)form).ClientSize = size;
 		}
 
-		internal static object GetChildControls(object control)
-		{
-			return ((Control)control).Controls;
-		}
-
 		/// <summary>
 		/// Windows draws the help button only when MaximizeBox and MinimizeBox are both false, so
 		/// those two must also be cleared.
@@ -436,11 +426,6 @@ namespace UserInterface
 		internal static void SetMinimizeBox(object form, bool minimizeBox)
 		{
 			((Form)form).MinimizeBox = minimizeBox;
-		}
-
-		internal static void SetDisplayName(object control, object name)
-		{
-			((Control)control).Name = (string)name;
 		}
 
 		internal static void AddHelpButtonClickedHandler(object form, object handler)
@@ -466,55 +451,6 @@ namespace UserInterface
 		internal static void EndComponentInit(object component)
 		{
 			((ISupportInitialize)component).EndInit();
-		}
-
-		internal static void ResumeContainerLayout(object control, bool performLayout)
-		{
-			((Control)control).ResumeLayout(performLayout);
-		}
-
-		internal static void PerformContainerLayout(object control)
-		{
-			((Control)control).PerformLayout();
-		}
-	}
-}
-
-namespace Launcher
-{
-	internal static class Program
-	{
-		/// <summary>
-		/// Windows Forms needs a single-threaded apartment for the clipboard, drag and drop and the
-		/// common dialogs.
-		/// </summary>
-		[STAThread]
-		private static void Main()
-		{
-			ApplyVisualStyles();
-			// Windows Forms throws InvalidOperationException here if any window has already been
-			// created, so this call and the one above must stay ahead of constructing the Help
-			// form.
-			ApplyTextRenderingDefault(false);
-			// Application.Run blocks until this form closes, and closing it ends the message loop
-			// and the process.
-			RunMainForm(new UserInterface.Help(false));
-		}
-
-		internal static void ApplyVisualStyles()
-		{
-			System.Windows.Forms.Application.EnableVisualStyles();
-		}
-
-		internal static void ApplyTextRenderingDefault(bool useCompatible)
-		{
-			System.Windows.Forms.Application.SetCompatibleTextRenderingDefault(useCompatible);
-		}
-
-		internal static void RunMainForm(object form)
-		{
-			// Throws InvalidCastException unless the argument is a Form.
-			System.Windows.Forms.Application.Run((System.Windows.Forms.Form)form);
 		}
 	}
 }

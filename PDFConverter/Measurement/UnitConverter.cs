@@ -19,7 +19,7 @@ namespace Measurement
             conversionFactor = 1d;
 
             // Find the Navisworks model units settings
-            var unit = ((Autodesk.Navisworks.Api.Document)Autodesk.Navisworks.Api.Application.ActiveDocument).Units;
+            var unit = Autodesk.Navisworks.Api.Application.ActiveDocument.Units;
             string unitString = null;
 
             // This switch gives metres per model unit. The chain below multiplies that by setting
@@ -71,7 +71,7 @@ namespace Measurement
             }
 
             // Convert the length in meters to the unit abbreviation set in the PDF settings
-            unitString = ((ProductSettings.CommonSettings)ProductSettings.CommonSettings.getSettings).Unit;
+            unitString = ProductSettings.CommonSettings.getSettings.Unit;
 
             // C# string == is an ordinal, case-sensitive comparison, so "CM" or " cm" falls
             // through to the final else. A null setting also falls through unless a looked-up
@@ -146,7 +146,7 @@ namespace Measurement
             string unitString = null;
 
             // Find the unit abbreviation set in the PDF settings
-            unitString = ((ProductSettings.CommonSettings)ProductSettings.CommonSettings.getSettings).Unit;
+            unitString = ProductSettings.CommonSettings.getSettings.Unit;
 
             if (unitString == "cm")
             {
@@ -215,7 +215,7 @@ namespace Measurement
             conversionFactor = 1d;
 
             // Find the Navisworks model units settings
-            var unit = ((Autodesk.Navisworks.Api.Document)Autodesk.Navisworks.Api.Application.ActiveDocument).Units;
+            var unit = Autodesk.Navisworks.Api.Application.ActiveDocument.Units;
 
             // The model unit is read from the active document on every call, so the result follows
             // whichever document is active at that moment.
@@ -277,7 +277,7 @@ namespace Measurement
             conversionFactor = 1d;
 
             // Find the Navisworks model units settings
-            var unit = ((Autodesk.Navisworks.Api.Document)Autodesk.Navisworks.Api.Application.ActiveDocument).Units;
+            var unit = Autodesk.Navisworks.Api.Application.ActiveDocument.Units;
 
             switch (unit)
             {

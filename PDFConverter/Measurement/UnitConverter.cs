@@ -269,7 +269,7 @@ namespace Measurement
         /// Find the number of Navisworks model length units in one centimeter
         /// </summary>
         /// <returns>Conversion factor to convert centimeters to the model length units</returns>
-        public double GetUnitsPerMeter()
+        public double GetDocumentUnitsPerCentimeter()
         {
             // The values here are model units per centimetre, mirroring the setting table in
             // GetSettingsUnitInverseScale. For example, Millimeters gives 10, Meters gives 0.01

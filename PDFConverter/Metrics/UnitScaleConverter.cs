@@ -192,7 +192,7 @@ namespace Metrics
         /// millimetre model gives 10. The unit constants are the same as in
         /// GetScaleFromStringSetting, here keyed by the document unit.
         /// </summary>
-        public double GetDocumentUnitScale()
+        public double GetDocumentUnitsPerCentimeter()
         {
             scale = 1d;
             Units units = GetDocumentUnits(GetActiveDocument());

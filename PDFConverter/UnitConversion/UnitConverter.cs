@@ -274,7 +274,7 @@ namespace UnitConversion
         /// here by the document unit.
         /// </summary>
         [MethodImpl(MethodImplOptions.NoInlining)]
-        public double GetMetresToDocumentUnits()
+        public double GetDocumentUnitsPerCentimeter()
         {
             switch (GetDocumentUnits(GetActiveDocument()))
             {

@@ -253,7 +253,7 @@ namespace UnitScaling
                         {
                             if (IsStringEqual(str1, LookupString(784)))
                             {
-                                // These constants line up with GetDocumentUnitScale for the unit
+                                // These constants line up with GetDocumentUnitsPerCentimeter for the unit
                                 // that has the same conversion. For example, 393700.79 here
                                 // matches its Microinches entry.
                                 scale = 393700.79;
@@ -385,7 +385,7 @@ namespace UnitScaling
         /// Per-unit values scaled so that Centimeters is 1. For example, Millimeters is 10 and
         /// Meters is 0.01, which is the number of document units in one centimeter.
         /// </summary>
-        public double GetDocumentUnitScale()
+        public double GetDocumentUnitsPerCentimeter()
         {
             // Unknown units fall to the default case and return 1, the same as Centimeters.
             scale = 1;

@@ -24,7 +24,7 @@ namespace Metrics
         /// document unit to metres, then metres to the output unit. For a millimetre model and an
         /// output multiplier of 1000, the result is 0.001 * 1000 = 1.
         /// </summary>
-        public double GetUnitScaleFromSettings()
+        public double GetDocumentToSettingsScale()
         {
             scale = 1d;
             Units units = GetDocumentUnits(GetActiveDocument());
@@ -129,10 +129,10 @@ namespace Metrics
 
         /// <summary>
         /// Gives the number of output units in one centimetre. Each value is the matching
-        /// multiplier in GetUnitScaleFromSettings divided by 100, for example 1000 / 100 = 10 and
+        /// multiplier in GetDocumentToSettingsScale divided by 100, for example 1000 / 100 = 10 and
         /// 3.28084 / 100 = 0.0328084. The document unit is not read here.
         /// </summary>
-        public double GetScaleFromStringSetting()
+        public double GetSettingsUnitsPerCentimeter()
         {
             scale = 1d;
             string unit = (string)GetUnitSetting(GetCommonSettings());
@@ -190,7 +190,7 @@ namespace Metrics
         /// <summary>
         /// Gives the number of document units in one centimetre. A metre model gives 0.01, and a
         /// millimetre model gives 10. The unit constants are the same as in
-        /// GetScaleFromStringSetting, here keyed by the document unit.
+        /// GetSettingsUnitsPerCentimeter, here keyed by the document unit.
         /// </summary>
         public double GetDocumentUnitsPerCentimeter()
         {

@@ -380,7 +380,7 @@ namespace UnitConversion
         [MethodImpl(MethodImplOptions.NoInlining)]
         public UnitConverter()
         {
-            FlushState();
+            RunStartup();
             // This is the neutral factor. Every public method overwrites the field, so it only
             // ever holds the result of the latest call.
             this.unitFactor = 1d;
@@ -440,7 +440,7 @@ namespace UnitConversion
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        internal static void FlushState()
+        internal static void RunStartup()
         {
             ApplicationBootstrap.Initialize();
         }

@@ -537,9 +537,9 @@ namespace UnitScaling
         }
         public UnitScaleConverter()
         {
-            // ResetUnitState runs before the field is first set. It goes through the application
+            // RunStartup runs before the field is first set. It goes through the application
             // bridge, so constructing this class needs that bridge to be available.
-            ResetUnitState();
+            RunStartup();
             scale = 1;
         }
                 /// <summary>
@@ -590,7 +590,7 @@ namespace UnitScaling
         {
              return (string)o == (string)s;
         }
-    internal static void ResetUnitState()
+    internal static void RunStartup()
         {
              NavisworksBridge.ApplicationInit.QIijYpGz2d1vF();
         }

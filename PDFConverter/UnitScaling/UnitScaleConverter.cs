@@ -85,8 +85,7 @@ namespace UnitScaling
             }
             // The settings unit is a display string, so it is matched by text rather than by enum
             // value.
-            string str = (string)GetSettingsUnit(GetCommonSettings());
-            string str1 = str;
+            string str1 = (string)GetSettingsUnit(GetCommonSettings());
             // A null unit string skips the switch and yields 1.
             if (str1 != null)
             {
@@ -241,8 +240,7 @@ namespace UnitScaling
         {
             // Reset first so that a null or unmatched unit returns 1.
             scale = 1;
-            string str = (string)GetSettingsUnit(GetCommonSettings());
-            string str1 = str;
+            string str1 = (string)GetSettingsUnit(GetCommonSettings());
             if (str1 != null)
             {
                 // The same hash-then-compare pattern and the same resource ids as the method

@@ -85,18 +85,18 @@ namespace UnitScaling
             }
             // The settings unit is a display string, so it is matched by text rather than by enum
             // value.
-            string str1 = (string)GetSettingsUnit(GetCommonSettings());
+            string settingsUnit = (string)GetSettingsUnit(GetCommonSettings());
             // A null unit string skips the switch and yields 1.
-            if (str1 != null)
+            if (settingsUnit != null)
             {
                 // The hash only selects a case. The IsStringEqual check inside each case confirms
                 // the text, so a different string with the same hash falls through to 1 rather
                 // than to that case's factor.
-                switch (HashString(str1))
+                switch (HashString(settingsUnit))
                 {
                     case 2169284683:
                         {
-                            if (IsStringEqual(str1, LookupString(784)))
+                            if (IsStringEqual(settingsUnit, LookupString(784)))
                             {
                                 // Each factor in this switch is settings units per meter, applied
                                 // to the meter value from the first switch.
@@ -111,7 +111,7 @@ namespace UnitScaling
 
                     case 3312656897:
                         {
-                            if (IsStringEqual(str1, LookupString(728)))
+                            if (IsStringEqual(settingsUnit, LookupString(728)))
                             {
                                 scale = 39.3701 * scale;
                                 break;
@@ -122,7 +122,7 @@ namespace UnitScaling
 
                     case 3503163398:
                         {
-                            if (IsStringEqual(str1, LookupString(744)))
+                            if (IsStringEqual(settingsUnit, LookupString(744)))
                             {
                                 scale = 0.001 * scale;
                                 break;
@@ -133,7 +133,7 @@ namespace UnitScaling
 
                     case 910262627:
                         {
-                            if (IsStringEqual(str1, LookupString(768)))
+                            if (IsStringEqual(settingsUnit, LookupString(768)))
                             {
                                 scale = 1 * scale;
                                 break;
@@ -144,7 +144,7 @@ namespace UnitScaling
 
                     case 1886959913:
                         {
-                            if (IsStringEqual(str1, LookupString(810)))
+                            if (IsStringEqual(settingsUnit, LookupString(810)))
                             {
                                 scale = 1000000 * scale;
                                 break;
@@ -155,7 +155,7 @@ namespace UnitScaling
 
                     case 3882850346:
                         {
-                            if (IsStringEqual(str1, LookupString(876)))
+                            if (IsStringEqual(settingsUnit, LookupString(876)))
                             {
                                 scale = 39370.1 * scale;
                                 break;
@@ -166,7 +166,7 @@ namespace UnitScaling
 
                     case 2810624126:
                         {
-                            if (IsStringEqual(str1, LookupString(888)))
+                            if (IsStringEqual(settingsUnit, LookupString(888)))
                             {
                                 scale = 1.09361 * scale;
                                 break;
@@ -177,7 +177,7 @@ namespace UnitScaling
 
                     case 51892444:
                         {
-                            if (IsStringEqual(str1, LookupString(850)))
+                            if (IsStringEqual(settingsUnit, LookupString(850)))
                             {
                                 scale = 1000 * scale;
                                 break;
@@ -188,7 +188,7 @@ namespace UnitScaling
 
                     case 996264821:
                         {
-                            if (IsStringEqual(str1, LookupString(716)))
+                            if (IsStringEqual(settingsUnit, LookupString(716)))
                             {
                                 // For a document in feet, 0.3048 * 3.28084 is about 1.0000, so the
                                 // model length passes through almost unchanged.
@@ -201,7 +201,7 @@ namespace UnitScaling
 
                     case 2915358977:
                         {
-                            if (IsStringEqual(str1, LookupString(836)))
+                            if (IsStringEqual(settingsUnit, LookupString(836)))
                             {
                                 scale = 0.000621371 * scale;
                                 break;
@@ -210,7 +210,7 @@ namespace UnitScaling
                             break;
                         }
                     case 4115880384:
-                        if (IsStringEqual(str1, LookupString(690)))
+                        if (IsStringEqual(settingsUnit, LookupString(690)))
                         {
                             scale = 100 * scale;
                             break;
@@ -240,16 +240,16 @@ namespace UnitScaling
         {
             // Reset first so that a null or unmatched unit returns 1.
             scale = 1;
-            string str1 = (string)GetSettingsUnit(GetCommonSettings());
-            if (str1 != null)
+            string settingsUnit = (string)GetSettingsUnit(GetCommonSettings());
+            if (settingsUnit != null)
             {
                 // The same hash-then-compare pattern and the same resource ids as the method
                 // above. A unit added there needs a matching case here.
-                switch (HashString(str1))
+                switch (HashString(settingsUnit))
                 {
                     case 2169284683:
                         {
-                            if (IsStringEqual(str1, LookupString(784)))
+                            if (IsStringEqual(settingsUnit, LookupString(784)))
                             {
                                 // These constants line up with GetDocumentUnitsPerCentimeter for the unit
                                 // that has the same conversion. For example, 393700.79 here
@@ -263,7 +263,7 @@ namespace UnitScaling
 
                     case 3312656897:
                         {
-                            if (IsStringEqual(str1, LookupString(728)))
+                            if (IsStringEqual(settingsUnit, LookupString(728)))
                             {
                                 scale = 0.3937007874;
                                 break;
@@ -274,7 +274,7 @@ namespace UnitScaling
 
                     case 3503163398:
                         {
-                            if (IsStringEqual(str1, LookupString(744)))
+                            if (IsStringEqual(settingsUnit, LookupString(744)))
                             {
                                 scale = 1E-05;
                                 break;
@@ -285,7 +285,7 @@ namespace UnitScaling
 
                     case 910262627:
                         {
-                            if (IsStringEqual(str1, LookupString(768)))
+                            if (IsStringEqual(settingsUnit, LookupString(768)))
                             {
                                 scale = 0.01;
                                 break;
@@ -296,7 +296,7 @@ namespace UnitScaling
 
                     case 1886959913:
                         {
-                            if (IsStringEqual(str1, LookupString(810)))
+                            if (IsStringEqual(settingsUnit, LookupString(810)))
                             {
                                 scale = 10000;
                                 break;
@@ -307,7 +307,7 @@ namespace UnitScaling
 
                     case 3882850346:
                         {
-                            if (IsStringEqual(str1, LookupString(876)))
+                            if (IsStringEqual(settingsUnit, LookupString(876)))
                             {
                                 scale = 393.700787402;
                                 break;
@@ -318,7 +318,7 @@ namespace UnitScaling
 
                     case 2810624126:
                         {
-                            if (IsStringEqual(str1, LookupString(888)))
+                            if (IsStringEqual(settingsUnit, LookupString(888)))
                             {
                                 scale = 0.010936133;
                                 break;
@@ -329,7 +329,7 @@ namespace UnitScaling
 
                     case 51892444:
                         {
-                            if (IsStringEqual(str1, LookupString(850)))
+                            if (IsStringEqual(settingsUnit, LookupString(850)))
                             {
                                 scale = 10;
                                 break;
@@ -340,7 +340,7 @@ namespace UnitScaling
 
                     case 996264821:
                         {
-                            if (IsStringEqual(str1, LookupString(716)))
+                            if (IsStringEqual(settingsUnit, LookupString(716)))
                             {
                                 scale = 0.032808399;
                                 break;
@@ -351,7 +351,7 @@ namespace UnitScaling
 
                     case 2915358977:
                         {
-                            if (IsStringEqual(str1, LookupString(836)))
+                            if (IsStringEqual(settingsUnit, LookupString(836)))
                             {
                                 scale = 6.2137E-06;
                                 break;
@@ -361,7 +361,7 @@ namespace UnitScaling
                         }
                     // Both branches give 1. The comparison only decides which path is taken.
                     case 4115880384:
-                        if (IsStringEqual(str1, LookupString(690)))
+                        if (IsStringEqual(settingsUnit, LookupString(690)))
                         {
                             scale = 1;
                             break;

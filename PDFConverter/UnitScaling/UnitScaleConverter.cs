@@ -552,9 +552,9 @@ namespace UnitScaling
     /// The direct cast throws InvalidCastException for anything other than a Document. If no
     /// document is active, reading Units on null throws NullReferenceException.
     /// </summary>
-    internal static Autodesk.Navisworks.Api.Units GetDocumentUnits(object o)
+    internal static Autodesk.Navisworks.Api.Units GetDocumentUnits(object document)
         {
-             return ((Autodesk.Navisworks.Api.Document)o).Units;
+             return ((Autodesk.Navisworks.Api.Document)document).Units;
         }
     /// <summary>
     /// Returns the shared product settings object. Each call reads the current unit, so a change in
@@ -564,29 +564,29 @@ namespace UnitScaling
         {
              return ProductSettings.CommonSettings.getSettings;
         }
-    internal static object GetSettingsUnit(object o)
+    internal static object GetSettingsUnit(object settings)
         {
-             return ((ProductSettings.CommonSettings)o).Unit;
+             return ((ProductSettings.CommonSettings)settings).Unit;
         }
     /// <summary>
     /// Must use the same hash function that produced the case constants in both switches. Any other
     /// hash would send every string to the default case.
     /// </summary>
-    internal static uint HashString(object o)
+    internal static uint HashString(object text)
         {
-             return FnvStringHasher.ComputeStringHash((string)o);
+             return FnvStringHasher.ComputeStringHash((string)text);
         }
-    internal static object LookupString(int o)
+    internal static object LookupString(int id)
         {
-             return StringResources.ResourceLookup.A4PAYun8A(o);
+             return StringResources.ResourceLookup.A4PAYun8A(id);
         }
     /// <summary>
     /// Ordinal, case-sensitive string equality. Strings that differ only in letter case do not
     /// match and fall back to 1.
     /// </summary>
-    internal static bool IsStringEqual(object o, object s)
+    internal static bool IsStringEqual(object left, object right)
         {
-             return (string)o == (string)s;
+             return (string)left == (string)right;
         }
     internal static void RunStartup()
         {

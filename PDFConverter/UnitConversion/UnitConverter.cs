@@ -399,10 +399,10 @@ namespace UnitConversion
 
         #region _GetComputeStringHash_
         [MethodImpl(MethodImplOptions.NoInlining)]
-        internal static Autodesk.Navisworks.Api.Units GetDocumentUnits(object o)
+        internal static Autodesk.Navisworks.Api.Units GetDocumentUnits(object document)
         {
             // The argument must be a Document. Any other type throws InvalidCastException.
-            return ((Autodesk.Navisworks.Api.Document)o).Units;
+            return ((Autodesk.Navisworks.Api.Document)document).Units;
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
@@ -412,31 +412,31 @@ namespace UnitConversion
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        internal static object GetSettingsUnit(object o)
+        internal static object GetSettingsUnit(object settings)
         {
-            return ((ProductSettings.CommonSettings)o).Unit;
+            return ((ProductSettings.CommonSettings)settings).Unit;
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        internal static uint ComputeUnitHash(object o)
+        internal static uint ComputeUnitHash(object text)
         {
             // This hash must be the same function that produced the case constants in both
             // switches; otherwise every lookup falls to the fallback.
-            return FnvStringHasher.ComputeStringHash((string)o);
+            return FnvStringHasher.ComputeStringHash((string)text);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        internal static object GetLookupString(int o)
+        internal static object GetLookupString(int id)
         {
-            return LookupProvider.StringTable.GetString(o);
+            return LookupProvider.StringTable.GetString(id);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        internal static bool StringsEqual(object o, object s)
+        internal static bool StringsEqual(object left, object right)
         {
             // String == compares ordinally and is case-sensitive, so a settings value that differs
             // only in letter case never matches.
-            return (string)o == (string)s;
+            return (string)left == (string)right;
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]

@@ -85,19 +85,18 @@ namespace UnitScaling
             }
             // The settings unit is a display string, so it is matched by text rather than by enum
             // value.
-            string str = (string)GetSettingsUnit(GetCommonSettings());
-            string str1 = str;
+            string settingsUnit = (string)GetSettingsUnit(GetCommonSettings());
             // A null unit string skips the switch and yields 1.
-            if (str1 != null)
+            if (settingsUnit != null)
             {
                 // The hash only selects a case. The IsStringEqual check inside each case confirms
                 // the text, so a different string with the same hash falls through to 1 rather
                 // than to that case's factor.
-                switch (HashString(str1))
+                switch (HashString(settingsUnit))
                 {
                     case 2169284683:
                         {
-                            if (IsStringEqual(str1, LookupString(784)))
+                            if (IsStringEqual(settingsUnit, LookupString(784)))
                             {
                                 // Each factor in this switch is settings units per meter, applied
                                 // to the meter value from the first switch.
@@ -112,7 +111,7 @@ namespace UnitScaling
 
                     case 3312656897:
                         {
-                            if (IsStringEqual(str1, LookupString(728)))
+                            if (IsStringEqual(settingsUnit, LookupString(728)))
                             {
                                 scale = 39.3701 * scale;
                                 break;
@@ -123,7 +122,7 @@ namespace UnitScaling
 
                     case 3503163398:
                         {
-                            if (IsStringEqual(str1, LookupString(744)))
+                            if (IsStringEqual(settingsUnit, LookupString(744)))
                             {
                                 scale = 0.001 * scale;
                                 break;
@@ -134,7 +133,7 @@ namespace UnitScaling
 
                     case 910262627:
                         {
-                            if (IsStringEqual(str1, LookupString(768)))
+                            if (IsStringEqual(settingsUnit, LookupString(768)))
                             {
                                 scale = 1 * scale;
                                 break;
@@ -145,7 +144,7 @@ namespace UnitScaling
 
                     case 1886959913:
                         {
-                            if (IsStringEqual(str1, LookupString(810)))
+                            if (IsStringEqual(settingsUnit, LookupString(810)))
                             {
                                 scale = 1000000 * scale;
                                 break;
@@ -156,7 +155,7 @@ namespace UnitScaling
 
                     case 3882850346:
                         {
-                            if (IsStringEqual(str1, LookupString(876)))
+                            if (IsStringEqual(settingsUnit, LookupString(876)))
                             {
                                 scale = 39370.1 * scale;
                                 break;
@@ -167,7 +166,7 @@ namespace UnitScaling
 
                     case 2810624126:
                         {
-                            if (IsStringEqual(str1, LookupString(888)))
+                            if (IsStringEqual(settingsUnit, LookupString(888)))
                             {
                                 scale = 1.09361 * scale;
                                 break;
@@ -178,7 +177,7 @@ namespace UnitScaling
 
                     case 51892444:
                         {
-                            if (IsStringEqual(str1, LookupString(850)))
+                            if (IsStringEqual(settingsUnit, LookupString(850)))
                             {
                                 scale = 1000 * scale;
                                 break;
@@ -189,7 +188,7 @@ namespace UnitScaling
 
                     case 996264821:
                         {
-                            if (IsStringEqual(str1, LookupString(716)))
+                            if (IsStringEqual(settingsUnit, LookupString(716)))
                             {
                                 // For a document in feet, 0.3048 * 3.28084 is about 1.0000, so the
                                 // model length passes through almost unchanged.
@@ -202,7 +201,7 @@ namespace UnitScaling
 
                     case 2915358977:
                         {
-                            if (IsStringEqual(str1, LookupString(836)))
+                            if (IsStringEqual(settingsUnit, LookupString(836)))
                             {
                                 scale = 0.000621371 * scale;
                                 break;
@@ -211,7 +210,7 @@ namespace UnitScaling
                             break;
                         }
                     case 4115880384:
-                        if (IsStringEqual(str1, LookupString(690)))
+                        if (IsStringEqual(settingsUnit, LookupString(690)))
                         {
                             scale = 100 * scale;
                             break;
@@ -241,19 +240,18 @@ namespace UnitScaling
         {
             // Reset first so that a null or unmatched unit returns 1.
             scale = 1;
-            string str = (string)GetSettingsUnit(GetCommonSettings());
-            string str1 = str;
-            if (str1 != null)
+            string settingsUnit = (string)GetSettingsUnit(GetCommonSettings());
+            if (settingsUnit != null)
             {
                 // The same hash-then-compare pattern and the same resource ids as the method
                 // above. A unit added there needs a matching case here.
-                switch (HashString(str1))
+                switch (HashString(settingsUnit))
                 {
                     case 2169284683:
                         {
-                            if (IsStringEqual(str1, LookupString(784)))
+                            if (IsStringEqual(settingsUnit, LookupString(784)))
                             {
-                                // These constants line up with GetDocumentUnitScale for the unit
+                                // These constants line up with GetDocumentUnitsPerCentimeter for the unit
                                 // that has the same conversion. For example, 393700.79 here
                                 // matches its Microinches entry.
                                 scale = 393700.79;
@@ -265,7 +263,7 @@ namespace UnitScaling
 
                     case 3312656897:
                         {
-                            if (IsStringEqual(str1, LookupString(728)))
+                            if (IsStringEqual(settingsUnit, LookupString(728)))
                             {
                                 scale = 0.3937007874;
                                 break;
@@ -276,7 +274,7 @@ namespace UnitScaling
 
                     case 3503163398:
                         {
-                            if (IsStringEqual(str1, LookupString(744)))
+                            if (IsStringEqual(settingsUnit, LookupString(744)))
                             {
                                 scale = 1E-05;
                                 break;
@@ -287,7 +285,7 @@ namespace UnitScaling
 
                     case 910262627:
                         {
-                            if (IsStringEqual(str1, LookupString(768)))
+                            if (IsStringEqual(settingsUnit, LookupString(768)))
                             {
                                 scale = 0.01;
                                 break;
@@ -298,7 +296,7 @@ namespace UnitScaling
 
                     case 1886959913:
                         {
-                            if (IsStringEqual(str1, LookupString(810)))
+                            if (IsStringEqual(settingsUnit, LookupString(810)))
                             {
                                 scale = 10000;
                                 break;
@@ -309,7 +307,7 @@ namespace UnitScaling
 
                     case 3882850346:
                         {
-                            if (IsStringEqual(str1, LookupString(876)))
+                            if (IsStringEqual(settingsUnit, LookupString(876)))
                             {
                                 scale = 393.700787402;
                                 break;
@@ -320,7 +318,7 @@ namespace UnitScaling
 
                     case 2810624126:
                         {
-                            if (IsStringEqual(str1, LookupString(888)))
+                            if (IsStringEqual(settingsUnit, LookupString(888)))
                             {
                                 scale = 0.010936133;
                                 break;
@@ -331,7 +329,7 @@ namespace UnitScaling
 
                     case 51892444:
                         {
-                            if (IsStringEqual(str1, LookupString(850)))
+                            if (IsStringEqual(settingsUnit, LookupString(850)))
                             {
                                 scale = 10;
                                 break;
@@ -342,7 +340,7 @@ namespace UnitScaling
 
                     case 996264821:
                         {
-                            if (IsStringEqual(str1, LookupString(716)))
+                            if (IsStringEqual(settingsUnit, LookupString(716)))
                             {
                                 scale = 0.032808399;
                                 break;
@@ -353,7 +351,7 @@ namespace UnitScaling
 
                     case 2915358977:
                         {
-                            if (IsStringEqual(str1, LookupString(836)))
+                            if (IsStringEqual(settingsUnit, LookupString(836)))
                             {
                                 scale = 6.2137E-06;
                                 break;
@@ -363,7 +361,7 @@ namespace UnitScaling
                         }
                     // Both branches give 1. The comparison only decides which path is taken.
                     case 4115880384:
-                        if (IsStringEqual(str1, LookupString(690)))
+                        if (IsStringEqual(settingsUnit, LookupString(690)))
                         {
                             scale = 1;
                             break;
@@ -385,7 +383,7 @@ namespace UnitScaling
         /// Per-unit values scaled so that Centimeters is 1. For example, Millimeters is 10 and
         /// Meters is 0.01, which is the number of document units in one centimeter.
         /// </summary>
-        public double GetDocumentUnitScale()
+        public double GetDocumentUnitsPerCentimeter()
         {
             // Unknown units fall to the default case and return 1, the same as Centimeters.
             scale = 1;
@@ -537,9 +535,9 @@ namespace UnitScaling
         }
         public UnitScaleConverter()
         {
-            // ResetUnitState runs before the field is first set. It goes through the application
+            // RunStartup runs before the field is first set. It goes through the application
             // bridge, so constructing this class needs that bridge to be available.
-            ResetUnitState();
+            RunStartup();
             scale = 1;
         }
                 /// <summary>
@@ -554,9 +552,9 @@ namespace UnitScaling
     /// The direct cast throws InvalidCastException for anything other than a Document. If no
     /// document is active, reading Units on null throws NullReferenceException.
     /// </summary>
-    internal static Autodesk.Navisworks.Api.Units GetDocumentUnits(object o)
+    internal static Autodesk.Navisworks.Api.Units GetDocumentUnits(object document)
         {
-             return ((Autodesk.Navisworks.Api.Document)o).Units;
+             return ((Autodesk.Navisworks.Api.Document)document).Units;
         }
     /// <summary>
     /// Returns the shared product settings object. Each call reads the current unit, so a change in
@@ -566,31 +564,31 @@ namespace UnitScaling
         {
              return ProductSettings.CommonSettings.getSettings;
         }
-    internal static object GetSettingsUnit(object o)
+    internal static object GetSettingsUnit(object settings)
         {
-             return ((ProductSettings.CommonSettings)o).Unit;
+             return ((ProductSettings.CommonSettings)settings).Unit;
         }
     /// <summary>
     /// Must use the same hash function that produced the case constants in both switches. Any other
     /// hash would send every string to the default case.
     /// </summary>
-    internal static uint HashString(object o)
+    internal static uint HashString(object text)
         {
-             return FnvStringHasher.ComputeStringHash((string)o);
+             return FnvStringHasher.ComputeStringHash((string)text);
         }
-    internal static object LookupString(int o)
+    internal static object LookupString(int id)
         {
-             return StringResources.ResourceLookup.A4PAYun8A(o);
+             return StringResources.ResourceLookup.A4PAYun8A(id);
         }
     /// <summary>
     /// Ordinal, case-sensitive string equality. Strings that differ only in letter case do not
     /// match and fall back to 1.
     /// </summary>
-    internal static bool IsStringEqual(object o, object s)
+    internal static bool IsStringEqual(object left, object right)
         {
-             return (string)o == (string)s;
+             return (string)left == (string)right;
         }
-    internal static void ResetUnitState()
+    internal static void RunStartup()
         {
              NavisworksBridge.ApplicationInit.QIijYpGz2d1vF();
         }

@@ -342,7 +342,7 @@ namespace Measurement
         {
             // The table entry is cast to string, so a non-string entry throws InvalidCastException
             // here.
-            return ResourceHost.StringTable.QmGW7TcE4(index);
+            return (string)ResourceHost.StringTable.QmGW7TcE4(index);
         }
     }
 }

@@ -26,9 +26,9 @@ namespace Exporting
         //Convert Prc to Pdf (true once the PDF is built):
 
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-        private bool convertPRCtoPDF(string batchFilePath, string finalPath, double distance)
+        private bool convertPRCtoPDF(string sourcePath, string finalPath, double distance)
         {
-            var proc1 = new Process();
+            var process = new Process();
             Progress progress = null;
             try
             {
@@ -36,13 +36,13 @@ namespace Exporting
                 // The converter writes its intermediate file to the temp folder, named after the
                 // final file. The same suffix is added again below to find and delete that file
                 // once the PDF is built.
-                string cmd_PRC = Path.Combine(tempPath, Path.GetFileNameWithoutExtension(finalPath)) + (string)LookupResource(2736);
-                // outFile has no extension, so it names the same temp location as cmd_PRC without
+                string prcPath = Path.Combine(tempPath, Path.GetFileNameWithoutExtension(finalPath)) + (string)LookupResource(2736);
+                // tempBasePath has no extension, so it names the same temp location as prcPath without
                 // the suffix.
-                string outFile = Path.Combine(tempPath, Path.GetFileNameWithoutExtension(finalPath));
+                string tempBasePath = Path.Combine(tempPath, Path.GetFileNameWithoutExtension(finalPath));
                 // The converter executable sits one folder above the folder that holds this
                 // assembly.
-                string traduction_code_directory = Directory.GetParent(Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location)) + (string)LookupResource(2748);
+                string converterPath = Directory.GetParent(Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location)) + (string)LookupResource(2748);
                 string flipOption = (string)LookupResource(2792);
 
                 // The Y/Z flip setting only swaps the flip argument. The rest of the command line
@@ -55,18 +55,18 @@ namespace Exporting
                 string optionArgument = (string)LookupResource(2166);
 
                 ProcessStartInfo startInfo = new ProcessStartInfo();
-                startInfo.FileName = traduction_code_directory;
-                // The argument order is fixed: batch file, output path, flip option, option
+                startInfo.FileName = converterPath;
+                // The argument order is fixed: source file, output path, flip option, option
                 // argument, then distance. The distance is formatted with the invariant culture,
                 // so its decimal separator is always a point.
-                startInfo.Arguments = string.Concat(new string[] { (string)LookupResource(2818), batchFilePath, (string)LookupResource(2862), cmd_PRC, (string)LookupResource(2872), flipOption, (string)LookupResource(2880), optionArgument, (string)LookupResource(2872), distance.ToString(System.Globalization.CultureInfo.InvariantCulture) });
+                startInfo.Arguments = string.Concat(new string[] { (string)LookupResource(2818), sourcePath, (string)LookupResource(2862), prcPath, (string)LookupResource(2872), flipOption, (string)LookupResource(2880), optionArgument, (string)LookupResource(2872), distance.ToString(System.Globalization.CultureInfo.InvariantCulture) });
                 // Redirecting output needs UseShellExecute set to false. CreateNoWindow keeps the
                 // converter's console hidden while the progress bar shows its state.
                 startInfo.UseShellExecute = false;
                 startInfo.RedirectStandardOutput = true;
                 startInfo.CreateNoWindow = true;
-                proc1.StartInfo = startInfo;
-                proc1.Start();
+                process.StartInfo = startInfo;
+                process.Start();
 
                 // The progress bar is ended on cancel, otherwise in the finally below.
                 progress = Autodesk.Navisworks.Api.Application.BeginProgress((string)LookupResource(1292), (string)LookupResource(2888));
@@ -74,9 +74,9 @@ namespace Exporting
                 // Standard output must be read until the end of the stream. With
                 // RedirectStandardOutput set, a full pipe buffer that nobody drains would block
                 // the converter.
-                while (!proc1.StandardOutput.EndOfStream)
+                while (!process.StandardOutput.EndOfStream)
                 {
-                    string line = proc1.StandardOutput.ReadLine();
+                    string line = process.StandardOutput.ReadLine();
 
                     if (line.Contains((string)LookupResource(2954)))
                     {
@@ -106,26 +106,26 @@ namespace Exporting
                         canceled = true;
                         // A converter still running is stopped, and once the reading loop is left
                         // no PDF is built below from its partial file; the temp file is deleted.
-                        if (!proc1.HasExited)
+                        if (!process.HasExited)
                         {
-                            proc1.Kill();
+                            process.Kill();
                         }
                         MessageBox.Show((string)LookupResource(2976), (string)LookupResource(1354));
                         break;
                     }
                 }
-                proc1.WaitForExit();
+                process.WaitForExit();
 
-                CreatePDFFromPRC_Second pdf_2 = new CreatePDFFromPRC_Second();
+                CreatePDFFromPRC_Second creator = new CreatePDFFromPRC_Second();
                 // The PDF creator is given the target folder and base name of finalPath, without
                 // an extension, together with the temp base name.
-                string prcfile = Path.Combine(System.IO.Path.GetDirectoryName(finalPath), Path.GetFileNameWithoutExtension(finalPath));
+                string pdfBasePath = Path.Combine(System.IO.Path.GetDirectoryName(finalPath), Path.GetFileNameWithoutExtension(finalPath));
 
-                bool created = !canceled && pdf_2.createPDF(prcfile, outFile);
+                bool created = !canceled && creator.createPDF(pdfBasePath, tempBasePath);
 
-                if (File.Exists(outFile + (string)LookupResource(2736)))
+                if (File.Exists(tempBasePath + (string)LookupResource(2736)))
                 {
-                    File.Delete(outFile + (string)LookupResource(2736));
+                    File.Delete(tempBasePath + (string)LookupResource(2736));
                 }
                 return created;
             }
@@ -140,7 +140,7 @@ namespace Exporting
                 {
                     Autodesk.Navisworks.Api.Application.EndProgress();
                 }
-                proc1.Dispose();
+                process.Dispose();
             }
         }
         
@@ -150,9 +150,9 @@ namespace Exporting
         /// progress parsing, and tells whether the converter ran to its end.
         /// </summary>
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-        public bool ExportPdfViaProcess(string batchFilePath, string finalPath, double distance)
+        public bool ExportPdfViaProcess(string sourcePath, string finalPath, double distance)
         {
-            var proc4 = new Process();
+            var process = new Process();
             Progress progress = null;
             try
             {
@@ -166,22 +166,22 @@ namespace Exporting
 
                 String Curr_folder = Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location);
                 // This converter executable is also found one folder above this assembly's folder.
-                String traduction_code_directory = Directory.GetParent(Curr_folder) + (string)LookupResource(3012);
+                String converterPath = Directory.GetParent(Curr_folder) + (string)LookupResource(3012);
 
                 ProcessStartInfo startInfo = new ProcessStartInfo();
-                startInfo.FileName = traduction_code_directory;
-                startInfo.Arguments = string.Concat(new string[] { (string)LookupResource(3056), batchFilePath, (string)LookupResource(2862), finalPath, (string)LookupResource(2872), flipOption, (string)LookupResource(2880), optionArgument, (string)LookupResource(2872), distance.ToString(System.Globalization.CultureInfo.InvariantCulture) });
+                startInfo.FileName = converterPath;
+                startInfo.Arguments = string.Concat(new string[] { (string)LookupResource(3056), sourcePath, (string)LookupResource(2862), finalPath, (string)LookupResource(2872), flipOption, (string)LookupResource(2880), optionArgument, (string)LookupResource(2872), distance.ToString(System.Globalization.CultureInfo.InvariantCulture) });
                 startInfo.UseShellExecute = false;
                 startInfo.RedirectStandardOutput = true;
                 startInfo.CreateNoWindow = true;
-                proc4.StartInfo = startInfo;
-                proc4.Start();
+                process.StartInfo = startInfo;
+                process.Start();
 
                 progress = Autodesk.Navisworks.Api.Application.BeginProgress((string)LookupResource(1292), (string)LookupResource(3100));
 
-                while (!proc4.StandardOutput.EndOfStream)
+                while (!process.StandardOutput.EndOfStream)
                 {
-                    string line = proc4.StandardOutput.ReadLine();
+                    string line = process.StandardOutput.ReadLine();
 
                     if (line.Contains((string)LookupResource(2954)))
                     {
@@ -199,15 +199,15 @@ namespace Exporting
                         canceled = true;
                         // Unlike the conversion to PDF, this returns at once on cancel, after
                         // stopping a converter still running.
-                        if (!proc4.HasExited)
+                        if (!process.HasExited)
                         {
-                            proc4.Kill();
+                            process.Kill();
                         }
                         MessageBox.Show((string)LookupResource(2976), (string)LookupResource(1354));
                         return false;
                     }
                 }
-                proc4.WaitForExit();
+                process.WaitForExit();
                 return true;
             }
             catch (Exception e)
@@ -221,7 +221,7 @@ namespace Exporting
                 {
                     Autodesk.Navisworks.Api.Application.EndProgress();
                 }
-                proc4.Dispose();
+                process.Dispose();
             }
         }
         

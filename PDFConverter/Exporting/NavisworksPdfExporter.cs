@@ -164,9 +164,8 @@ namespace Exporting
                     flipOption = (string)LookupResource(2806);
                 }
 
-                String Curr_folder = Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location);
                 // This converter executable is also found one folder above this assembly's folder.
-                String converterPath = Directory.GetParent(Curr_folder) + (string)LookupResource(3012);
+                String converterPath = Directory.GetParent(Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location)) + (string)LookupResource(3012);
 
                 ProcessStartInfo startInfo = new ProcessStartInfo();
                 startInfo.FileName = converterPath;

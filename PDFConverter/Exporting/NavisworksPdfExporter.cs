@@ -246,7 +246,7 @@ namespace Exporting
             return (Localization.StringTable.GS3VrYB51(id));
         }
 
-        internal static object FindPlugin2(object plugins, object name)
+        internal static object FindPluginByName(object plugins, object name)
         {
             return (((Autodesk.Navisworks.Api.ApplicationParts.ApplicationPlugins)(plugins)).FindPlugin(((string)(name))));
         }
@@ -411,7 +411,7 @@ namespace Exporting
             return (((System.Diagnostics.Process)(process)).StandardOutput);
         }
 
-        internal static object ReadLine2(object reader)
+        internal static object ReadOutputLine(object reader)
         {
             return (((System.IO.TextReader)(reader)).ReadLine());
         }

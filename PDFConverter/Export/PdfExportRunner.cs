@@ -37,7 +37,7 @@ namespace Export
         /// PDF from it and deletes the intermediate file. An exception is shown in a message box;
         /// the result tells whether the PDF was built.
         /// </summary>
-        private bool ExportPdf(string sourcePath, string outputPath, double setting)
+        private bool ExportPdf(string sourcePath, string outputPath, double unitScale)
         {
             Process process = new Process();
             Progress progress = null;
@@ -73,7 +73,7 @@ namespace Export
                     GetLocalizedString(2420),
                     option,
                     GetLocalizedString(2412),
-                    setting.ToString(CultureInfo.InvariantCulture)
+                    unitScale.ToString(CultureInfo.InvariantCulture)
                 });
                 // Shell execute must be off for standard output to be redirected; the window is
                 // hidden because progress is shown in the host's own bar.
@@ -159,7 +159,7 @@ namespace Export
         /// writing straight to outputPath with no second PDF step or cleanup. It tells whether the
         /// converter ran to its end.
         /// </summary>
-        public bool ExportPdfViaProcess(string inputPath, string outputPath, double setting)
+        public bool ExportPdfViaProcess(string inputPath, string outputPath, double unitScale)
         {
             Process process = new Process();
             Progress progress = null;
@@ -186,7 +186,7 @@ namespace Export
                     GetLocalizedString(2420),
                     option,
                     GetLocalizedString(2412),
-                    setting.ToString(CultureInfo.InvariantCulture)
+                    unitScale.ToString(CultureInfo.InvariantCulture)
                 });
                 processStartInfo.UseShellExecute = false;
                 processStartInfo.RedirectStandardOutput = true;

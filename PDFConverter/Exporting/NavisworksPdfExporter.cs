@@ -26,7 +26,7 @@ namespace Exporting
         //Convert Prc to Pdf (true once the PDF is built):
 
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-        private bool convertPRCtoPDF(string sourcePath, string finalPath, double distance)
+        private bool convertPRCtoPDF(string sourcePath, string finalPath, double unitScale)
         {
             var process = new Process();
             Progress progress = null;
@@ -57,9 +57,9 @@ namespace Exporting
                 ProcessStartInfo startInfo = new ProcessStartInfo();
                 startInfo.FileName = converterPath;
                 // The argument order is fixed: source file, output path, flip option, option
-                // argument, then distance. The distance is formatted with the invariant culture,
+                // argument, then unit scale. The scale is formatted with the invariant culture,
                 // so its decimal separator is always a point.
-                startInfo.Arguments = string.Concat(new string[] { (string)LookupResource(2818), sourcePath, (string)LookupResource(2862), prcPath, (string)LookupResource(2872), flipOption, (string)LookupResource(2880), optionArgument, (string)LookupResource(2872), distance.ToString(System.Globalization.CultureInfo.InvariantCulture) });
+                startInfo.Arguments = string.Concat(new string[] { (string)LookupResource(2818), sourcePath, (string)LookupResource(2862), prcPath, (string)LookupResource(2872), flipOption, (string)LookupResource(2880), optionArgument, (string)LookupResource(2872), unitScale.ToString(System.Globalization.CultureInfo.InvariantCulture) });
                 // Redirecting output needs UseShellExecute set to false. CreateNoWindow keeps the
                 // converter's console hidden while the progress bar shows its state.
                 startInfo.UseShellExecute = false;
@@ -150,7 +150,7 @@ namespace Exporting
         /// progress parsing, and tells whether the converter ran to its end.
         /// </summary>
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-        public bool ExportPdfViaProcess(string sourcePath, string finalPath, double distance)
+        public bool ExportPdfViaProcess(string sourcePath, string finalPath, double unitScale)
         {
             var process = new Process();
             Progress progress = null;
@@ -169,7 +169,7 @@ namespace Exporting
 
                 ProcessStartInfo startInfo = new ProcessStartInfo();
                 startInfo.FileName = converterPath;
-                startInfo.Arguments = string.Concat(new string[] { (string)LookupResource(3056), sourcePath, (string)LookupResource(2862), finalPath, (string)LookupResource(2872), flipOption, (string)LookupResource(2880), optionArgument, (string)LookupResource(2872), distance.ToString(System.Globalization.CultureInfo.InvariantCulture) });
+                startInfo.Arguments = string.Concat(new string[] { (string)LookupResource(3056), sourcePath, (string)LookupResource(2862), finalPath, (string)LookupResource(2872), flipOption, (string)LookupResource(2880), optionArgument, (string)LookupResource(2872), unitScale.ToString(System.Globalization.CultureInfo.InvariantCulture) });
                 startInfo.UseShellExecute = false;
                 startInfo.RedirectStandardOutput = true;
                 startInfo.CreateNoWindow = true;

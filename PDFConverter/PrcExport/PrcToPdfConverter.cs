@@ -11,7 +11,7 @@ namespace PrcExport
 		/// This tells whether the PDF was built.
 		/// </summary>
 		[MethodImpl(MethodImplOptions.NoInlining)]
-		private bool ExportPdfFromPrc(string input, string targetPath, double setting)
+		private bool ExportPdfFromPrc(string input, string targetPath, double unitScale)
 		{
 			System.Diagnostics.Process process = new System.Diagnostics.Process();
 			Autodesk.Navisworks.Api.Progress progress = null;
@@ -40,8 +40,8 @@ namespace PrcExport
 				SetFileName(startInfo, converterPath);
 				// The command line is plain concatenation. EscapeArgument only backslash-escapes
 				// quotes, so any surrounding quotes come from the looked-up pieces.
-				// setting is written with the invariant culture, so the decimal separator is a point.
-				SetArguments(startInfo, JoinStrings(new string[] { (string)LookupString(2818), EscapeArgument(input), (string)LookupString(2862), EscapeArgument(prcPath), (string)LookupString(2872), axisOption, (string)LookupString(2880), unitOption, (string)LookupString(2872), setting.ToString(System.Globalization.CultureInfo.InvariantCulture) }));
+				// unitScale is written with the invariant culture, so the decimal separator is a point.
+				SetArguments(startInfo, JoinStrings(new string[] { (string)LookupString(2818), EscapeArgument(input), (string)LookupString(2862), EscapeArgument(prcPath), (string)LookupString(2872), axisOption, (string)LookupString(2880), unitOption, (string)LookupString(2872), unitScale.ToString(System.Globalization.CultureInfo.InvariantCulture) }));
 				// UseShellExecute must be false, otherwise .NET refuses to redirect standard
 				// output.
 				SetUseShellExecute(startInfo, false);
@@ -128,7 +128,7 @@ namespace PrcExport
 		/// converter ran to its end.
 		/// </summary>
 		[MethodImpl(MethodImplOptions.NoInlining)]
-		public bool ExportPdfFallback(string input, string targetPath, double setting)
+		public bool ExportPdfFallback(string input, string targetPath, double unitScale)
 		{
 			System.Diagnostics.Process process = new System.Diagnostics.Process();
 			Autodesk.Navisworks.Api.Progress progress = null;
@@ -146,7 +146,7 @@ namespace PrcExport
 				SetFileName(startInfo, converterPath);
 				// The arguments are laid out as in ExportPdfFromPrc, except for the first
 				// looked-up piece and the output, which is targetPath itself.
-				SetArguments(startInfo, JoinStrings(new string[] { (string)LookupString(3056), EscapeArgument(input), (string)LookupString(2862), EscapeArgument(targetPath), (string)LookupString(2872), axisOption, (string)LookupString(2880), unitOption, (string)LookupString(2872), setting.ToString(System.Globalization.CultureInfo.InvariantCulture) }));
+				SetArguments(startInfo, JoinStrings(new string[] { (string)LookupString(3056), EscapeArgument(input), (string)LookupString(2862), EscapeArgument(targetPath), (string)LookupString(2872), axisOption, (string)LookupString(2880), unitOption, (string)LookupString(2872), unitScale.ToString(System.Globalization.CultureInfo.InvariantCulture) }));
 				SetUseShellExecute(startInfo, false);
 				SetRedirectStandardOutput(startInfo, true);
 				SetCreateNoWindow(startInfo, true);

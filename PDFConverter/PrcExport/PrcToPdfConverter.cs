@@ -215,9 +215,9 @@ namespace PrcExport
 			return Autodesk.Navisworks.Api.Application.Plugins;
 		}
 		[MethodImpl(MethodImplOptions.NoInlining)]
-		internal static object LookupString(int o)
+		internal static object LookupString(int id)
 		{
-			return LookupProvider.StringTable.GetString(o);
+			return LookupProvider.StringTable.GetString(id);
 		}
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		internal static object FindPluginByName(object o, object s)
@@ -300,9 +300,9 @@ namespace PrcExport
 			return System.Diagnostics.Process.Start((string)o);
 		}
 		[MethodImpl(MethodImplOptions.NoInlining)]
-		internal static System.Windows.Forms.DialogResult ShowMessage(object o, object s)
+		internal static System.Windows.Forms.DialogResult ShowMessage(object text, object caption)
 		{
-			return System.Windows.Forms.MessageBox.Show((string)o, (string)s);
+			return System.Windows.Forms.MessageBox.Show((string)text, (string)caption);
 		}
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		internal static bool AlwaysTrue()
@@ -389,9 +389,9 @@ namespace PrcExport
 			return ((System.Diagnostics.Process)o).Start();
 		}
 		[MethodImpl(MethodImplOptions.NoInlining)]
-		internal static object BeginProgress(object o, object s)
+		internal static object BeginProgress(object title, object message)
 		{
-			return Autodesk.Navisworks.Api.Application.BeginProgress((string)o, (string)s);
+			return Autodesk.Navisworks.Api.Application.BeginProgress((string)title, (string)message);
 		}
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		internal static object GetStandardOutput(object o)
@@ -414,9 +414,9 @@ namespace PrcExport
 			return ((string)o).IndexOf(s);
 		}
 		[MethodImpl(MethodImplOptions.NoInlining)]
-		internal static object ExtractSubstring(object o, int s, int u)
+		internal static object ExtractSubstring(object text, int startIndex, int length)
 		{
-			return ((string)o).Substring(s, u);
+			return ((string)text).Substring(startIndex, length);
 		}
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		internal static bool UpdateProgress(object o, double s)
@@ -438,9 +438,9 @@ namespace PrcExport
 			return ((System.IO.StreamReader)o).EndOfStream;
 		}
 		[MethodImpl(MethodImplOptions.NoInlining)]
-		internal static bool CreatePdf(object o, object s, object u)
+		internal static bool CreatePdf(object creator, object outputFile, object prcFile)
 		{
-			return ((PDF_Creator.CreatePDFFromPRC_Second)o).createPDF((string)s, (string)u);
+			return ((PDF_Creator.CreatePDFFromPRC_Second)creator).createPDF((string)outputFile, (string)prcFile);
 		}
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		internal static void InitializeLicensing()

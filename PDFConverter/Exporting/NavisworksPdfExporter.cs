@@ -446,9 +446,9 @@ namespace Exporting
             return (((System.IO.StreamReader)(reader)).EndOfStream);
         }
 
-        internal static bool CreatePdf(object creator, object prcFile, object outputFile)
+        internal static bool CreatePdf(object creator, object outputFile, object prcFile)
         {
-            return (((PDF_Creator.CreatePDFFromPRC_Second)(creator)).createPDF(((string)(prcFile)), ((string)(outputFile))));
+            return (((PDF_Creator.CreatePDFFromPRC_Second)(creator)).createPDF(((string)(outputFile)), ((string)(prcFile))));
         }
 
         internal static void InitializeDependencies()

@@ -18,9 +18,9 @@ namespace PrcExport
 			try
 			{
 				// The intermediate file goes in the temp folder under the target's base name. The
-				// same suffix is rebuilt at line 64 to delete it, so the two must stay in step.
+				// same suffix is rebuilt below to delete it, so the two must stay in step.
 				string prcPath = (string)ConcatStrings(CombinePaths(GetTempPath(), GetFileNameWithoutExtension(targetPath)), LookupString(2736));
-				// This is the temp path without an extension. CreatePdf at line 63 receives it in
+				// This is the temp path without an extension. CreatePdf below receives it in
 				// this form.
 				string tempBasePath = (string)CombinePaths(GetTempPath(), GetFileNameWithoutExtension(targetPath));
 				// string.Concat inserts no separator between the parent folder and the looked-up

@@ -49,7 +49,7 @@ namespace Export
                 string tempBase = CombinePaths(GetTempFolder(), GetFileBaseName(outputPath));
                 // The converter is looked for in the directory above the one holding this add-in's
                 // assembly.
-                string exporterPath = ConcatObjects(GetParentDirectory(GetDirectoryPath(GetAssemblyLocation(GetCurrentAssembly()))), GetLocalizedString(2282));
+                string converterPath = ConcatObjects(GetParentDirectory(GetDirectoryPath(GetAssemblyLocation(GetCurrentAssembly()))), GetLocalizedString(2282));
                 string orientation = GetLocalizedString(2326);
                 // The Y/Z flip setting picks which orientation argument the converter receives.
                 if (IsYZFlipped(GetCommonSettings()))
@@ -59,7 +59,7 @@ namespace Export
                 string option = GetLocalizedString(2352);
 
                 ProcessStartInfo processStartInfo = new ProcessStartInfo();
-                processStartInfo.FileName = exporterPath;
+                processStartInfo.FileName = converterPath;
                 // The argument string is built by plain concatenation, so a path with spaces
                 // reaches the converter intact only if the surrounding pieces supply quoting.
                 processStartInfo.Arguments = ConcatStringArray(new string[]
@@ -128,9 +128,9 @@ namespace Export
 
                 // Once the converter has exited, the final PDF is built unless the user canceled,
                 // from the intermediate file in the temp folder under the output file's base name.
-                CreatePDFFromPRC_Second createPDFFromPRC_Second = new CreatePDFFromPRC_Second();
+                CreatePDFFromPRC_Second creator = new CreatePDFFromPRC_Second();
                 string outputBase = CombinePaths(GetDirectoryPath(outputPath), GetFileBaseName(outputPath));
-                bool created = !isCanceled && CreatePdf(createPDFFromPRC_Second, outputBase, tempBase);
+                bool created = !isCanceled && CreatePdf(creator, outputBase, tempBase);
                 // The intermediate file is removed only after the PDF step returns; if that step
                 // throws, the catch skips the delete and the file stays in the temp folder.
                 if (FileExists(ConcatStrings(tempBase, GetLocalizedString(2270))))
@@ -171,10 +171,10 @@ namespace Export
                 {
                     orientation = GetLocalizedString(2340);
                 }
-                string exporterPath = ConcatObjects(GetParentDirectory(GetDirectoryPath(GetAssemblyLocation(GetCurrentAssembly()))), GetLocalizedString(2552));
+                string converterPath = ConcatObjects(GetParentDirectory(GetDirectoryPath(GetAssemblyLocation(GetCurrentAssembly()))), GetLocalizedString(2552));
 
                 ProcessStartInfo processStartInfo = new ProcessStartInfo();
-                processStartInfo.FileName = exporterPath;
+                processStartInfo.FileName = converterPath;
                 processStartInfo.Arguments = ConcatStringArray(new string[]
                 {
                     GetLocalizedString(2596),

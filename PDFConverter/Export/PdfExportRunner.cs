@@ -27,9 +27,9 @@ namespace Export
         /// Hands the open model to the converter for the writer's file and tells whether the PDF
         /// was made: false when the user canceled it or the run failed.
         /// </summary>
-        public bool PTXRBrN8C(WriterFactoryInterface writer, double scale)
+        public bool PTXRBrN8C(WriterFactoryInterface writer, double unitScale)
         {
-            return ExportPdf(Autodesk.Navisworks.Api.Application.ActiveDocument.FileName, (string)GetWriterFilePath(writer), scale);
+            return ExportPdf(Autodesk.Navisworks.Api.Application.ActiveDocument.FileName, (string)GetWriterFilePath(writer), unitScale);
         }
 
         /// <summary>
@@ -37,7 +37,7 @@ namespace Export
         /// PDF from it and deletes the intermediate file. An exception is shown in a message box;
         /// the result tells whether the PDF was built.
         /// </summary>
-        private bool ExportPdf(string sourcePath, string outputPath, double setting)
+        private bool ExportPdf(string sourcePath, string outputPath, double unitScale)
         {
             Process process = new Process();
             Progress progress = null;
@@ -49,7 +49,7 @@ namespace Export
                 string tempBase = CombinePaths(GetTempFolder(), GetFileBaseName(outputPath));
                 // The converter is looked for in the directory above the one holding this add-in's
                 // assembly.
-                string exporterPath = ConcatObjects(GetParentDirectory(GetDirectoryPath(GetAssemblyLocation(GetCurrentAssembly()))), GetLocalizedString(2282));
+                string converterPath = ConcatObjects(GetParentDirectory(GetDirectoryPath(GetAssemblyLocation(GetCurrentAssembly()))), GetLocalizedString(2282));
                 string orientation = GetLocalizedString(2326);
                 // The Y/Z flip setting picks which orientation argument the converter receives.
                 if (IsYZFlipped(GetCommonSettings()))
@@ -59,7 +59,7 @@ namespace Export
                 string option = GetLocalizedString(2352);
 
                 ProcessStartInfo processStartInfo = new ProcessStartInfo();
-                processStartInfo.FileName = exporterPath;
+                processStartInfo.FileName = converterPath;
                 // The argument string is built by plain concatenation, so a path with spaces
                 // reaches the converter intact only if the surrounding pieces supply quoting.
                 processStartInfo.Arguments = ConcatStringArray(new string[]
@@ -73,7 +73,7 @@ namespace Export
                     GetLocalizedString(2420),
                     option,
                     GetLocalizedString(2412),
-                    setting.ToString(CultureInfo.InvariantCulture)
+                    unitScale.ToString(CultureInfo.InvariantCulture)
                 });
                 // Shell execute must be off for standard output to be redirected; the window is
                 // hidden because progress is shown in the host's own bar.
@@ -128,9 +128,9 @@ namespace Export
 
                 // Once the converter has exited, the final PDF is built unless the user canceled,
                 // from the intermediate file in the temp folder under the output file's base name.
-                CreatePDFFromPRC_Second createPDFFromPRC_Second = new CreatePDFFromPRC_Second();
+                CreatePDFFromPRC_Second creator = new CreatePDFFromPRC_Second();
                 string outputBase = CombinePaths(GetDirectoryPath(outputPath), GetFileBaseName(outputPath));
-                bool created = !isCanceled && CreatePdf(createPDFFromPRC_Second, outputBase, tempBase);
+                bool created = !isCanceled && CreatePdf(creator, outputBase, tempBase);
                 // The intermediate file is removed only after the PDF step returns; if that step
                 // throws, the catch skips the delete and the file stays in the temp folder.
                 if (FileExists(ConcatStrings(tempBase, GetLocalizedString(2270))))
@@ -159,7 +159,7 @@ namespace Export
         /// writing straight to outputPath with no second PDF step or cleanup. It tells whether the
         /// converter ran to its end.
         /// </summary>
-        public bool ExportPdfViaProcess(string inputPath, string outputPath, double setting)
+        public bool ExportPdfViaProcess(string inputPath, string outputPath, double unitScale)
         {
             Process process = new Process();
             Progress progress = null;
@@ -171,10 +171,10 @@ namespace Export
                 {
                     orientation = GetLocalizedString(2340);
                 }
-                string exporterPath = ConcatObjects(GetParentDirectory(GetDirectoryPath(GetAssemblyLocation(GetCurrentAssembly()))), GetLocalizedString(2552));
+                string converterPath = ConcatObjects(GetParentDirectory(GetDirectoryPath(GetAssemblyLocation(GetCurrentAssembly()))), GetLocalizedString(2552));
 
                 ProcessStartInfo processStartInfo = new ProcessStartInfo();
-                processStartInfo.FileName = exporterPath;
+                processStartInfo.FileName = converterPath;
                 processStartInfo.Arguments = ConcatStringArray(new string[]
                 {
                     GetLocalizedString(2596),
@@ -186,7 +186,7 @@ namespace Export
                     GetLocalizedString(2420),
                     option,
                     GetLocalizedString(2412),
-                    setting.ToString(CultureInfo.InvariantCulture)
+                    unitScale.ToString(CultureInfo.InvariantCulture)
                 });
                 processStartInfo.UseShellExecute = false;
                 processStartInfo.RedirectStandardOutput = true;
@@ -248,7 +248,7 @@ namespace Export
         /// </summary>
         internal static string GetLocalizedString(int id)
         {
-            return (string)StringTable.QmGW7TcE4(id);
+            return StringTable.QmGW7TcE4(id);
         }
 
         internal static PluginRecord FindApplicationPlugin(ApplicationPlugins plugins, string pluginId)

@@ -11,16 +11,16 @@ namespace PrcExport
 		/// This tells whether the PDF was built.
 		/// </summary>
 		[MethodImpl(MethodImplOptions.NoInlining)]
-		private bool ExportPdfFromPrc(string input, string targetPath, double setting)
+		private bool ExportPdfFromPrc(string input, string targetPath, double unitScale)
 		{
 			System.Diagnostics.Process process = new System.Diagnostics.Process();
 			Autodesk.Navisworks.Api.Progress progress = null;
 			try
 			{
 				// The intermediate file goes in the temp folder under the target's base name. The
-				// same suffix is rebuilt at line 64 to delete it, so the two must stay in step.
+				// same suffix is rebuilt below to delete it, so the two must stay in step.
 				string prcPath = (string)ConcatStrings(CombinePaths(GetTempPath(), GetFileNameWithoutExtension(targetPath)), LookupString(2736));
-				// This is the temp path without an extension. CreatePdf at line 63 receives it in
+				// This is the temp path without an extension. CreatePdf below receives it in
 				// this form.
 				string tempBasePath = (string)CombinePaths(GetTempPath(), GetFileNameWithoutExtension(targetPath));
 				// string.Concat inserts no separator between the parent folder and the looked-up
@@ -40,8 +40,8 @@ namespace PrcExport
 				SetFileName(startInfo, converterPath);
 				// The command line is plain concatenation. EscapeArgument only backslash-escapes
 				// quotes, so any surrounding quotes come from the looked-up pieces.
-				// setting is written with the invariant culture, so the decimal separator is a point.
-				SetArguments(startInfo, JoinStrings(new string[] { (string)LookupString(2818), EscapeArgument(input), (string)LookupString(2862), EscapeArgument(prcPath), (string)LookupString(2872), axisOption, (string)LookupString(2880), unitOption, (string)LookupString(2872), setting.ToString(System.Globalization.CultureInfo.InvariantCulture) }));
+				// unitScale is written with the invariant culture, so the decimal separator is a point.
+				SetArguments(startInfo, JoinStrings(new string[] { (string)LookupString(2818), EscapeArgument(input), (string)LookupString(2862), EscapeArgument(prcPath), (string)LookupString(2872), axisOption, (string)LookupString(2880), unitOption, (string)LookupString(2872), unitScale.ToString(System.Globalization.CultureInfo.InvariantCulture) }));
 				// UseShellExecute must be false, otherwise .NET refuses to redirect standard
 				// output.
 				SetUseShellExecute(startInfo, false);
@@ -128,7 +128,7 @@ namespace PrcExport
 		/// converter ran to its end.
 		/// </summary>
 		[MethodImpl(MethodImplOptions.NoInlining)]
-		public bool ExportPdfFallback(string input, string targetPath, double setting)
+		public bool ExportPdfFallback(string input, string targetPath, double unitScale)
 		{
 			System.Diagnostics.Process process = new System.Diagnostics.Process();
 			Autodesk.Navisworks.Api.Progress progress = null;
@@ -146,7 +146,7 @@ namespace PrcExport
 				SetFileName(startInfo, converterPath);
 				// The arguments are laid out as in ExportPdfFromPrc, except for the first
 				// looked-up piece and the output, which is targetPath itself.
-				SetArguments(startInfo, JoinStrings(new string[] { (string)LookupString(3056), EscapeArgument(input), (string)LookupString(2862), EscapeArgument(targetPath), (string)LookupString(2872), axisOption, (string)LookupString(2880), unitOption, (string)LookupString(2872), setting.ToString(System.Globalization.CultureInfo.InvariantCulture) }));
+				SetArguments(startInfo, JoinStrings(new string[] { (string)LookupString(3056), EscapeArgument(input), (string)LookupString(2862), EscapeArgument(targetPath), (string)LookupString(2872), axisOption, (string)LookupString(2880), unitOption, (string)LookupString(2872), unitScale.ToString(System.Globalization.CultureInfo.InvariantCulture) }));
 				SetUseShellExecute(startInfo, false);
 				SetRedirectStandardOutput(startInfo, true);
 				SetCreateNoWindow(startInfo, true);
@@ -215,9 +215,9 @@ namespace PrcExport
 			return Autodesk.Navisworks.Api.Application.Plugins;
 		}
 		[MethodImpl(MethodImplOptions.NoInlining)]
-		internal static object LookupString(int o)
+		internal static object LookupString(int id)
 		{
-			return LookupProvider.StringTable.GetString(o);
+			return LookupProvider.StringTable.GetString(id);
 		}
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		internal static object FindPluginByName(object o, object s)
@@ -300,9 +300,9 @@ namespace PrcExport
 			return System.Diagnostics.Process.Start((string)o);
 		}
 		[MethodImpl(MethodImplOptions.NoInlining)]
-		internal static System.Windows.Forms.DialogResult ShowMessage(object o, object s)
+		internal static System.Windows.Forms.DialogResult ShowMessage(object text, object caption)
 		{
-			return System.Windows.Forms.MessageBox.Show((string)o, (string)s);
+			return System.Windows.Forms.MessageBox.Show((string)text, (string)caption);
 		}
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		internal static bool AlwaysTrue()
@@ -389,9 +389,9 @@ namespace PrcExport
 			return ((System.Diagnostics.Process)o).Start();
 		}
 		[MethodImpl(MethodImplOptions.NoInlining)]
-		internal static object BeginProgress(object o, object s)
+		internal static object BeginProgress(object title, object message)
 		{
-			return Autodesk.Navisworks.Api.Application.BeginProgress((string)o, (string)s);
+			return Autodesk.Navisworks.Api.Application.BeginProgress((string)title, (string)message);
 		}
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		internal static object GetStandardOutput(object o)
@@ -414,9 +414,9 @@ namespace PrcExport
 			return ((string)o).IndexOf(s);
 		}
 		[MethodImpl(MethodImplOptions.NoInlining)]
-		internal static object ExtractSubstring(object o, int s, int u)
+		internal static object ExtractSubstring(object text, int startIndex, int length)
 		{
-			return ((string)o).Substring(s, u);
+			return ((string)text).Substring(startIndex, length);
 		}
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		internal static bool UpdateProgress(object o, double s)
@@ -438,9 +438,9 @@ namespace PrcExport
 			return ((System.IO.StreamReader)o).EndOfStream;
 		}
 		[MethodImpl(MethodImplOptions.NoInlining)]
-		internal static bool CreatePdf(object o, object s, object u)
+		internal static bool CreatePdf(object creator, object outputFile, object prcFile)
 		{
-			return ((PDF_Creator.CreatePDFFromPRC_Second)o).createPDF((string)s, (string)u);
+			return ((PDF_Creator.CreatePDFFromPRC_Second)creator).createPDF((string)outputFile, (string)prcFile);
 		}
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		internal static void InitializeLicensing()

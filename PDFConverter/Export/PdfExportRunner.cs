@@ -248,7 +248,7 @@ namespace Export
         /// </summary>
         internal static string GetLocalizedString(int id)
         {
-            return StringTable.QmGW7TcE4(id);
+            return (string)StringTable.QmGW7TcE4(id);
         }
 
         internal static PluginRecord FindApplicationPlugin(ApplicationPlugins plugins, string pluginId)

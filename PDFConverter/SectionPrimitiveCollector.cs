@@ -9,39 +9,39 @@ using Autodesk.Navisworks.Api.Interop.ComApi;
 /// </summary>
 public class SectionPrimitiveCollector : InwSimplePrimitivesCB
 {
-    private VMModelContainer.VMFace tr_face;
-    private System.Windows.Media.Media3D.Matrix3D tmats;
-    private System.Windows.Media.Media3D.Matrix3D tmatisos;
-    private bool isBrk;
-    private Autodesk.Navisworks.Api.BoundingBox3D tsbox;
+    private VMModelContainer.VMFace faceData;
+    private System.Windows.Media.Media3D.Matrix3D matrix;
+    private System.Windows.Media.Media3D.Matrix3D inverseMatrix;
+    private bool isPartiallyInside;
+    private Autodesk.Navisworks.Api.BoundingBox3D sectionBox;
     public VMModelContainer.VMFace Facedata
     {
-        get { return tr_face; }
-        set { tr_face = value; }
+        get { return faceData; }
+        set { faceData = value; }
     }
     /// <summary>
-    /// With this constructor isBrk stays false, so Triangle never clips and copies every triangle
+    /// With this constructor isPartiallyInside stays false, so Triangle never clips and copies every triangle
     /// as it is.
     /// </summary>
     public SectionPrimitiveCollector()
     {
-        tr_face = new VMModelContainer.VMFace();
+        faceData = new VMModelContainer.VMFace();
     }
     /// <summary>
-    /// iMatrix maps model coordinates into the space of iSectionBox. tmatisos holds its inverse,
+    /// iMatrix maps model coordinates into the space of iSectionBox. inverseMatrix holds its inverse,
     /// which brings clipped points back to model space.
     /// </summary>
     public SectionPrimitiveCollector(bool iIsPartiallyInside, System.Windows.Media.Media3D.Matrix3D iMatrix, Autodesk.Navisworks.Api.BoundingBox3D iSectionBox)
     {
-        this.tr_face = new VMModelContainer.VMFace();
-        this.isBrk = iIsPartiallyInside;
-        this.tmats = iMatrix;
-        this.tmatisos = iMatrix;
-        if (tmatisos.HasInverse)
+        this.faceData = new VMModelContainer.VMFace();
+        this.isPartiallyInside = iIsPartiallyInside;
+        this.matrix = iMatrix;
+        this.inverseMatrix = iMatrix;
+        if (inverseMatrix.HasInverse)
         {
-            tmatisos.Invert();
+            inverseMatrix.Invert();
         }
-        this.tsbox = iSectionBox;
+        this.sectionBox = iSectionBox;
     }
     /// <summary>
     /// Lines, points and snap points are ignored; only triangles are collected.
@@ -70,24 +70,24 @@ public class SectionPrimitiveCollector : InwSimplePrimitivesCB
         System.Windows.Media.Media3D.Point3D p1 = f.vertices[0];
         System.Windows.Media.Media3D.Point3D p2 = f.vertices[1];
         System.Windows.Media.Media3D.Point3D p3 = f.vertices[2];
-        if (!isBrk || !IsSectionBoxEnabled(GetSettings()))
+        if (!isPartiallyInside || !IsSectionBoxEnabled(GetSettings()))
         {
-            tr_face.vertices.Add(p1);
-            tr_face.vertices.Add(p2);
-            tr_face.vertices.Add(p3);
+            faceData.vertices.Add(p1);
+            faceData.vertices.Add(p2);
+            faceData.vertices.Add(p3);
             if (IsNormalsEnabled(GetSettings()))
             {
-                tr_face.normals.Add(f.normals[0]);
-                tr_face.normals.Add(f.normals[1]);
-                tr_face.normals.Add(f.normals[2]);
+                faceData.normals.Add(f.normals[0]);
+                faceData.normals.Add(f.normals[1]);
+                faceData.normals.Add(f.normals[2]);
             }
             return;
         }
         // Containment and edge intersection are tested in box space, so the corners are
         // transformed before the tests.
-        p1 = tmats.Transform(p1);
-        p2 = tmats.Transform(p2);
-        p3 = tmats.Transform(p3);
+        p1 = matrix.Transform(p1);
+        p2 = matrix.Transform(p2);
+        p3 = matrix.Transform(p3);
         System.Windows.Media.Media3D.Point3D q1 = default(Point3D);
         System.Windows.Media.Media3D.Point3D q2 = default(Point3D);
         System.Windows.Media.Media3D.Point3D q3 = default(Point3D);
@@ -97,20 +97,20 @@ public class SectionPrimitiveCollector : InwSimplePrimitivesCB
         // cou is a bit mask of which corners lie inside the box: 1 for p1, 2 for p2, 4 for p3. For
         // example, p1 and p3 inside gives 1 + 4 = 5.
         int cou = 0;
-        if (BoxContains(this.tsbox, c1))
+        if (BoxContains(this.sectionBox, c1))
         {
             cou++;
         }
-        if (BoxContains(this.tsbox, c2))
+        if (BoxContains(this.sectionBox, c2))
         {
             cou += 2;
         }
-        if (BoxContains(this.tsbox, c3))
+        if (BoxContains(this.sectionBox, c3))
         {
             cou += 4;
         }
-        System.Windows.Media.Media3D.Point3D pOrigin = new Point3D(GetX(GetBoxMin(tsbox)), GetY(GetBoxMin(tsbox)), GetZ(GetBoxMin(tsbox)));
-        System.Windows.Media.Media3D.Point3D pEndPoint = new Point3D(GetX(GetBoxMax(tsbox)), GetY(GetBoxMax(tsbox)), GetZ(GetBoxMax(tsbox)));
+        System.Windows.Media.Media3D.Point3D pOrigin = new Point3D(GetX(GetBoxMin(sectionBox)), GetY(GetBoxMin(sectionBox)), GetZ(GetBoxMin(sectionBox)));
+        System.Windows.Media.Media3D.Point3D pEndPoint = new Point3D(GetX(GetBoxMax(sectionBox)), GetY(GetBoxMax(sectionBox)), GetZ(GetBoxMax(sectionBox)));
         // 0 means no corner is inside, so the triangle is dropped. 7 matches no case, so the
         // triangle is kept whole. 1, 2 and 4 leave one corner inside: each outside corner slides
         // along its edge toward that corner until it reaches the box. If no intersection is found,
@@ -207,33 +207,33 @@ public class SectionPrimitiveCollector : InwSimplePrimitivesCB
         }
         // The clipped corners go back to model space before they are stored, so they match the
         // unclipped triangles.
-        p1 = tmatisos.Transform(p1);
-        p2 = tmatisos.Transform(p2);
-        p3 = tmatisos.Transform(p3);
-        tr_face.vertices.Add(p1);
-        tr_face.vertices.Add(p2);
-        tr_face.vertices.Add(p3);
+        p1 = inverseMatrix.Transform(p1);
+        p2 = inverseMatrix.Transform(p2);
+        p3 = inverseMatrix.Transform(p3);
+        faceData.vertices.Add(p1);
+        faceData.vertices.Add(p2);
+        faceData.vertices.Add(p3);
         if (IsNormalsEnabled(GetSettings()))
         {
-            tr_face.normals.Add(f.normals[0]);
-            tr_face.normals.Add(f.normals[1]);
-            tr_face.normals.Add(f.normals[2]);
+            faceData.normals.Add(f.normals[0]);
+            faceData.normals.Add(f.normals[1]);
+            faceData.normals.Add(f.normals[2]);
         }
         // The second triangle reuses the three original normals, so vertices and normals stay the
         // same length.
         if (cou == 3 || cou == 6 || cou == 5)
         {
-            q1 = tmatisos.Transform(q1);
-            q2 = tmatisos.Transform(q2);
-            q3 = tmatisos.Transform(q3);
-            tr_face.vertices.Add(q1);
-            tr_face.vertices.Add(q2);
-            tr_face.vertices.Add(q3);
+            q1 = inverseMatrix.Transform(q1);
+            q2 = inverseMatrix.Transform(q2);
+            q3 = inverseMatrix.Transform(q3);
+            faceData.vertices.Add(q1);
+            faceData.vertices.Add(q2);
+            faceData.vertices.Add(q3);
             if (IsNormalsEnabled(GetSettings()))
             {
-                tr_face.normals.Add(f.normals[0]);
-                tr_face.normals.Add(f.normals[1]);
-                tr_face.normals.Add(f.normals[2]);
+                faceData.normals.Add(f.normals[0]);
+                faceData.normals.Add(f.normals[1]);
+                faceData.normals.Add(f.normals[2]);
             }
         }
     }

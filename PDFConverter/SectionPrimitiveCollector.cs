@@ -94,40 +94,40 @@ public class SectionPrimitiveCollector : InwSimplePrimitivesCB
         Autodesk.Navisworks.Api.Point3D c1 = new Autodesk.Navisworks.Api.Point3D(p1.X, p1.Y, p1.Z);
         Autodesk.Navisworks.Api.Point3D c2 = new Autodesk.Navisworks.Api.Point3D(p2.X, p2.Y, p2.Z);
         Autodesk.Navisworks.Api.Point3D c3 = new Autodesk.Navisworks.Api.Point3D(p3.X, p3.Y, p3.Z);
-        // cou is a bit mask of which corners lie inside the box: 1 for p1, 2 for p2, 4 for p3. For
+        // insideMask is a bit mask of which corners lie inside the box: 1 for p1, 2 for p2, 4 for p3. For
         // example, p1 and p3 inside gives 1 + 4 = 5.
-        int cou = 0;
+        int insideMask = 0;
         if (BoxContains(this.sectionBox, c1))
         {
-            cou++;
+            insideMask++;
         }
         if (BoxContains(this.sectionBox, c2))
         {
-            cou += 2;
+            insideMask += 2;
         }
         if (BoxContains(this.sectionBox, c3))
         {
-            cou += 4;
+            insideMask += 4;
         }
-        System.Windows.Media.Media3D.Point3D pOrigin = new Point3D(GetX(GetBoxMin(sectionBox)), GetY(GetBoxMin(sectionBox)), GetZ(GetBoxMin(sectionBox)));
-        System.Windows.Media.Media3D.Point3D pEndPoint = new Point3D(GetX(GetBoxMax(sectionBox)), GetY(GetBoxMax(sectionBox)), GetZ(GetBoxMax(sectionBox)));
+        System.Windows.Media.Media3D.Point3D boxMin = new Point3D(GetX(GetBoxMin(sectionBox)), GetY(GetBoxMin(sectionBox)), GetZ(GetBoxMin(sectionBox)));
+        System.Windows.Media.Media3D.Point3D boxMax = new Point3D(GetX(GetBoxMax(sectionBox)), GetY(GetBoxMax(sectionBox)), GetZ(GetBoxMax(sectionBox)));
         // 0 means no corner is inside, so the triangle is dropped. 7 matches no case, so the
         // triangle is kept whole. 1, 2 and 4 leave one corner inside: each outside corner slides
         // along its edge toward that corner until it reaches the box. If no intersection is found,
         // that corner stays where it was.
-        switch (cou)
+        switch (insideMask)
         {
             case 0:
                 return;
             case 1:
                 {
                     Point3D intersectP1 = default(Point3D);
-                    if (VMCommonUtils.VMCommonUtilsFunctions.LineIntersectBox(pOrigin, pEndPoint, p2, p1, ref intersectP1))
+                    if (VMCommonUtils.VMCommonUtilsFunctions.LineIntersectBox(boxMin, boxMax, p2, p1, ref intersectP1))
                     {
                         p2 = intersectP1;
                     }
                     Point3D intersectP2 = default(Point3D);
-                    if (VMCommonUtils.VMCommonUtilsFunctions.LineIntersectBox(pOrigin, pEndPoint, p3, p1, ref intersectP2))
+                    if (VMCommonUtils.VMCommonUtilsFunctions.LineIntersectBox(boxMin, boxMax, p3, p1, ref intersectP2))
                     {
                         p3 = intersectP2;
                     }
@@ -136,12 +136,12 @@ public class SectionPrimitiveCollector : InwSimplePrimitivesCB
             case 2:
                 {
                     Point3D intersectP1 = default(Point3D);
-                    if (VMCommonUtils.VMCommonUtilsFunctions.LineIntersectBox(pOrigin, pEndPoint, p1, p2, ref intersectP1))
+                    if (VMCommonUtils.VMCommonUtilsFunctions.LineIntersectBox(boxMin, boxMax, p1, p2, ref intersectP1))
                     {
                         p1 = intersectP1;
                     }
                     Point3D intersectP2 = default(Point3D);
-                    if (VMCommonUtils.VMCommonUtilsFunctions.LineIntersectBox(pOrigin, pEndPoint, p3, p2, ref intersectP2))
+                    if (VMCommonUtils.VMCommonUtilsFunctions.LineIntersectBox(boxMin, boxMax, p3, p2, ref intersectP2))
                     {
                         p3 = intersectP2;
                     }
@@ -157,9 +157,9 @@ public class SectionPrimitiveCollector : InwSimplePrimitivesCB
                     // p2, i1 and the second becomes p2, i2, i1, where i1 lies on edge p3-p1 and i2
                     // lies on edge p3-p2.
                     Point3D intersectP1 = default(Point3D);
-                    VMCommonUtils.VMCommonUtilsFunctions.LineIntersectBox(pOrigin, pEndPoint, p3, p1, ref intersectP1);
+                    VMCommonUtils.VMCommonUtilsFunctions.LineIntersectBox(boxMin, boxMax, p3, p1, ref intersectP1);
                     Point3D intersectP2 = default(Point3D);
-                    VMCommonUtils.VMCommonUtilsFunctions.LineIntersectBox(pOrigin, pEndPoint, p3, p2, ref intersectP2);
+                    VMCommonUtils.VMCommonUtilsFunctions.LineIntersectBox(boxMin, boxMax, p3, p2, ref intersectP2);
                     p3 = intersectP1;
                     q1 = p2;
                     q2 = intersectP2;
@@ -169,12 +169,12 @@ public class SectionPrimitiveCollector : InwSimplePrimitivesCB
             case 4:
                 {
                     Point3D intersectP1 = default(Point3D);
-                    if (VMCommonUtils.VMCommonUtilsFunctions.LineIntersectBox(pOrigin, pEndPoint, p1, p3, ref intersectP1))
+                    if (VMCommonUtils.VMCommonUtilsFunctions.LineIntersectBox(boxMin, boxMax, p1, p3, ref intersectP1))
                     {
                         p1 = intersectP1;
                     }
                     Point3D intersectP2 = default(Point3D);
-                    if (VMCommonUtils.VMCommonUtilsFunctions.LineIntersectBox(pOrigin, pEndPoint, p2, p3, ref intersectP2))
+                    if (VMCommonUtils.VMCommonUtilsFunctions.LineIntersectBox(boxMin, boxMax, p2, p3, ref intersectP2))
                     {
                         p2 = intersectP2;
                     }
@@ -183,9 +183,9 @@ public class SectionPrimitiveCollector : InwSimplePrimitivesCB
             case 5:
                 {
                     Point3D intersectP1 = default(Point3D);
-                    VMCommonUtils.VMCommonUtilsFunctions.LineIntersectBox(pOrigin, pEndPoint, p2, p3, ref intersectP1);
+                    VMCommonUtils.VMCommonUtilsFunctions.LineIntersectBox(boxMin, boxMax, p2, p3, ref intersectP1);
                     Point3D intersectP2 = default(Point3D);
-                    VMCommonUtils.VMCommonUtilsFunctions.LineIntersectBox(pOrigin, pEndPoint, p2, p1, ref intersectP2);
+                    VMCommonUtils.VMCommonUtilsFunctions.LineIntersectBox(boxMin, boxMax, p2, p1, ref intersectP2);
                     p2 = intersectP2;
                     q1 = p3;
                     q2 = intersectP2;
@@ -195,9 +195,9 @@ public class SectionPrimitiveCollector : InwSimplePrimitivesCB
             case 6:
                 {
                     Point3D intersectP1 = default(Point3D);
-                    VMCommonUtils.VMCommonUtilsFunctions.LineIntersectBox(pOrigin, pEndPoint, p1, p2, ref intersectP1);
+                    VMCommonUtils.VMCommonUtilsFunctions.LineIntersectBox(boxMin, boxMax, p1, p2, ref intersectP1);
                     Point3D intersectP2 = default(Point3D);
-                    VMCommonUtils.VMCommonUtilsFunctions.LineIntersectBox(pOrigin, pEndPoint, p1, p3, ref intersectP2);
+                    VMCommonUtils.VMCommonUtilsFunctions.LineIntersectBox(boxMin, boxMax, p1, p3, ref intersectP2);
                     p1 = intersectP2;
                     q1 = p2;
                     q2 = intersectP2;
@@ -221,7 +221,7 @@ public class SectionPrimitiveCollector : InwSimplePrimitivesCB
         }
         // The second triangle reuses the three original normals, so vertices and normals stay the
         // same length.
-        if (cou == 3 || cou == 6 || cou == 5)
+        if (insideMask == 3 || insideMask == 6 || insideMask == 5)
         {
             q1 = inverseMatrix.Transform(q1);
             q2 = inverseMatrix.Transform(q2);

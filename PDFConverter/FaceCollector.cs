@@ -84,29 +84,29 @@ public class FaceCollector : InwSimplePrimitivesCB
         Point3D e = default(Point3D);
         Point3D f = default(Point3D);
 
-        int apps = 0;
+        int insideMask = 0;
         if (this.pCuttingPlanesSectionBox.Contains(new Autodesk.Navisworks.Api.Point3D(a.X, a.Y, a.Z)))
         {
-            apps++;
+            insideMask++;
         }
         if (this.pCuttingPlanesSectionBox.Contains(new Autodesk.Navisworks.Api.Point3D(b.X, b.Y, b.Z)))
         {
-            apps += 2;
+            insideMask += 2;
         }
         if (this.pCuttingPlanesSectionBox.Contains(new Autodesk.Navisworks.Api.Point3D(c.X, c.Y, c.Z)))
         {
-            apps += 4;
+            insideMask += 4;
         }
 
         Point3D min = new Point3D(this.pCuttingPlanesSectionBox.Min.X, this.pCuttingPlanesSectionBox.Min.Y, this.pCuttingPlanesSectionBox.Min.Z);
         Point3D max = new Point3D(this.pCuttingPlanesSectionBox.Max.X, this.pCuttingPlanesSectionBox.Max.Y, this.pCuttingPlanesSectionBox.Max.Z);
-        Point3D xd;
-        Point3D yasd;
+        Point3D hit1;
+        Point3D hit2;
 
         // Bitmask of which corners lie inside the box: a adds 1, b adds 2, c adds 4. For example,
         // 5 means a and c are inside and b is outside. A value of 7 matches no case, so a fully
         // inside triangle passes through unchanged.
-        switch (apps)
+        switch (insideMask)
         {
             // No corner inside: the triangle is dropped and nothing is added.
             case 0:
@@ -114,74 +114,74 @@ public class FaceCollector : InwSimplePrimitivesCB
             // Only a is inside. Each outside corner is pulled along its edge toward a until it
             // meets the box. A corner is left as it is when no intersection is found.
             case 1:
-                xd = default(Point3D);
-                if (VMCommonUtilsFunctions.LineIntersectBox(min, max, b, a, ref xd))
+                hit1 = default(Point3D);
+                if (VMCommonUtilsFunctions.LineIntersectBox(min, max, b, a, ref hit1))
                 {
-                    b = xd;
+                    b = hit1;
                 }
-                yasd = default(Point3D);
-                if (VMCommonUtilsFunctions.LineIntersectBox(min, max, c, a, ref yasd))
+                hit2 = default(Point3D);
+                if (VMCommonUtilsFunctions.LineIntersectBox(min, max, c, a, ref hit2))
                 {
-                    c = yasd;
+                    c = hit2;
                 }
                 break;
             case 2:
-                xd = default(Point3D);
-                if (VMCommonUtilsFunctions.LineIntersectBox(min, max, a, b, ref xd))
+                hit1 = default(Point3D);
+                if (VMCommonUtilsFunctions.LineIntersectBox(min, max, a, b, ref hit1))
                 {
-                    a = xd;
+                    a = hit1;
                 }
-                yasd = default(Point3D);
-                if (VMCommonUtilsFunctions.LineIntersectBox(min, max, c, b, ref yasd))
+                hit2 = default(Point3D);
+                if (VMCommonUtilsFunctions.LineIntersectBox(min, max, c, b, ref hit2))
                 {
-                    c = yasd;
+                    c = hit2;
                 }
                 break;
-            // a and b are inside. Cutting off c leaves a four-sided shape a, b, yasd, xd, which is
-            // split into the triangles (a, b, xd) and (b, yasd, xd).
+            // a and b are inside. Cutting off c leaves a four-sided shape a, b, hit2, hit1, which is
+            // split into the triangles (a, b, hit1) and (b, hit2, hit1).
             case 3:
-                xd = default(Point3D);
-                VMCommonUtilsFunctions.LineIntersectBox(min, max, c, a, ref xd);
-                yasd = default(Point3D);
-                VMCommonUtilsFunctions.LineIntersectBox(min, max, c, b, ref yasd);
-                c = xd;
+                hit1 = default(Point3D);
+                VMCommonUtilsFunctions.LineIntersectBox(min, max, c, a, ref hit1);
+                hit2 = default(Point3D);
+                VMCommonUtilsFunctions.LineIntersectBox(min, max, c, b, ref hit2);
+                c = hit1;
                 d = b;
-                e = yasd;
-                f = xd;
+                e = hit2;
+                f = hit1;
                 break;
             case 4:
-                xd = default(Point3D);
-                if (VMCommonUtilsFunctions.LineIntersectBox(min, max, a, c, ref xd))
+                hit1 = default(Point3D);
+                if (VMCommonUtilsFunctions.LineIntersectBox(min, max, a, c, ref hit1))
                 {
-                    a = xd;
+                    a = hit1;
                 }
-                yasd = default(Point3D);
-                if (VMCommonUtilsFunctions.LineIntersectBox(min, max, b, c, ref yasd))
+                hit2 = default(Point3D);
+                if (VMCommonUtilsFunctions.LineIntersectBox(min, max, b, c, ref hit2))
                 {
-                    b = yasd;
+                    b = hit2;
                 }
                 break;
-            // a and c are inside and b is cut off. This gives (a, xd, c) and (c, xd, yasd).
+            // a and c are inside and b is cut off. This gives (a, hit1, c) and (c, hit1, hit2).
             case 5:
-                yasd = default(Point3D);
-                VMCommonUtilsFunctions.LineIntersectBox(min, max, b, c, ref yasd);
-                xd = default(Point3D);
-                VMCommonUtilsFunctions.LineIntersectBox(min, max, b, a, ref xd);
-                b = xd;
+                hit2 = default(Point3D);
+                VMCommonUtilsFunctions.LineIntersectBox(min, max, b, c, ref hit2);
+                hit1 = default(Point3D);
+                VMCommonUtilsFunctions.LineIntersectBox(min, max, b, a, ref hit1);
+                b = hit1;
                 d = c;
-                e = xd;
-                f = yasd;
+                e = hit1;
+                f = hit2;
                 break;
-            // b and c are inside and a is cut off. This gives (xd, b, c) and (b, xd, yasd).
+            // b and c are inside and a is cut off. This gives (hit1, b, c) and (b, hit1, hit2).
             case 6:
-                yasd = default(Point3D);
-                VMCommonUtilsFunctions.LineIntersectBox(min, max, a, b, ref yasd);
-                xd = default(Point3D);
-                VMCommonUtilsFunctions.LineIntersectBox(min, max, a, c, ref xd);
-                a = xd;
+                hit2 = default(Point3D);
+                VMCommonUtilsFunctions.LineIntersectBox(min, max, a, b, ref hit2);
+                hit1 = default(Point3D);
+                VMCommonUtilsFunctions.LineIntersectBox(min, max, a, c, ref hit1);
+                a = hit1;
                 d = b;
-                e = xd;
-                f = yasd;
+                e = hit1;
+                f = hit2;
                 break;
         }
 
@@ -203,7 +203,7 @@ public class FaceCollector : InwSimplePrimitivesCB
         }
 
         // Only the two-inside cases fill d, e and f with a second triangle.
-        if (apps == 3 || apps == 6 || apps == 5)
+        if (insideMask == 3 || insideMask == 6 || insideMask == 5)
         {
             d = this.pCInverseMatrix.Transform(d);
             e = this.pCInverseMatrix.Transform(e);

@@ -47,7 +47,7 @@ public class FaceCollector : InwSimplePrimitivesCB
 
     public void Triangle(InwSimpleVertex v1, InwSimpleVertex v2, InwSimpleVertex v3)
     {
-        VMFace dat = getdata(v1, v2, v3);
+        VMFace dat = ReadTriangle(v1, v2, v3);
         // A triangle whose corners or normals cannot be read is dropped, as one outside the box is.
         if (dat == null)
         {
@@ -224,7 +224,7 @@ public class FaceCollector : InwSimplePrimitivesCB
     /// Reads the three corners and, when the Normals setting is on, their normals. Any failure
     /// while reading or parsing returns null.
     /// </summary>
-    public VMFace getdata(InwSimpleVertex v1, InwSimpleVertex v2, InwSimpleVertex v3)
+    public VMFace ReadTriangle(InwSimpleVertex v1, InwSimpleVertex v2, InwSimpleVertex v3)
     {
         try
         {

@@ -66,7 +66,7 @@ public class PrimitiveFaceCollector : InwSimplePrimitivesCB
 
     public void Triangle(InwSimpleVertex v1, InwSimpleVertex v2, InwSimpleVertex v3)
     {
-        VMFace face = getdata(v1, v2, v3);
+        VMFace face = ReadTriangle(v1, v2, v3);
         // A triangle whose corners or normals cannot be read is dropped, as one outside the box is.
         if (face == null)
             return;
@@ -219,7 +219,7 @@ public class PrimitiveFaceCollector : InwSimplePrimitivesCB
     /// Any failure while reading or parsing the vertex arrays yields null instead of a partial
     /// face. Normals are read only when the Normals setting is on.
     /// </summary>
-    public VMFace getdata(InwSimpleVertex v1, InwSimpleVertex v2, InwSimpleVertex v3)
+    public VMFace ReadTriangle(InwSimpleVertex v1, InwSimpleVertex v2, InwSimpleVertex v3)
     {
         try
         {

@@ -56,7 +56,7 @@ public class SectionBoxFaceCollector : InwSimplePrimitivesCB
     }
     public void Triangle(InwSimpleVertex v1, InwSimpleVertex v2, InwSimpleVertex v3)
     {
-        VMFace data = getdata(v1, v2, v3);
+        VMFace data = ReadTriangle(v1, v2, v3);
         // A triangle whose corners or normals cannot be read is dropped, as one outside the box is.
         if (data == null)
             return;
@@ -230,7 +230,7 @@ public class SectionBoxFaceCollector : InwSimplePrimitivesCB
     /// Reads one triangle's coordinates, and its normals when enabled, into a new VMFace. Any
     /// exception during conversion or parsing makes it return null.
     /// </summary>
-    public VMFace getdata(InwSimpleVertex v1, InwSimpleVertex v2, InwSimpleVertex v3)
+    public VMFace ReadTriangle(InwSimpleVertex v1, InwSimpleVertex v2, InwSimpleVertex v3)
     {
         try
         {

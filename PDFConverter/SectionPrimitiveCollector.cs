@@ -61,7 +61,7 @@ public class SectionPrimitiveCollector : InwSimplePrimitivesCB
     /// </summary>
     public void Triangle(InwSimpleVertex v1, InwSimpleVertex v2, InwSimpleVertex v3)
     {
-        VMModelContainer.VMFace f = getdata(v1, v2, v3);
+        VMModelContainer.VMFace f = ReadTriangle(v1, v2, v3);
         // A triangle whose corners or normals cannot be read is dropped, as one outside the box is.
         if (f == null)
         {
@@ -240,7 +240,7 @@ public class SectionPrimitiveCollector : InwSimplePrimitivesCB
     /// <summary>
     /// Returns null if reading a vertex fails.
     /// </summary>
-    public VMModelContainer.VMFace getdata(InwSimpleVertex v1, InwSimpleVertex v2, InwSimpleVertex v3)
+    public VMModelContainer.VMFace ReadTriangle(InwSimpleVertex v1, InwSimpleVertex v2, InwSimpleVertex v3)
     {
         try
         {

@@ -12,19 +12,19 @@ using VMCommonUtils;
 /// </summary>
 public class SectionBoxFaceCollector : InwSimplePrimitivesCB
 {
-    private VMFace _face;
+    private VMFace _faceData;
     private Matrix3D _matrix;
-    private Matrix3D _invertmatrix;
-    private bool _ispartiallyinside;
+    private Matrix3D _inverseMatrix;
+    private bool _isPartiallyInside;
     private Autodesk.Navisworks.Api.BoundingBox3D _sectionBox;
     public VMFace Facedata
     {
-        get { return _face; }
-        set { _face = value; }
+        get { return _faceData; }
+        set { _faceData = value; }
     }
     public SectionBoxFaceCollector()
     {
-        _face = new VMFace();
+        _faceData = new VMFace();
     }
     /// <summary>
     /// iIsPartiallyInside selects per-triangle clipping against iSectionBox. Clipping happens in
@@ -32,14 +32,14 @@ public class SectionBoxFaceCollector : InwSimplePrimitivesCB
     /// </summary>
     public SectionBoxFaceCollector(bool iIsPartiallyInside, Matrix3D iMatrix, Autodesk.Navisworks.Api.BoundingBox3D iSectionBox)
     {
-        _face = new VMFace();
-        _ispartiallyinside = iIsPartiallyInside;
+        _faceData = new VMFace();
+        _isPartiallyInside = iIsPartiallyInside;
         _matrix = iMatrix;
         // Matrix3D is a struct, so this is a copy and inverting it leaves _matrix untouched. If
         // iMatrix has no inverse, the copy stays equal to iMatrix.
-        _invertmatrix = iMatrix;
-        if (_invertmatrix.HasInverse)
-            _invertmatrix.Invert();
+        _inverseMatrix = iMatrix;
+        if (_inverseMatrix.HasInverse)
+            _inverseMatrix.Invert();
         _sectionBox = iSectionBox;
     }
     /// <summary>
@@ -65,7 +65,7 @@ public class SectionBoxFaceCollector : InwSimplePrimitivesCB
         Point3D p3 = data.vertices[2];
 
         // Without both conditions, the triangle is added as read, with no transform or clipping.
-        if (_ispartiallyinside && ProductSettings.CommonSettings.getSettings.SectionBox)
+        if (_isPartiallyInside && ProductSettings.CommonSettings.getSettings.SectionBox)
         {
             //Vertex check
             p1 = _matrix.Transform(p1);
@@ -178,49 +178,49 @@ public class SectionBoxFaceCollector : InwSimplePrimitivesCB
 
             // Clipped points are in transformed space and must be mapped back so they match
             // unclipped triangles added in the else branch.
-            p1 = _invertmatrix.Transform(p1);
-            p2 = _invertmatrix.Transform(p2);
-            p3 = _invertmatrix.Transform(p3);
-            _face.vertices.Add(p1);
-            _face.vertices.Add(p2);
-            _face.vertices.Add(p3);
+            p1 = _inverseMatrix.Transform(p1);
+            p2 = _inverseMatrix.Transform(p2);
+            p3 = _inverseMatrix.Transform(p3);
+            _faceData.vertices.Add(p1);
+            _faceData.vertices.Add(p2);
+            _faceData.vertices.Add(p3);
             // Clipped vertices reuse the original vertex normals in the same order; no normals are
             // interpolated.
             if (ProductSettings.CommonSettings.getSettings.Normals)
             {
-                _face.normals.Add(data.normals[0]);
-                _face.normals.Add(data.normals[1]);
-                _face.normals.Add(data.normals[2]);
+                _faceData.normals.Add(data.normals[0]);
+                _faceData.normals.Add(data.normals[1]);
+                _faceData.normals.Add(data.normals[2]);
             }
 
             // Only the two-inside cases fill q1..q3. In the other cases they remain default points
             // and must not be emitted.
             if (inside == 3 || inside == 6 || inside == 5)
             {
-                q1 = _invertmatrix.Transform(q1);
-                q2 = _invertmatrix.Transform(q2);
-                q3 = _invertmatrix.Transform(q3);
-                _face.vertices.Add(q1);
-                _face.vertices.Add(q2);
-                _face.vertices.Add(q3);
+                q1 = _inverseMatrix.Transform(q1);
+                q2 = _inverseMatrix.Transform(q2);
+                q3 = _inverseMatrix.Transform(q3);
+                _faceData.vertices.Add(q1);
+                _faceData.vertices.Add(q2);
+                _faceData.vertices.Add(q3);
                 if (ProductSettings.CommonSettings.getSettings.Normals)
                 {
-                    _face.normals.Add(data.normals[0]);
-                    _face.normals.Add(data.normals[1]);
-                    _face.normals.Add(data.normals[2]);
+                    _faceData.normals.Add(data.normals[0]);
+                    _faceData.normals.Add(data.normals[1]);
+                    _faceData.normals.Add(data.normals[2]);
                 }
             }
         }
         else
         {
-            _face.vertices.Add(p1);
-            _face.vertices.Add(p2);
-            _face.vertices.Add(p3);
+            _faceData.vertices.Add(p1);
+            _faceData.vertices.Add(p2);
+            _faceData.vertices.Add(p3);
             if (ProductSettings.CommonSettings.getSettings.Normals)
             {
-                _face.normals.Add(data.normals[0]);
-                _face.normals.Add(data.normals[1]);
-                _face.normals.Add(data.normals[2]);
+                _faceData.normals.Add(data.normals[0]);
+                _faceData.normals.Add(data.normals[1]);
+                _faceData.normals.Add(data.normals[2]);
             }
         }
     }

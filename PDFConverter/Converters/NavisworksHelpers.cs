@@ -45,75 +45,75 @@ namespace Converters
         {
         }
 
-        public static string GetItemKey(object o)
+        public static string GetItemKey(object item)
         {
-            string s;
+            string name;
             // Name fallback order: own display name, then first child's name for an insert, then
             // class display name, then class name.
-            if (!string.IsNullOrEmpty(((ModelItem) o).DisplayName))
-                s = ((ModelItem) o).DisplayName;
-            else if (((ModelItem) o).IsInsert && ((ModelItem) o).Children.First != null)
-                s = ((ModelItem) o).Children.First.DisplayName;
-            else if (!string.IsNullOrEmpty(((ModelItem) o).ClassDisplayName))
-                s = ((ModelItem) o).ClassDisplayName;
+            if (!string.IsNullOrEmpty(((ModelItem) item).DisplayName))
+                name = ((ModelItem) item).DisplayName;
+            else if (((ModelItem) item).IsInsert && ((ModelItem) item).Children.First != null)
+                name = ((ModelItem) item).Children.First.DisplayName;
+            else if (!string.IsNullOrEmpty(((ModelItem) item).ClassDisplayName))
+                name = ((ModelItem) item).ClassDisplayName;
             else
-                s = ((ModelItem) o).ClassName;
+                name = ((ModelItem) item).ClassName;
 
             // Spaces become underscores, so "Basic Wall" yields "Basic_Wall".
-            s = s.Replace(' ', '_');
+            name = name.Replace(' ', '_');
 
             // Reached when every name source was empty.
-            if (string.IsNullOrEmpty(s)) s = "unnamed";
+            if (string.IsNullOrEmpty(name)) name = "unnamed";
 
-            return s;
+            return name;
         }
 
-        public static string GetInstanceGuidText(object o)
+        public static string GetInstanceGuidText(object item)
         {
             // Falls back to the parent's GUID, then to an empty string when neither item has one.
-            return ((ModelItem) o).InstanceGuid != Guid.Empty
-                ? ((ModelItem) o).InstanceGuid.ToString()
-                : ((ModelItem) o).Parent != null &&
-                  ((ModelItem) o).Parent.InstanceGuid != Guid.Empty
-                    ? ((ModelItem) o).Parent.InstanceGuid.ToString()
+            return ((ModelItem) item).InstanceGuid != Guid.Empty
+                ? ((ModelItem) item).InstanceGuid.ToString()
+                : ((ModelItem) item).Parent != null &&
+                  ((ModelItem) item).Parent.InstanceGuid != Guid.Empty
+                    ? ((ModelItem) item).Parent.InstanceGuid.ToString()
                     : "";
         }
 
-        public static Matrix3D ToMatrix3D(object o)
+        public static Matrix3D ToMatrix3D(object values)
         {
             // Reads elements 1 to 16, so the array must hold at least 17 slots; they fill the
             // matrix row by row.
             return new Matrix3D(
-                (double) ((Array) o).GetValue(1), (double) ((Array) o).GetValue(2), (double) ((Array) o).GetValue(3),
-                (double) ((Array) o).GetValue(4), (double) ((Array) o).GetValue(5), (double) ((Array) o).GetValue(6),
-                (double) ((Array) o).GetValue(7), (double) ((Array) o).GetValue(8), (double) ((Array) o).GetValue(9),
-                (double) ((Array) o).GetValue(
+                (double) ((Array) values).GetValue(1), (double) ((Array) values).GetValue(2), (double) ((Array) values).GetValue(3),
+                (double) ((Array) values).GetValue(4), (double) ((Array) values).GetValue(5), (double) ((Array) values).GetValue(6),
+                (double) ((Array) values).GetValue(7), (double) ((Array) values).GetValue(8), (double) ((Array) values).GetValue(9),
+                (double) ((Array) values).GetValue(
                     10),
-                (double) ((Array) o).GetValue(11), (double) ((Array) o).GetValue(12), (double) ((Array) o).GetValue(
+                (double) ((Array) values).GetValue(11), (double) ((Array) values).GetValue(12), (double) ((Array) values).GetValue(
                     13),
-                (double) ((Array) o).GetValue(14), (double) ((Array) o).GetValue(15), (double) ((Array) o).GetValue(
+                (double) ((Array) values).GetValue(14), (double) ((Array) values).GetValue(15), (double) ((Array) values).GetValue(
                     16));
         }
 
-        public static VMMaterial ToMaterial(object o)
+        public static VMMaterial ToMaterial(object appearance)
         {
             // Element 14 is transparency, so alpha is 1 minus it; 0.25 gives alpha 0.75 on all
             // four colours.
-            var vMColor = new VMColor((float) ((Array) o).GetValue(1), (float) ((Array) o).GetValue(2),
-                (float) ((Array) o).GetValue(3), 1f - (float) ((Array) o).GetValue(14));
+            var ambientColor = new VMColor((float) ((Array) appearance).GetValue(1), (float) ((Array) appearance).GetValue(2),
+                (float) ((Array) appearance).GetValue(3), 1f - (float) ((Array) appearance).GetValue(14));
 
-            var vMColor2 = new VMColor((float) ((Array) o).GetValue(4), (float) ((Array) o).GetValue(5),
-                (float) ((Array) o).GetValue(6), 1f - (float) ((Array) o).GetValue(14));
+            var diffuseColor = new VMColor((float) ((Array) appearance).GetValue(4), (float) ((Array) appearance).GetValue(5),
+                (float) ((Array) appearance).GetValue(6), 1f - (float) ((Array) appearance).GetValue(14));
 
-            var vMColor3 = new VMColor((float) ((Array) o).GetValue(7), (float) ((Array) o).GetValue(8),
-                (float) ((Array) o).GetValue(9), 1f - (float) ((Array) o).GetValue(14));
+            var specularColor = new VMColor((float) ((Array) appearance).GetValue(7), (float) ((Array) appearance).GetValue(8),
+                (float) ((Array) appearance).GetValue(9), 1f - (float) ((Array) appearance).GetValue(14));
 
-            var vMColor4 = new VMColor((float) ((Array) o).GetValue(10), (float) ((Array) o).GetValue(11),
-                (float) ((Array) o).GetValue(12), 1f - (float) ((Array) o).GetValue(14));
+            var emissiveColor = new VMColor((float) ((Array) appearance).GetValue(10), (float) ((Array) appearance).GetValue(11),
+                (float) ((Array) appearance).GetValue(12), 1f - (float) ((Array) appearance).GetValue(14));
 
             // The second colour is passed first, so elements 4 to 6 and 1 to 3 swap places in the
             // material.
-            return new VMMaterial(vMColor2, vMColor, vMColor3, vMColor4);
+            return new VMMaterial(diffuseColor, ambientColor, specularColor, emissiveColor);
         }
     }
 }

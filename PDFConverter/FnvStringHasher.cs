@@ -24,13 +24,13 @@ internal sealed class FnvStringHasher
 		return hash;
 	}
 	[MethodImpl(MethodImplOptions.NoInlining)]
-	internal static char GetCharAt(object o, int s)
+	internal static char GetCharAt(object text, int index)
 	{
-		return ((string)o)[s];
+		return ((string)text)[index];
 	}
 	[MethodImpl(MethodImplOptions.NoInlining)]
-	internal static int GetStringLength(object o)
+	internal static int GetStringLength(object text)
 	{
-		return ((string)o).Length;
+		return ((string)text).Length;
 	}
 }

@@ -281,9 +281,9 @@ public class SectionPrimitiveCollector : InwSimplePrimitivesCB
     {
         return ((CommonSettings)o).SectionBox;
     }
-    internal static bool BoxContains(object o, object s)
+    internal static bool BoxContains(object box, object point)
     {
-        return ((Autodesk.Navisworks.Api.BoundingBox3D)o).Contains((Autodesk.Navisworks.Api.Point3D)s);
+        return ((Autodesk.Navisworks.Api.BoundingBox3D)box).Contains((Autodesk.Navisworks.Api.Point3D)point);
     }
     internal static object GetBoxMin(object o)
     {
@@ -309,9 +309,9 @@ public class SectionPrimitiveCollector : InwSimplePrimitivesCB
     {
         return ((CommonSettings)o).Normals;
     }
-    internal static object GetArrayValue(object o, int s)
+    internal static object GetArrayValue(object values, int index)
     {
-        return ((System.Array)o).GetValue(s);
+        return ((System.Array)values).GetValue(index);
     }
     internal static double ParseDouble(object o)
     {

@@ -277,44 +277,44 @@ public class SectionPrimitiveCollector : InwSimplePrimitivesCB
     {
         return ProductSettings.CommonSettings.getSettings;
     }
-    internal static bool IsSectionBoxEnabled(object o)
+    internal static bool IsSectionBoxEnabled(object settings)
     {
-        return ((CommonSettings)o).SectionBox;
+        return ((CommonSettings)settings).SectionBox;
     }
     internal static bool BoxContains(object box, object point)
     {
         return ((Autodesk.Navisworks.Api.BoundingBox3D)box).Contains((Autodesk.Navisworks.Api.Point3D)point);
     }
-    internal static object GetBoxMin(object o)
+    internal static object GetBoxMin(object box)
     {
-        return ((Autodesk.Navisworks.Api.BoundingBox3D)o).Min;
+        return ((Autodesk.Navisworks.Api.BoundingBox3D)box).Min;
     }
-    internal static double GetX(object o)
+    internal static double GetX(object point)
     {
-        return ((Autodesk.Navisworks.Api.Point3D)o).X;
+        return ((Autodesk.Navisworks.Api.Point3D)point).X;
     }
-    internal static double GetY(object o)
+    internal static double GetY(object point)
     {
-        return ((Autodesk.Navisworks.Api.Point3D)o).Y;
+        return ((Autodesk.Navisworks.Api.Point3D)point).Y;
     }
-    internal static double GetZ(object o)
+    internal static double GetZ(object point)
     {
-        return ((Autodesk.Navisworks.Api.Point3D)o).Z;
+        return ((Autodesk.Navisworks.Api.Point3D)point).Z;
     }
-    internal static object GetBoxMax(object o)
+    internal static object GetBoxMax(object box)
     {
-        return ((Autodesk.Navisworks.Api.BoundingBox3D)o).Max;
+        return ((Autodesk.Navisworks.Api.BoundingBox3D)box).Max;
     }
-    internal static bool IsNormalsEnabled(object o)
+    internal static bool IsNormalsEnabled(object settings)
     {
-        return ((CommonSettings)o).Normals;
+        return ((CommonSettings)settings).Normals;
     }
     internal static object GetArrayValue(object values, int index)
     {
         return ((System.Array)values).GetValue(index);
     }
-    internal static double ParseDouble(object o)
+    internal static double ParseDouble(object text)
     {
-        return double.Parse((string)o);
+        return double.Parse((string)text);
     }
 }

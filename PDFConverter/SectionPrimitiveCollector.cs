@@ -9,39 +9,39 @@ using Autodesk.Navisworks.Api.Interop.ComApi;
 /// </summary>
 public class SectionPrimitiveCollector : InwSimplePrimitivesCB
 {
-    private VMModelContainer.VMFace tr_face;
-    private System.Windows.Media.Media3D.Matrix3D tmats;
-    private System.Windows.Media.Media3D.Matrix3D tmatisos;
-    private bool isBrk;
-    private Autodesk.Navisworks.Api.BoundingBox3D tsbox;
+    private VMModelContainer.VMFace faceData;
+    private System.Windows.Media.Media3D.Matrix3D matrix;
+    private System.Windows.Media.Media3D.Matrix3D inverseMatrix;
+    private bool isPartiallyInside;
+    private Autodesk.Navisworks.Api.BoundingBox3D sectionBox;
     public VMModelContainer.VMFace Facedata
     {
-        get { return tr_face; }
-        set { tr_face = value; }
+        get { return faceData; }
+        set { faceData = value; }
     }
     /// <summary>
-    /// With this constructor isBrk stays false, so Triangle never clips and copies every triangle
+    /// With this constructor isPartiallyInside stays false, so Triangle never clips and copies every triangle
     /// as it is.
     /// </summary>
     public SectionPrimitiveCollector()
     {
-        tr_face = new VMModelContainer.VMFace();
+        faceData = new VMModelContainer.VMFace();
     }
     /// <summary>
-    /// iMatrix maps model coordinates into the space of iSectionBox. tmatisos holds its inverse,
+    /// iMatrix maps model coordinates into the space of iSectionBox. inverseMatrix holds its inverse,
     /// which brings clipped points back to model space.
     /// </summary>
     public SectionPrimitiveCollector(bool iIsPartiallyInside, System.Windows.Media.Media3D.Matrix3D iMatrix, Autodesk.Navisworks.Api.BoundingBox3D iSectionBox)
     {
-        this.tr_face = new VMModelContainer.VMFace();
-        this.isBrk = iIsPartiallyInside;
-        this.tmats = iMatrix;
-        this.tmatisos = iMatrix;
-        if (tmatisos.HasInverse)
+        this.faceData = new VMModelContainer.VMFace();
+        this.isPartiallyInside = iIsPartiallyInside;
+        this.matrix = iMatrix;
+        this.inverseMatrix = iMatrix;
+        if (inverseMatrix.HasInverse)
         {
-            tmatisos.Invert();
+            inverseMatrix.Invert();
         }
-        this.tsbox = iSectionBox;
+        this.sectionBox = iSectionBox;
     }
     /// <summary>
     /// Lines, points and snap points are ignored; only triangles are collected.
@@ -61,7 +61,7 @@ public class SectionPrimitiveCollector : InwSimplePrimitivesCB
     /// </summary>
     public void Triangle(InwSimpleVertex v1, InwSimpleVertex v2, InwSimpleVertex v3)
     {
-        VMModelContainer.VMFace f = getdata(v1, v2, v3);
+        VMModelContainer.VMFace f = ReadTriangle(v1, v2, v3);
         // A triangle whose corners or normals cannot be read is dropped, as one outside the box is.
         if (f == null)
         {
@@ -70,64 +70,64 @@ public class SectionPrimitiveCollector : InwSimplePrimitivesCB
         System.Windows.Media.Media3D.Point3D p1 = f.vertices[0];
         System.Windows.Media.Media3D.Point3D p2 = f.vertices[1];
         System.Windows.Media.Media3D.Point3D p3 = f.vertices[2];
-        if (!isBrk || !IsSectionBoxEnabled(GetSettings()))
+        if (!isPartiallyInside || !IsSectionBoxEnabled(GetSettings()))
         {
-            tr_face.vertices.Add(p1);
-            tr_face.vertices.Add(p2);
-            tr_face.vertices.Add(p3);
+            faceData.vertices.Add(p1);
+            faceData.vertices.Add(p2);
+            faceData.vertices.Add(p3);
             if (IsNormalsEnabled(GetSettings()))
             {
-                tr_face.normals.Add(f.normals[0]);
-                tr_face.normals.Add(f.normals[1]);
-                tr_face.normals.Add(f.normals[2]);
+                faceData.normals.Add(f.normals[0]);
+                faceData.normals.Add(f.normals[1]);
+                faceData.normals.Add(f.normals[2]);
             }
             return;
         }
         // Containment and edge intersection are tested in box space, so the corners are
         // transformed before the tests.
-        p1 = tmats.Transform(p1);
-        p2 = tmats.Transform(p2);
-        p3 = tmats.Transform(p3);
+        p1 = matrix.Transform(p1);
+        p2 = matrix.Transform(p2);
+        p3 = matrix.Transform(p3);
         System.Windows.Media.Media3D.Point3D q1 = default(Point3D);
         System.Windows.Media.Media3D.Point3D q2 = default(Point3D);
         System.Windows.Media.Media3D.Point3D q3 = default(Point3D);
         Autodesk.Navisworks.Api.Point3D c1 = new Autodesk.Navisworks.Api.Point3D(p1.X, p1.Y, p1.Z);
         Autodesk.Navisworks.Api.Point3D c2 = new Autodesk.Navisworks.Api.Point3D(p2.X, p2.Y, p2.Z);
         Autodesk.Navisworks.Api.Point3D c3 = new Autodesk.Navisworks.Api.Point3D(p3.X, p3.Y, p3.Z);
-        // cou is a bit mask of which corners lie inside the box: 1 for p1, 2 for p2, 4 for p3. For
+        // insideMask is a bit mask of which corners lie inside the box: 1 for p1, 2 for p2, 4 for p3. For
         // example, p1 and p3 inside gives 1 + 4 = 5.
-        int cou = 0;
-        if (BoxContains(this.tsbox, c1))
+        int insideMask = 0;
+        if (BoxContains(this.sectionBox, c1))
         {
-            cou++;
+            insideMask++;
         }
-        if (BoxContains(this.tsbox, c2))
+        if (BoxContains(this.sectionBox, c2))
         {
-            cou += 2;
+            insideMask += 2;
         }
-        if (BoxContains(this.tsbox, c3))
+        if (BoxContains(this.sectionBox, c3))
         {
-            cou += 4;
+            insideMask += 4;
         }
-        System.Windows.Media.Media3D.Point3D pOrigin = new Point3D(GetX(GetBoxMin(tsbox)), GetY(GetBoxMin(tsbox)), GetZ(GetBoxMin(tsbox)));
-        System.Windows.Media.Media3D.Point3D pEndPoint = new Point3D(GetX(GetBoxMax(tsbox)), GetY(GetBoxMax(tsbox)), GetZ(GetBoxMax(tsbox)));
+        System.Windows.Media.Media3D.Point3D boxMin = new Point3D(GetX(GetBoxMin(sectionBox)), GetY(GetBoxMin(sectionBox)), GetZ(GetBoxMin(sectionBox)));
+        System.Windows.Media.Media3D.Point3D boxMax = new Point3D(GetX(GetBoxMax(sectionBox)), GetY(GetBoxMax(sectionBox)), GetZ(GetBoxMax(sectionBox)));
         // 0 means no corner is inside, so the triangle is dropped. 7 matches no case, so the
         // triangle is kept whole. 1, 2 and 4 leave one corner inside: each outside corner slides
         // along its edge toward that corner until it reaches the box. If no intersection is found,
         // that corner stays where it was.
-        switch (cou)
+        switch (insideMask)
         {
             case 0:
                 return;
             case 1:
                 {
                     Point3D intersectP1 = default(Point3D);
-                    if (VMCommonUtils.VMCommonUtilsFunctions.LineIntersectBox(pOrigin, pEndPoint, p2, p1, ref intersectP1))
+                    if (VMCommonUtils.VMCommonUtilsFunctions.LineIntersectBox(boxMin, boxMax, p2, p1, ref intersectP1))
                     {
                         p2 = intersectP1;
                     }
                     Point3D intersectP2 = default(Point3D);
-                    if (VMCommonUtils.VMCommonUtilsFunctions.LineIntersectBox(pOrigin, pEndPoint, p3, p1, ref intersectP2))
+                    if (VMCommonUtils.VMCommonUtilsFunctions.LineIntersectBox(boxMin, boxMax, p3, p1, ref intersectP2))
                     {
                         p3 = intersectP2;
                     }
@@ -136,12 +136,12 @@ public class SectionPrimitiveCollector : InwSimplePrimitivesCB
             case 2:
                 {
                     Point3D intersectP1 = default(Point3D);
-                    if (VMCommonUtils.VMCommonUtilsFunctions.LineIntersectBox(pOrigin, pEndPoint, p1, p2, ref intersectP1))
+                    if (VMCommonUtils.VMCommonUtilsFunctions.LineIntersectBox(boxMin, boxMax, p1, p2, ref intersectP1))
                     {
                         p1 = intersectP1;
                     }
                     Point3D intersectP2 = default(Point3D);
-                    if (VMCommonUtils.VMCommonUtilsFunctions.LineIntersectBox(pOrigin, pEndPoint, p3, p2, ref intersectP2))
+                    if (VMCommonUtils.VMCommonUtilsFunctions.LineIntersectBox(boxMin, boxMax, p3, p2, ref intersectP2))
                     {
                         p3 = intersectP2;
                     }
@@ -157,9 +157,9 @@ public class SectionPrimitiveCollector : InwSimplePrimitivesCB
                     // p2, i1 and the second becomes p2, i2, i1, where i1 lies on edge p3-p1 and i2
                     // lies on edge p3-p2.
                     Point3D intersectP1 = default(Point3D);
-                    VMCommonUtils.VMCommonUtilsFunctions.LineIntersectBox(pOrigin, pEndPoint, p3, p1, ref intersectP1);
+                    VMCommonUtils.VMCommonUtilsFunctions.LineIntersectBox(boxMin, boxMax, p3, p1, ref intersectP1);
                     Point3D intersectP2 = default(Point3D);
-                    VMCommonUtils.VMCommonUtilsFunctions.LineIntersectBox(pOrigin, pEndPoint, p3, p2, ref intersectP2);
+                    VMCommonUtils.VMCommonUtilsFunctions.LineIntersectBox(boxMin, boxMax, p3, p2, ref intersectP2);
                     p3 = intersectP1;
                     q1 = p2;
                     q2 = intersectP2;
@@ -169,12 +169,12 @@ public class SectionPrimitiveCollector : InwSimplePrimitivesCB
             case 4:
                 {
                     Point3D intersectP1 = default(Point3D);
-                    if (VMCommonUtils.VMCommonUtilsFunctions.LineIntersectBox(pOrigin, pEndPoint, p1, p3, ref intersectP1))
+                    if (VMCommonUtils.VMCommonUtilsFunctions.LineIntersectBox(boxMin, boxMax, p1, p3, ref intersectP1))
                     {
                         p1 = intersectP1;
                     }
                     Point3D intersectP2 = default(Point3D);
-                    if (VMCommonUtils.VMCommonUtilsFunctions.LineIntersectBox(pOrigin, pEndPoint, p2, p3, ref intersectP2))
+                    if (VMCommonUtils.VMCommonUtilsFunctions.LineIntersectBox(boxMin, boxMax, p2, p3, ref intersectP2))
                     {
                         p2 = intersectP2;
                     }
@@ -183,9 +183,9 @@ public class SectionPrimitiveCollector : InwSimplePrimitivesCB
             case 5:
                 {
                     Point3D intersectP1 = default(Point3D);
-                    VMCommonUtils.VMCommonUtilsFunctions.LineIntersectBox(pOrigin, pEndPoint, p2, p3, ref intersectP1);
+                    VMCommonUtils.VMCommonUtilsFunctions.LineIntersectBox(boxMin, boxMax, p2, p3, ref intersectP1);
                     Point3D intersectP2 = default(Point3D);
-                    VMCommonUtils.VMCommonUtilsFunctions.LineIntersectBox(pOrigin, pEndPoint, p2, p1, ref intersectP2);
+                    VMCommonUtils.VMCommonUtilsFunctions.LineIntersectBox(boxMin, boxMax, p2, p1, ref intersectP2);
                     p2 = intersectP2;
                     q1 = p3;
                     q2 = intersectP2;
@@ -195,9 +195,9 @@ public class SectionPrimitiveCollector : InwSimplePrimitivesCB
             case 6:
                 {
                     Point3D intersectP1 = default(Point3D);
-                    VMCommonUtils.VMCommonUtilsFunctions.LineIntersectBox(pOrigin, pEndPoint, p1, p2, ref intersectP1);
+                    VMCommonUtils.VMCommonUtilsFunctions.LineIntersectBox(boxMin, boxMax, p1, p2, ref intersectP1);
                     Point3D intersectP2 = default(Point3D);
-                    VMCommonUtils.VMCommonUtilsFunctions.LineIntersectBox(pOrigin, pEndPoint, p1, p3, ref intersectP2);
+                    VMCommonUtils.VMCommonUtilsFunctions.LineIntersectBox(boxMin, boxMax, p1, p3, ref intersectP2);
                     p1 = intersectP2;
                     q1 = p2;
                     q2 = intersectP2;
@@ -207,40 +207,40 @@ public class SectionPrimitiveCollector : InwSimplePrimitivesCB
         }
         // The clipped corners go back to model space before they are stored, so they match the
         // unclipped triangles.
-        p1 = tmatisos.Transform(p1);
-        p2 = tmatisos.Transform(p2);
-        p3 = tmatisos.Transform(p3);
-        tr_face.vertices.Add(p1);
-        tr_face.vertices.Add(p2);
-        tr_face.vertices.Add(p3);
+        p1 = inverseMatrix.Transform(p1);
+        p2 = inverseMatrix.Transform(p2);
+        p3 = inverseMatrix.Transform(p3);
+        faceData.vertices.Add(p1);
+        faceData.vertices.Add(p2);
+        faceData.vertices.Add(p3);
         if (IsNormalsEnabled(GetSettings()))
         {
-            tr_face.normals.Add(f.normals[0]);
-            tr_face.normals.Add(f.normals[1]);
-            tr_face.normals.Add(f.normals[2]);
+            faceData.normals.Add(f.normals[0]);
+            faceData.normals.Add(f.normals[1]);
+            faceData.normals.Add(f.normals[2]);
         }
         // The second triangle reuses the three original normals, so vertices and normals stay the
         // same length.
-        if (cou == 3 || cou == 6 || cou == 5)
+        if (insideMask == 3 || insideMask == 6 || insideMask == 5)
         {
-            q1 = tmatisos.Transform(q1);
-            q2 = tmatisos.Transform(q2);
-            q3 = tmatisos.Transform(q3);
-            tr_face.vertices.Add(q1);
-            tr_face.vertices.Add(q2);
-            tr_face.vertices.Add(q3);
+            q1 = inverseMatrix.Transform(q1);
+            q2 = inverseMatrix.Transform(q2);
+            q3 = inverseMatrix.Transform(q3);
+            faceData.vertices.Add(q1);
+            faceData.vertices.Add(q2);
+            faceData.vertices.Add(q3);
             if (IsNormalsEnabled(GetSettings()))
             {
-                tr_face.normals.Add(f.normals[0]);
-                tr_face.normals.Add(f.normals[1]);
-                tr_face.normals.Add(f.normals[2]);
+                faceData.normals.Add(f.normals[0]);
+                faceData.normals.Add(f.normals[1]);
+                faceData.normals.Add(f.normals[2]);
             }
         }
     }
     /// <summary>
     /// Returns null if reading a vertex fails.
     /// </summary>
-    public VMModelContainer.VMFace getdata(InwSimpleVertex v1, InwSimpleVertex v2, InwSimpleVertex v3)
+    public VMModelContainer.VMFace ReadTriangle(InwSimpleVertex v1, InwSimpleVertex v2, InwSimpleVertex v3)
     {
         try
         {
@@ -277,44 +277,44 @@ public class SectionPrimitiveCollector : InwSimplePrimitivesCB
     {
         return ProductSettings.CommonSettings.getSettings;
     }
-    internal static bool IsSectionBoxEnabled(object o)
+    internal static bool IsSectionBoxEnabled(object settings)
     {
-        return ((CommonSettings)o).SectionBox;
+        return ((CommonSettings)settings).SectionBox;
     }
-    internal static bool BoxContains(object o, object s)
+    internal static bool BoxContains(object box, object point)
     {
-        return ((Autodesk.Navisworks.Api.BoundingBox3D)o).Contains((Autodesk.Navisworks.Api.Point3D)s);
+        return ((Autodesk.Navisworks.Api.BoundingBox3D)box).Contains((Autodesk.Navisworks.Api.Point3D)point);
     }
-    internal static object GetBoxMin(object o)
+    internal static object GetBoxMin(object box)
     {
-        return ((Autodesk.Navisworks.Api.BoundingBox3D)o).Min;
+        return ((Autodesk.Navisworks.Api.BoundingBox3D)box).Min;
     }
-    internal static double GetX(object o)
+    internal static double GetX(object point)
     {
-        return ((Autodesk.Navisworks.Api.Point3D)o).X;
+        return ((Autodesk.Navisworks.Api.Point3D)point).X;
     }
-    internal static double GetY(object o)
+    internal static double GetY(object point)
     {
-        return ((Autodesk.Navisworks.Api.Point3D)o).Y;
+        return ((Autodesk.Navisworks.Api.Point3D)point).Y;
     }
-    internal static double GetZ(object o)
+    internal static double GetZ(object point)
     {
-        return ((Autodesk.Navisworks.Api.Point3D)o).Z;
+        return ((Autodesk.Navisworks.Api.Point3D)point).Z;
     }
-    internal static object GetBoxMax(object o)
+    internal static object GetBoxMax(object box)
     {
-        return ((Autodesk.Navisworks.Api.BoundingBox3D)o).Max;
+        return ((Autodesk.Navisworks.Api.BoundingBox3D)box).Max;
     }
-    internal static bool IsNormalsEnabled(object o)
+    internal static bool IsNormalsEnabled(object settings)
     {
-        return ((CommonSettings)o).Normals;
+        return ((CommonSettings)settings).Normals;
     }
-    internal static object GetArrayValue(object o, int s)
+    internal static object GetArrayValue(object values, int index)
     {
-        return ((System.Array)o).GetValue(s);
+        return ((System.Array)values).GetValue(index);
     }
-    internal static double ParseDouble(object o)
+    internal static double ParseDouble(object text)
     {
-        return double.Parse((string)o);
+        return double.Parse((string)text);
     }
 }

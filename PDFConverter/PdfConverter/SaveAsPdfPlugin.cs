@@ -68,18 +68,18 @@ namespace PdfConverter
                 }
 
                 ModelQuery modelQuery = new ModelQuery();
-                WriterFactoryInterface VWPDFGobal = new CommonPDFWriteFactory();
-                VWPDFGobal.OutputType = CommonFiles.ProductInfocs.ProductName._3DPDF_Converter;
-                VWPDFGobal.m_ProgressMessage = "Generating PDF...";
-                VWPDFGobal.FilePath = saveFileDialog.FileName;
+                WriterFactoryInterface writer = new CommonPDFWriteFactory();
+                writer.OutputType = CommonFiles.ProductInfocs.ProductName._3DPDF_Converter;
+                writer.m_ProgressMessage = "Generating PDF...";
+                writer.FilePath = saveFileDialog.FileName;
 
-                VWPDFGobal.m_SaveMessageCaption = "";
-                VWPDFGobal.m_SaveMessage = "Location the file is saved";
+                writer.m_SaveMessageCaption = "";
+                writer.m_SaveMessage = "Location the file is saved";
 
                 // A locked file is refused before the export starts, so the user can close it and
                 // retry instead of the export running against a file it cannot write. A file that
                 // does not exist yet skips the lock check.
-                if (File.Exists(VWPDFGobal.FilePath) && UserInterface.BaseUnknown.isFileLocked(VWPDFGobal.FilePath))
+                if (File.Exists(writer.FilePath) && UserInterface.BaseUnknown.isFileLocked(writer.FilePath))
                 {
                     MessageBox.Show("The target file is in use. Close it and try again.", "Save as PDF");
                     return 0;
@@ -90,19 +90,19 @@ namespace PdfConverter
                 // (Mono gives ""), there is no marker and so no timing.
                 string commonDesktop = Environment.GetFolderPath(Environment.SpecialFolder.CommonDesktopDirectory);
                 string timingFlagPath = commonDesktop == "" ? null : new DirectoryInfo(commonDesktop).Parent.FullName + "\\PdfExportTiming.flag";
-                bool WriteVW = File.Exists(timingFlagPath);
+                bool timingEnabled = File.Exists(timingFlagPath);
 
                 // Stays null unless the marker file exists, and is only used under the same flag.
                 Stopwatch stopWatch = null;
-                if (WriteVW == true)
+                if (timingEnabled == true)
                 {
                     stopWatch = new Stopwatch();
                     stopWatch.Restart();
                 }
                 // Runs the whole export with the configured writer; with timing on, the stopwatch
                 // measures only this call.
-                modelQuery.modelQuery(VWPDFGobal);
-                if (WriteVW == true)
+                modelQuery.modelQuery(writer);
+                if (timingEnabled == true)
                 {
                     stopWatch.Stop();
                     TimeSpan ots = stopWatch.Elapsed;
@@ -139,11 +139,11 @@ namespace PdfConverter
             string file = "PDFConverter.chm"; //the help-file
             try
             {
-                string s_DirectoryPath = Assembly.GetExecutingAssembly().Location;
-                s_DirectoryPath = Path.GetDirectoryName(s_DirectoryPath);
-                s_DirectoryPath = Directory.GetParent(s_DirectoryPath).ToString();
+                string directoryPath = Assembly.GetExecutingAssembly().Location;
+                directoryPath = Path.GetDirectoryName(directoryPath);
+                directoryPath = Directory.GetParent(directoryPath).ToString();
                 // The help file sits in the parent of the plug-in assembly's folder.
-                var fullName = Path.Combine(s_DirectoryPath, file);
+                var fullName = Path.Combine(directoryPath, file);
                 if (!string.IsNullOrEmpty(fullName))
                 {
                     Process.Start(fullName);

@@ -105,8 +105,7 @@ namespace PdfConverter
                 if (timingEnabled == true)
                 {
                     stopWatch.Stop();
-                    TimeSpan ots = stopWatch.Elapsed;
-                    MessageBox.Show("Time for Export: " + ots, "Save as PDF");
+                    MessageBox.Show("Time for Export: " + stopWatch.Elapsed, "Save as PDF");
                 }
             }
             // The return value is not used by the caller, so 0 is returned on every path.

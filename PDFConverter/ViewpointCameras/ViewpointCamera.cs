@@ -37,12 +37,12 @@ namespace ViewpointCameras
                 {
                     enumerator.MoveNext();
                     Autodesk.Navisworks.Api.SavedViewpoint current = (Autodesk.Navisworks.Api.SavedViewpoint)enumerator.Current;
-                    Autodesk.Navisworks.Api.Viewpoint point = current.Viewpoint;
+                    Autodesk.Navisworks.Api.Viewpoint viewpoint = current.Viewpoint;
                     string name = current.DisplayName;
 
-                    ViewpointCamera cam = new ViewpointCamera(point, name, null);
+                    ViewpointCamera savedCamera = new ViewpointCamera(viewpoint, name, null);
 
-                    savedCameras.Add(cam);
+                    savedCameras.Add(savedCamera);
                 }
                 catch (Exception)
                 {
@@ -276,21 +276,21 @@ namespace ViewpointCameras
         /// -1. It takes the A, B, C part of the product as a direction and normalizes it, so its
         /// length is 1.
         /// </summary>
-        Autodesk.Navisworks.Api.Vector3D ConvertRotation(Autodesk.Navisworks.Api.Viewpoint Vp)
+        Autodesk.Navisworks.Api.Vector3D GetViewDirection(Autodesk.Navisworks.Api.Viewpoint viewpoint)
         {
-            Autodesk.Navisworks.Api.Rotation3D rotationq = (Autodesk.Navisworks.Api.Rotation3D)Vp.Rotation;
+            Autodesk.Navisworks.Api.Rotation3D rotation = (Autodesk.Navisworks.Api.Rotation3D)viewpoint.Rotation;
 
-            Autodesk.Navisworks.Api.Rotation3D zRotY90 = new Autodesk.Navisworks.Api.Rotation3D(0.0, 0.0, -1, 0.0);
+            Autodesk.Navisworks.Api.Rotation3D forward = new Autodesk.Navisworks.Api.Rotation3D(0.0, 0.0, -1, 0.0);
 
-            Autodesk.Navisworks.Api.Rotation3D result = Multiply4(zRotY90, (Autodesk.Navisworks.Api.Rotation3D)rotationq.Invert());
+            Autodesk.Navisworks.Api.Rotation3D result = MultiplyRotations(forward, (Autodesk.Navisworks.Api.Rotation3D)rotation.Invert());
 
-            Autodesk.Navisworks.Api.Rotation3D fromA = Multiply4(rotationq, result);
+            Autodesk.Navisworks.Api.Rotation3D direction = MultiplyRotations(rotation, result);
 
-            Autodesk.Navisworks.Api.Vector3D vect = new Autodesk.Navisworks.Api.Vector3D(fromA.A, fromA.B, fromA.C);
+            Autodesk.Navisworks.Api.Vector3D vector = new Autodesk.Navisworks.Api.Vector3D(direction.A, direction.B, direction.C);
 
-            vect.Normalize();
+            vector.Normalize();
 
-            return new Autodesk.Navisworks.Api.Vector3D(vect.X, vect.Y, vect.Z);
+            return new Autodesk.Navisworks.Api.Vector3D(vector.X, vector.Y, vector.Z);
         }
 
         /// <summary>
@@ -298,7 +298,7 @@ namespace ViewpointCameras
         /// q1·q2 ≠ q2·q1. The result is normalized to keep it a unit rotation despite rounding
         /// drift.
         /// </summary>
-        Autodesk.Navisworks.Api.Rotation3D Multiply4(Autodesk.Navisworks.Api.Rotation3D q1, Autodesk.Navisworks.Api.Rotation3D q2)
+        Autodesk.Navisworks.Api.Rotation3D MultiplyRotations(Autodesk.Navisworks.Api.Rotation3D q1, Autodesk.Navisworks.Api.Rotation3D q2)
         {
             Autodesk.Navisworks.Api.Rotation3D result = new Autodesk.Navisworks.Api.Rotation3D(
                 q1.D * q2.A + q1.A * q2.D + q1.B * q2.C - q1.C * q2.B,

@@ -259,8 +259,8 @@ namespace ViewpointCameras
         /// </summary>
         Point3D Center(Autodesk.Navisworks.Api.BoundingBox3D box)
         {
-            Autodesk.Navisworks.Api.Point3D minPoint = (Autodesk.Navisworks.Api.Point3D)box.Min;
-            Autodesk.Navisworks.Api.Point3D maxPoint = (Autodesk.Navisworks.Api.Point3D)box.Max;
+            Autodesk.Navisworks.Api.Point3D minPoint = box.Min;
+            Autodesk.Navisworks.Api.Point3D maxPoint = box.Max;
 
             Point3D center = new Point3D();
 
@@ -278,11 +278,11 @@ namespace ViewpointCameras
         /// </summary>
         Autodesk.Navisworks.Api.Vector3D GetViewDirection(Autodesk.Navisworks.Api.Viewpoint viewpoint)
         {
-            Autodesk.Navisworks.Api.Rotation3D rotation = (Autodesk.Navisworks.Api.Rotation3D)viewpoint.Rotation;
+            Autodesk.Navisworks.Api.Rotation3D rotation = viewpoint.Rotation;
 
             Autodesk.Navisworks.Api.Rotation3D forward = new Autodesk.Navisworks.Api.Rotation3D(0.0, 0.0, -1, 0.0);
 
-            Autodesk.Navisworks.Api.Rotation3D result = MultiplyRotations(forward, (Autodesk.Navisworks.Api.Rotation3D)rotation.Invert());
+            Autodesk.Navisworks.Api.Rotation3D result = MultiplyRotations(forward, rotation.Invert());
 
             Autodesk.Navisworks.Api.Rotation3D direction = MultiplyRotations(rotation, result);
 

@@ -13,7 +13,7 @@ namespace BoundsTools
             Cameras = new List<VMModelContainer.BaseCamera>();
         }
 
-        public void ApplyBoundingBox(VMModelContainer.BoundingBox boundingBoxSourceFile)
+        public void CollectCameras(VMModelContainer.BoundingBox boundingBoxSourceFile)
         {
             // Cameras are added to or adjusted in this shared list for the given bounds.
             new ViewpointCameras.ViewpointCamera()

@@ -55,10 +55,10 @@ namespace ViewpointCameras
                     enumerator.MoveNext();
 
                     SavedViewpoint savedViewpoint = (SavedViewpoint)enumerator.Current;
-                    Autodesk.Navisworks.Api.Viewpoint viwPnt = savedViewpoint.Viewpoint;
-                    string nmVwPnt = savedViewpoint.DisplayName;
+                    Autodesk.Navisworks.Api.Viewpoint viewpoint = savedViewpoint.Viewpoint;
+                    string viewName = savedViewpoint.DisplayName;
 
-                    ViewpointCamera savedCamera = new ViewpointCamera(viwPnt, nmVwPnt, null);
+                    ViewpointCamera savedCamera = new ViewpointCamera(viewpoint, viewName, null);
                     cameras.Add(savedCamera);
                 }
                 catch (Exception) { }
@@ -82,37 +82,37 @@ namespace ViewpointCameras
             string xml = (string)viewpoint.GetCamera();
             NumberFormatInfo invariantFormat = CultureInfo.InvariantCulture.NumberFormat;
 
-            int init1 = xml.IndexOf(LookupString(1724)) + LookupString(1724).Length + 1;
-            int end1 = xml.IndexOf(LookupString(1776)) - (init1 + 3);
-            string scaleText = xml.Substring(init1 + 1, end1);
+            int scaleStart = xml.IndexOf(LookupString(1724)) + LookupString(1724).Length + 1;
+            int scaleLength = xml.IndexOf(LookupString(1776)) - (scaleStart + 3);
+            string scaleText = xml.Substring(scaleStart + 1, scaleLength);
 
-            int init2 = xml.IndexOf(LookupString(1812)) + LookupString(1812).Length + 1;
-            int end2 = xml.IndexOf(LookupString(1832)) - (init2 + 3);
-            string[] positionParts = xml.Substring(init2 + 2, end2 - 2).Split(new char[] { ',' });
+            int positionStart = xml.IndexOf(LookupString(1812)) + LookupString(1812).Length + 1;
+            int positionLength = xml.IndexOf(LookupString(1832)) - (positionStart + 3);
+            string[] positionParts = xml.Substring(positionStart + 2, positionLength - 2).Split(new char[] { ',' });
 
-            int init3 = xml.IndexOf(LookupString(1862)) + LookupString(1862).Length + 1;
-            int end3 = xml.IndexOf(LookupString(1894)) - (init3 + 3);
-            string distanceText = xml.Substring(init3 + 1, end3);
+            int distanceStart = xml.IndexOf(LookupString(1862)) + LookupString(1862).Length + 1;
+            int distanceLength = xml.IndexOf(LookupString(1894)) - (distanceStart + 3);
+            string distanceText = xml.Substring(distanceStart + 1, distanceLength);
 
-            int init4 = xml.IndexOf(LookupString(1922)) + LookupString(1922).Length + 1;
-            int end4 = xml.IndexOf(LookupString(1812)) - (init4 + 3);
-            string[] leftParts = xml.Substring(init4 + 2, end4 - 2).Split(new char[] { ',' });
+            int leftStart = xml.IndexOf(LookupString(1922)) + LookupString(1922).Length + 1;
+            int leftLength = xml.IndexOf(LookupString(1812)) - (leftStart + 3);
+            string[] leftParts = xml.Substring(leftStart + 2, leftLength - 2).Split(new char[] { ',' });
 
-            int init5 = xml.IndexOf(LookupString(1964)) + LookupString(1992).Length + 2;
-            int end5 = xml.IndexOf(LookupString(2018)) - (init5 + 3);
-            string[] upParts = xml.Substring(init5 + 2, end5 - 2).Split(new char[] { ',' });
+            int upStart = xml.IndexOf(LookupString(1964)) + LookupString(1992).Length + 2;
+            int upLength = xml.IndexOf(LookupString(2018)) - (upStart + 3);
+            string[] upParts = xml.Substring(upStart + 2, upLength - 2).Split(new char[] { ',' });
 
-            int init6 = xml.IndexOf(LookupString(1832)) + LookupString(1832).Length + 1;
-            int end6 = xml.IndexOf(LookupString(1964)) - (init6 + 3);
-            string[] directionParts = xml.Substring(init6 + 2, end6 - 1).Split(new char[] { ',' });
+            int directionStart = xml.IndexOf(LookupString(1832)) + LookupString(1832).Length + 1;
+            int directionLength = xml.IndexOf(LookupString(1964)) - (directionStart + 3);
+            string[] directionParts = xml.Substring(directionStart + 2, directionLength - 1).Split(new char[] { ',' });
 
-            int init7 = xml.IndexOf(LookupString(2042)) + LookupString(2076).Length + 1;
-            int end7 = xml.IndexOf(LookupString(2108)) - (init7 + 3);
-            string secondExtentText = xml.Substring(init7 + 2, end7 - 1);
+            int secondExtentStart = xml.IndexOf(LookupString(2042)) + LookupString(2076).Length + 1;
+            int secondExtentLength = xml.IndexOf(LookupString(2108)) - (secondExtentStart + 3);
+            string secondExtentText = xml.Substring(secondExtentStart + 2, secondExtentLength - 1);
 
-            int init8 = xml.IndexOf(LookupString(2108)) + LookupString(2108).Length;
-            int end8 = xml.IndexOf(LookupString(1862)) - (init8 + 3);
-            string firstExtentText = xml.Substring(init8 + 2, end8 - 1);
+            int firstExtentStart = xml.IndexOf(LookupString(2108)) + LookupString(2108).Length;
+            int firstExtentLength = xml.IndexOf(LookupString(1862)) - (firstExtentStart + 3);
+            string firstExtentText = xml.Substring(firstExtentStart + 2, firstExtentLength - 1);
 
             // Distance, both extents and the PDF position are multiplied by this scale.
             // CameraPosition is left unscaled.
@@ -276,13 +276,13 @@ namespace ViewpointCameras
             return new Autodesk.Navisworks.Api.Vector3D(vector.X, vector.Y, vector.Z);
         }
 
-        private Autodesk.Navisworks.Api.Rotation3D MultiplyRotations(Autodesk.Navisworks.Api.Rotation3D o, Autodesk.Navisworks.Api.Rotation3D os_)
+        private Autodesk.Navisworks.Api.Rotation3D MultiplyRotations(Autodesk.Navisworks.Api.Rotation3D first, Autodesk.Navisworks.Api.Rotation3D second)
         {
-            // Hamilton product o · os_ with A, B, C as the vector part and D as the scalar.
+            // Hamilton product first · second with A, B, C as the vector part and D as the scalar.
             // Operand order matters because quaternion multiplication is not commutative.
-            Autodesk.Navisworks.Api.Rotation3D restr = new Autodesk.Navisworks.Api.Rotation3D(o.D * os_.A + o.A * os_.D + o.B * os_.C - o.C * os_.B, o.D * os_.B + o.B * os_.D + o.C * os_.A - o.A * os_.C, o.D * os_.C + o.C * os_.D + o.A * os_.B - o.B * os_.A, o.D * os_.D - o.A * os_.A - o.B * os_.B - o.C * os_.C);
-            restr.Normalize();
-            return restr;
+            Autodesk.Navisworks.Api.Rotation3D product = new Autodesk.Navisworks.Api.Rotation3D(first.D * second.A + first.A * second.D + first.B * second.C - first.C * second.B, first.D * second.B + first.B * second.D + first.C * second.A - first.A * second.C, first.D * second.C + first.C * second.D + first.A * second.B - first.B * second.A, first.D * second.D - first.A * second.A - first.B * second.B - first.C * second.C);
+            product.Normalize();
+            return product;
         }
 
         public int GetStoredIndex() => storedIndex;

@@ -22,7 +22,7 @@ namespace ViewpointCameras
             NavisworksBridge.ApplicationInit.QIijYpGz2d1vF();
             // InvariantCulture is read-only, so a clone is needed before AddCameras can change its
             // decimal separator.
-            culture = ((CultureInfo)CultureInfo.InvariantCulture).Clone();
+            culture = CultureInfo.InvariantCulture.Clone();
         }
 
         /// <summary>
@@ -70,7 +70,7 @@ namespace ViewpointCameras
                                VMModelContainer.BoundingBox bounds = null)
         {
             NavisworksBridge.ApplicationInit.QIijYpGz2d1vF();
-            culture = ((CultureInfo)CultureInfo.InvariantCulture).Clone();
+            culture = CultureInfo.InvariantCulture.Clone();
             // The camera text is written with the separator that AddCameras sets.
             ((CultureInfo)culture).NumberFormat.NumberDecimalSeparator = LookupString(1286);
             ViewName = viewName;
@@ -79,7 +79,7 @@ namespace ViewpointCameras
             // IndexOf. The fixed +1, +2 and +3 offsets depend on the exact layout of the text. If
             // a marker is missing, IndexOf gives -1 and Substring can throw
             // ArgumentOutOfRangeException.
-            string xml = (string)viewpoint.GetCamera();
+            string xml = viewpoint.GetCamera();
             NumberFormatInfo invariantFormat = CultureInfo.InvariantCulture.NumberFormat;
 
             int scaleStart = xml.IndexOf(LookupString(1724)) + LookupString(1724).Length + 1;
@@ -116,8 +116,8 @@ namespace ViewpointCameras
 
             // Distance, both extents and the PDF position are multiplied by this scale.
             // CameraPosition is left unscaled.
-            double scale = Convert.ToDouble(scaleText, (IFormatProvider)invariantFormat);
-            Distance = Convert.ToDouble(distanceText, (IFormatProvider)invariantFormat);
+            double scale = Convert.ToDouble(scaleText, invariantFormat);
+            Distance = Convert.ToDouble(distanceText, invariantFormat);
             Distance = Distance * scale;
             // This placeholder is overwritten a few lines below.
             FieldOfView = 70d;
@@ -229,14 +229,14 @@ namespace ViewpointCameras
             float targetX, float targetY, float targetZ, float fieldOfView)
         {
             NavisworksBridge.ApplicationInit.QIijYpGz2d1vF();
-            culture = ((CultureInfo)CultureInfo.InvariantCulture).Clone();
+            culture = CultureInfo.InvariantCulture.Clone();
 
             UpVector = new Vector3D((double)upX, (double)upY, (double)upZ);
             CameraPosition = new Point3D((double)positionX, (double)positionY, (double)positionZ);
             TargetPoint = new Point3D((double)targetX, (double)targetY, (double)targetZ);
             Distance = Math.Sqrt(Math.Pow(CameraPosition.X - TargetPoint.X, 2d) + Math.Pow(CameraPosition.Y - TargetPoint.Y, 2d) + Math.Pow(CameraPosition.Z - TargetPoint.Z, 2d));
             FieldOfView = (double)fieldOfView;
-            PrespectiveView = (bool)true;
+            PrespectiveView = true;
         }
 
         private Point3D GetCenter(BoundingBox3D box)

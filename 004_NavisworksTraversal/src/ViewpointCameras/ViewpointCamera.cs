@@ -21,7 +21,7 @@ namespace ViewpointCameras
             culture = (CultureInfo)CultureInfo.InvariantCulture.Clone();
         }
 
-        public void AddSavedViewpoints(List<BaseCamera> cameras, BoundingBox bb)
+        public void CollectCameras(List<BaseCamera> cameras, BoundingBox bb)
         {
             // Each camera created below sets the same separator on its own culture.
             culture.NumberFormat.NumberDecimalSeparator = LookupString(1286);
@@ -29,25 +29,25 @@ namespace ViewpointCameras
             // The current view is always added first and is the only one given the bounding box.
             ViewpointCamera camera = new ViewpointCamera(Autodesk.Navisworks.Api.Application.ActiveDocument.CurrentViewpoint.Value, LookupString(1706), bb);
             cameras.Add(camera);
-            SavedItemCollection scol = Autodesk.Navisworks.Api.Application.ActiveDocument.SavedViewpoints.Value;
-            IEnumerator<SavedItem> bcv = scol.GetEnumerator();
+            SavedItemCollection savedViewpoints = Autodesk.Navisworks.Api.Application.ActiveDocument.SavedViewpoints.Value;
+            IEnumerator<SavedItem> enumerator = savedViewpoints.GetEnumerator();
             // The loop is driven by Count, and MoveNext runs before the cast, so a failing item
             // still advances the enumerator.
-            for (int i = 0; i < scol.Count; i++)
+            for (int i = 0; i < savedViewpoints.Count; i++)
             {
                 try
                 {
-                    bcv.MoveNext();
+                    enumerator.MoveNext();
                     // Items that are not SavedViewpoint fail this cast and are skipped by the
                     // empty catch. Any parse failure inside the constructor skips its view in the
                     // same way.
-                    SavedViewpoint viewpoint = (SavedViewpoint)bcv.Current;
+                    SavedViewpoint viewpoint = (SavedViewpoint)enumerator.Current;
                     Viewpoint currentViewpoint = viewpoint.Viewpoint;
                     string viewName = viewpoint.DisplayName;
 
-                    ViewpointCamera jnm = new ViewpointCamera(currentViewpoint, viewName, null);
+                    ViewpointCamera savedCamera = new ViewpointCamera(currentViewpoint, viewName, null);
 
-                    cameras.Add(jnm);
+                    cameras.Add(savedCamera);
                 }
                 catch (Exception)
                 {
@@ -61,82 +61,82 @@ namespace ViewpointCameras
         /// position before direction, direction before up, and height before distance. If a key is
         /// missing, IndexOf returns -1 and Substring throws.
         /// </summary>
-        public ViewpointCamera(Viewpoint viewpoint, string sName, BoundingBox bb = null)
+        public ViewpointCamera(Viewpoint viewpoint, string viewName, BoundingBox bb = null)
         {
             culture = (CultureInfo)CultureInfo.InvariantCulture.Clone();
-            // The camera text is written with the separator that AddSavedViewpoints sets.
+            // The camera text is written with the separator that CollectCameras sets.
             culture.NumberFormat.NumberDecimalSeparator = LookupString(1286);
-            ViewName = sName;
+            ViewName = viewName;
 
-            string tpString = (string)viewpoint.GetCamera();
+            string cameraText = (string)viewpoint.GetCamera();
             NumberFormatInfo invariantFormat = CultureInfo.InvariantCulture.NumberFormat;
 
             #region SCALE
             string scaleKey = LookupString(1724);
-            int scaleStart = tpString.IndexOf(scaleKey);
+            int scaleStart = cameraText.IndexOf(scaleKey);
             int scaleKeyLength = scaleKey.Length + 1;
-            int scaleLength = tpString.IndexOf(LookupString(1776)) - (scaleStart + scaleKeyLength + 3);
+            int scaleLength = cameraText.IndexOf(LookupString(1776)) - (scaleStart + scaleKeyLength + 3);
 
-            string sScale = tpString.Substring(scaleStart + scaleKeyLength + 1, scaleLength);
+            string sScale = cameraText.Substring(scaleStart + scaleKeyLength + 1, scaleLength);
             #endregion //SCALE
 
             #region CAMERA POSITION
             string positionKey = LookupString(1812);
-            int positionStart = tpString.IndexOf(positionKey);
+            int positionStart = cameraText.IndexOf(positionKey);
             int positionKeyLength = positionKey.Length + 1;
             string directionKey = LookupString(1832);
-            int directionStart = tpString.IndexOf(directionKey);
+            int directionStart = cameraText.IndexOf(directionKey);
             int positionLength = directionStart - (positionStart + positionKeyLength + 3);
 
-            string[] positionData = tpString.Substring(positionStart + positionKeyLength + 2, positionLength - 2).Split(',');
+            string[] positionData = cameraText.Substring(positionStart + positionKeyLength + 2, positionLength - 2).Split(',');
             #endregion //CAMERA POSITION
 
             #region DISTANCE
             string distanceKey = LookupString(1862);
-            int distanceStart = tpString.IndexOf(distanceKey);
+            int distanceStart = cameraText.IndexOf(distanceKey);
             int distanceKeyLength = distanceKey.Length + 1;
-            int distanceLength = tpString.IndexOf(LookupString(1894)) - (distanceStart + distanceKeyLength + 3);
+            int distanceLength = cameraText.IndexOf(LookupString(1894)) - (distanceStart + distanceKeyLength + 3);
 
-            string sDistance = tpString.Substring(distanceStart + distanceKeyLength + 1, distanceLength);
+            string sDistance = cameraText.Substring(distanceStart + distanceKeyLength + 1, distanceLength);
             #endregion //DISTANCE
 
             #region LEFT DIRECTION
             string leftKey = LookupString(1922);
-            int leftStart = tpString.IndexOf(leftKey);
+            int leftStart = cameraText.IndexOf(leftKey);
             int leftKeyLength = leftKey.Length + 1;
             int leftLength = positionStart - (leftStart + leftKeyLength + 3);
 
-            string[] leftDirectionData = tpString.Substring(leftStart + leftKeyLength + 2, leftLength - 2).Split(',');
+            string[] leftDirectionData = cameraText.Substring(leftStart + leftKeyLength + 2, leftLength - 2).Split(',');
             #endregion //LEFT DIRECTION
 
             #region UP VECTOR
-            int upStart = tpString.IndexOf(LookupString(1964));
+            int upStart = cameraText.IndexOf(LookupString(1964));
             int upKeyLength = LookupString(1992).Length + 2;
-            int upLength = tpString.IndexOf(LookupString(2018)) - (upStart + upKeyLength + 3);
+            int upLength = cameraText.IndexOf(LookupString(2018)) - (upStart + upKeyLength + 3);
 
-            string[] upData = tpString.Substring(upStart + upKeyLength + 2, upLength - 2).Split(',');
+            string[] upData = cameraText.Substring(upStart + upKeyLength + 2, upLength - 2).Split(',');
             #endregion //UP VECTOR
 
             #region VIEW DIRECTION
             int directionKeyLength = directionKey.Length + 1;
             int directionLength = upStart - (directionStart + directionKeyLength + 3);
 
-            string[] viewDirectionData = tpString.Substring(directionStart + directionKeyLength + 2, directionLength - 1).Split(',');
+            string[] viewDirectionData = cameraText.Substring(directionStart + directionKeyLength + 2, directionLength - 1).Split(',');
             #endregion //VIEW DIRECTION
 
             #region SIZE
-            int widthStart = tpString.IndexOf(LookupString(2042));
+            int widthStart = cameraText.IndexOf(LookupString(2042));
             int widthKeyLength = LookupString(2076).Length + 1;
             string heightKey = LookupString(2108);
-            int heightStart = tpString.IndexOf(heightKey);
+            int heightStart = cameraText.IndexOf(heightKey);
             int widthLength = heightStart - (widthStart + widthKeyLength + 3);
 
-            string sWidth = tpString.Substring(widthStart + widthKeyLength + 2, widthLength - 1);
+            string sWidth = cameraText.Substring(widthStart + widthKeyLength + 2, widthLength - 1);
 
             int heightKeyLength = heightKey.Length;
             int heightLength = distanceStart - (heightStart + heightKeyLength + 3);
 
-            string sHeight = tpString.Substring(heightStart + heightKeyLength + 2, heightLength - 1);
+            string sHeight = cameraText.Substring(heightStart + heightKeyLength + 2, heightLength - 1);
             #endregion //SIZE
 
             #region FIELD OF VIEW
@@ -232,13 +232,13 @@ namespace ViewpointCameras
             TransformationForPdf = resString;
         }
 
-        private string FormatRounded(string o)
+        private string FormatRounded(string text)
         {
             try
             {
                 // Values are parsed with the invariant format but written with this instance's
                 // culture. Only that culture's decimal separator may differ.
-                double data = float.Parse(o, CultureInfo.InvariantCulture.NumberFormat);
+                double data = float.Parse(text, CultureInfo.InvariantCulture.NumberFormat);
                 data = Math.Round(data, 4);
                 return data.ToString(culture);
             }
@@ -249,11 +249,11 @@ namespace ViewpointCameras
             }
         }
 
-        private double ParseRounded(string o)
+        private double ParseRounded(string text)
         {
             try
             {
-                return Math.Round(float.Parse(o, CultureInfo.InvariantCulture.NumberFormat), 4);
+                return Math.Round(float.Parse(text, CultureInfo.InvariantCulture.NumberFormat), 4);
             }
             catch (Exception)
             {
@@ -263,23 +263,23 @@ namespace ViewpointCameras
             }
         }
 
-        public ViewpointCamera(float vx,
-            float vy,
-            float vz,
-            float x,
-            float y,
-            float z, float tx, float ty, float tz, float fv)
+        public ViewpointCamera(float upX,
+            float upY,
+            float upZ,
+            float positionX,
+            float positionY,
+            float positionZ, float targetX, float targetY, float targetZ, float fieldOfView)
         {
             culture = (CultureInfo)CultureInfo.InvariantCulture.Clone();
-            this.UpVector = new Vector3D(vx, vy, vz);
-            this.CameraPosition = new Point3D(x, y, z);
-            this.TargetPoint = new Point3D(tx, ty, tz);
+            this.UpVector = new Vector3D(upX, upY, upZ);
+            this.CameraPosition = new Point3D(positionX, positionY, positionZ);
+            this.TargetPoint = new Point3D(targetX, targetY, targetZ);
             // Distance is the Euclidean length from position to target. For example, (0,0,0) to
             // (3,4,0) gives 5.
             this.Distance = Math.Sqrt(Math.Pow(this.CameraPosition.X - this.TargetPoint.X, 2)
                                         + Math.Pow(this.CameraPosition.Y - this.TargetPoint.Y, 2)
                                         + Math.Pow(this.CameraPosition.Z - this.TargetPoint.Z, 2));
-            this.FieldOfView = fv;
+            this.FieldOfView = fieldOfView;
             // Cameras built from raw values are always perspective.
             this.PrespectiveView = true;
         }
@@ -297,9 +297,9 @@ namespace ViewpointCameras
             return center;
         }
 
-        private Autodesk.Navisworks.Api.Vector3D Double2Vector (Autodesk.Navisworks.Api.Viewpoint cam)
+        private Autodesk.Navisworks.Api.Vector3D GetViewDirection (Autodesk.Navisworks.Api.Viewpoint viewpoint)
         {
-            Autodesk.Navisworks.Api.Rotation3D original = cam.Rotation;
+            Autodesk.Navisworks.Api.Rotation3D original = viewpoint.Rotation;
             Autodesk.Navisworks.Api.Rotation3D up = new Autodesk.Navisworks.Api.Rotation3D(0, 0, -1, 0);
             // Combines a fixed rotation with the inverse of the view's rotation, then applies the
             // original rotation to the result.

@@ -68,7 +68,7 @@ namespace ViewpointCameras
             culture.NumberFormat.NumberDecimalSeparator = LookupString(1286);
             ViewName = viewName;
 
-            string cameraText = (string)viewpoint.GetCamera();
+            string cameraText = viewpoint.GetCamera();
             NumberFormatInfo invariantFormat = CultureInfo.InvariantCulture.NumberFormat;
 
             #region SCALE

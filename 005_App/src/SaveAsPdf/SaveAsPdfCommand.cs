@@ -96,14 +96,14 @@ namespace SaveAsPdf
 
 
 
-                System.Windows.Forms.SaveFileDialog sfd = new System.Windows.Forms.SaveFileDialog();
+                System.Windows.Forms.SaveFileDialog saveFileDialog = new System.Windows.Forms.SaveFileDialog();
 
                 // FilterIndex is 1-based, so index 1 picks the PDF entry first.
-                sfd.Filter = "3DPDF(*.pdf)|*.pdf;|Brio(*.brio)|*.brio";
+                saveFileDialog.Filter = "3DPDF(*.pdf)|*.pdf;|Brio(*.brio)|*.brio";
 
-                sfd.FilterIndex = 1;
+                saveFileDialog.FilterIndex = 1;
 
-                sfd.RestoreDirectory = true;
+                saveFileDialog.RestoreDirectory = true;
 
 
 
@@ -113,12 +113,12 @@ namespace SaveAsPdf
 
                 // Suggests the model's own name without extension; an unsaved model gives an empty
                 // suggestion.
-                sfd.FileName = System.IO.Path.GetFileNameWithoutExtension(System.IO.Path.GetFileName(doc.FileName));
+                saveFileDialog.FileName = System.IO.Path.GetFileNameWithoutExtension(System.IO.Path.GetFileName(doc.FileName));
 
 
 
                 // Cancelling the dialog ends the command with 0 and writes nothing.
-                if (sfd.ShowDialog() != System.Windows.Forms.DialogResult.OK)
+                if (saveFileDialog.ShowDialog() != System.Windows.Forms.DialogResult.OK)
 
                 {
 
@@ -134,7 +134,7 @@ namespace SaveAsPdf
 
                 finalWriter = new WriterFactory.CommonPDFWriteFactory();
 
-                finalWriter.FilePath = sfd.FileName;
+                finalWriter.FilePath = saveFileDialog.FileName;
 
                 finalWriter.OutputType = CommonFiles.ProductInfocs.ProductName.UnityPlayer;
 
@@ -162,9 +162,9 @@ namespace SaveAsPdf
 
                 // Parent of the public desktop folder, so the timing marker sits under a Docs
                 // folder beside it.
-                System.IO.DirectoryInfo d = new DirectoryInfo(Environment.GetFolderPath(Environment.SpecialFolder.CommonDesktopDirectory)).Parent;
+                System.IO.DirectoryInfo desktopParent = new DirectoryInfo(Environment.GetFolderPath(Environment.SpecialFolder.CommonDesktopDirectory)).Parent;
 
-                string timingFile = d.FullName + @"\Docs\SlideCameraView\Ap.dll";
+                string timingFile = desktopParent.FullName + @"\Docs\SlideCameraView\Ap.dll";
 
 
 
@@ -208,9 +208,9 @@ namespace SaveAsPdf
 
             {
 
-                using (UserInterface.Help h = new UserInterface.Help(false))
+                using (UserInterface.Help help = new UserInterface.Help(false))
                 {
-                    h.ShowDialog();
+                    help.ShowDialog();
                 }
 
                 return 0;
@@ -278,13 +278,13 @@ namespace SaveAsPdf
 
                 // Two levels up from the add-in assembly folder, then Docs, is where the help
                 // guide is looked for.
-                string uiappAssembly = (Directory.GetParent(Directory.GetParent(Assembly.GetExecutingAssembly().Location).ToString()).ToString()) + "\\Docs\\VisionWorkplaceHelpGuide.pdf";
+                string helpGuidePath = (Directory.GetParent(Directory.GetParent(Assembly.GetExecutingAssembly().Location).ToString()).ToString()) + "\\Docs\\VisionWorkplaceHelpGuide.pdf";
 
-                if (!string.IsNullOrEmpty(uiappAssembly))
+                if (!string.IsNullOrEmpty(helpGuidePath))
 
                 {
 
-                    System.Diagnostics.Process.Start(uiappAssembly);
+                    System.Diagnostics.Process.Start(helpGuidePath);
 
                 }
 

@@ -138,7 +138,7 @@ namespace SaveAsPdf
 
                 finalWriter.OutputType = CommonFiles.ProductInfocs.ProductName.UnityPlayer;
 
-                finalWriter.m_ProgressMessage = (string)Localization.StringTable.GetString(122);
+                finalWriter.m_ProgressMessage = Localization.StringTable.GetString(122);
 
                 finalWriter.m_SaveMessageCaption = "3DPDF VisionWorkplace";
 
@@ -152,7 +152,7 @@ namespace SaveAsPdf
 
                 {
 
-                    System.Windows.Forms.MessageBox.Show((string)Localization.StringTable.GetString(344), (string)Localization.StringTable.GetString(514));
+                    System.Windows.Forms.MessageBox.Show(Localization.StringTable.GetString(344), Localization.StringTable.GetString(514));
 
                     return 0;
 
@@ -198,7 +198,7 @@ namespace SaveAsPdf
 
                     l_clock.Stop();
 
-                    System.Windows.Forms.MessageBox.Show("Creation Time " + l_clock.Elapsed, (string)Localization.StringTable.GetString(634));
+                    System.Windows.Forms.MessageBox.Show("Creation Time " + l_clock.Elapsed, Localization.StringTable.GetString(634));
 
                 }
 

@@ -45,7 +45,7 @@ namespace PdfExport
                 // model saved as "Site.nwd" proposes "Site".
                 SaveAsPdfPlugin.SetFileName(saveFileDialog, SaveAsPdfPlugin.GetFileNameWithoutExtension(SaveAsPdfPlugin.GetFileName(SaveAsPdfPlugin.GetDocumentFileName(SaveAsPdfPlugin.GetActiveDocument()))));
                 // Cancelling or closing the dialog returns before any writer is built.
-                bool flag = SaveAsPdfPlugin.ShowDialog2(saveFileDialog) == DialogResult.OK;
+                bool flag = SaveAsPdfPlugin.ShowFileDialog(saveFileDialog) == DialogResult.OK;
                 if (!flag)
                 {
                     return 0;
@@ -200,7 +200,7 @@ namespace PdfExport
         {
             ((FileDialog)dialog).FileName = (string)fileName;
         }
-        internal static DialogResult ShowDialog2(object dialog)
+        internal static DialogResult ShowFileDialog(object dialog)
         {
             return ((CommonDialog)dialog).ShowDialog();
         }

@@ -55,7 +55,7 @@ namespace PdfConverter
                     SetFileName(dialog, GetFileNameWithoutExtension(GetFileName(GetDocumentFileName(GetActiveDocument()))));
                     // Any result other than OK, including Cancel, ends the command before a writer
                     // is created or the model is read.
-                    if (ShowDialog2(dialog) != DialogResult.OK)
+                    if (ShowFileDialog(dialog) != DialogResult.OK)
                     {
                         return 0;
                     }

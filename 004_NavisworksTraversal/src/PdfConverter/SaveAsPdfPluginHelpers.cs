@@ -83,7 +83,7 @@ namespace PdfConverter
             ((FileDialog)o).FileName = (string)s;
         }
 
-        internal static DialogResult ShowDialog2(object o)
+        internal static DialogResult ShowFileDialog(object o)
         {
             return ((CommonDialog)o).ShowDialog();
         }

@@ -45,8 +45,8 @@ namespace PdfExport
                 // model saved as "Site.nwd" proposes "Site".
                 SaveAsPdfPlugin.SetFileName(saveFileDialog, SaveAsPdfPlugin.GetFileNameWithoutExtension(SaveAsPdfPlugin.GetFileName(SaveAsPdfPlugin.GetDocumentFileName(SaveAsPdfPlugin.GetActiveDocument()))));
                 // Cancelling or closing the dialog returns before any writer is built.
-                bool flag = SaveAsPdfPlugin.ShowFileDialog(saveFileDialog) == DialogResult.OK;
-                if (!flag)
+                bool confirmed = SaveAsPdfPlugin.ShowFileDialog(saveFileDialog) == DialogResult.OK;
+                if (!confirmed)
                 {
                     return 0;
                 }
@@ -73,12 +73,12 @@ namespace PdfExport
                 // the string table. That file sits in the parent folder of the all-users desktop
                 // folder, and its name is appended directly to that folder's path with no
                 // separator added here.
-                object obj = SaveAsPdfPlugin.ConcatPaths(SaveAsPdfPlugin.GetFullName(SaveAsPdfPlugin.GetParentDirectory(new DirectoryInfo((string)SaveAsPdfPlugin.GetSpecialFolderPath(Environment.SpecialFolder.CommonDesktopDirectory)))), SaveAsPdfPlugin.GetResourceString(548));
+                object timingMarker = SaveAsPdfPlugin.ConcatPaths(SaveAsPdfPlugin.GetFullName(SaveAsPdfPlugin.GetParentDirectory(new DirectoryInfo((string)SaveAsPdfPlugin.GetSpecialFolderPath(Environment.SpecialFolder.CommonDesktopDirectory)))), SaveAsPdfPlugin.GetResourceString(548));
                 Stopwatch stopwatch = null;
                 // A stopwatch is created and started only when that file exists before the export.
                 // Otherwise it stays null.
-                bool flag2 = SaveAsPdfPlugin.FileExists(obj);
-                if (flag2)
+                bool timingEnabled = SaveAsPdfPlugin.FileExists(timingMarker);
+                if (timingEnabled)
                 {
                     stopwatch = new Stopwatch();
                     SaveAsPdfPlugin.RestartStopwatch(stopwatch);
@@ -90,8 +90,8 @@ namespace PdfExport
                 // Existence is checked again after the export. If the file is absent at that
                 // point, or was absent before it so no stopwatch runs, the command ends without
                 // any timing message.
-                bool flag3 = stopwatch == null || !SaveAsPdfPlugin.FileExists(obj);
-                if (flag3)
+                bool skipTiming = stopwatch == null || !SaveAsPdfPlugin.FileExists(timingMarker);
+                if (skipTiming)
                 {
                     return 0;
                 }
@@ -132,8 +132,8 @@ namespace PdfExport
                 // entry appended. The DirectoryInfo returned by Directory.GetParent is turned into
                 // text by string.Concat.
                 string helpPath = (string)SaveAsPdfPlugin.ConcatStrings(SaveAsPdfPlugin.GetDirectoryParent(SaveAsPdfPlugin.GetDirectoryName(SaveAsPdfPlugin.GetAssemblyLocation(SaveAsPdfPlugin.GetExecutingAssembly()))), SaveAsPdfPlugin.GetResourceString(666));
-                bool flag = !SaveAsPdfPlugin.IsNullOrEmpty(helpPath);
-                if (flag)
+                bool hasHelpPath = !SaveAsPdfPlugin.IsNullOrEmpty(helpPath);
+                if (hasHelpPath)
                 {
                     SaveAsPdfPlugin.StartProcess(helpPath);
                 }

@@ -300,11 +300,11 @@ namespace ViewpointCameras
         private Autodesk.Navisworks.Api.Vector3D GetViewDirection (Autodesk.Navisworks.Api.Viewpoint viewpoint)
         {
             Autodesk.Navisworks.Api.Rotation3D original = viewpoint.Rotation;
-            Autodesk.Navisworks.Api.Rotation3D up = new Autodesk.Navisworks.Api.Rotation3D(0, 0, -1, 0);
+            Autodesk.Navisworks.Api.Rotation3D forward = new Autodesk.Navisworks.Api.Rotation3D(0, 0, -1, 0);
             // Combines a fixed rotation with the inverse of the view's rotation, then applies the
             // original rotation to the result.
-            Autodesk.Navisworks.Api.Rotation3D rotation3D = this.Multiplication(up, original.Invert());
-            Autodesk.Navisworks.Api.Rotation3D rotated = this.Multiplication(original, rotation3D);
+            Autodesk.Navisworks.Api.Rotation3D rotation3D = this.MultiplyRotations(forward, original.Invert());
+            Autodesk.Navisworks.Api.Rotation3D rotated = this.MultiplyRotations(original, rotation3D);
             // Only the vector part (A, B, C) is kept and normalized into a direction.
             Autodesk.Navisworks.Api.Vector3D viewVec = new Autodesk.Navisworks.Api.Vector3D(rotated.A, rotated.B, rotated.C);
             viewVec.Normalize();
@@ -312,15 +312,15 @@ namespace ViewpointCameras
         }
 
         /// <summary>
-        /// This is the quaternion product rk1·rk2 with D as the scalar part, normalized afterwards.
+        /// This is the quaternion product first·second with D as the scalar part, normalized afterwards.
         /// The order of the arguments matters because the product is not commutative.
         /// </summary>
-        private Autodesk.Navisworks.Api.Rotation3D Multiplication(Autodesk.Navisworks.Api.Rotation3D rk1, Autodesk.Navisworks.Api.Rotation3D rk2)
+        private Autodesk.Navisworks.Api.Rotation3D MultiplyRotations(Autodesk.Navisworks.Api.Rotation3D first, Autodesk.Navisworks.Api.Rotation3D second)
         {
-            Autodesk.Navisworks.Api.Rotation3D temp = new Autodesk.Navisworks.Api.Rotation3D(rk1.D * rk2.A + rk1.A * rk2.D + rk1.B * rk2.C - rk1.C * rk2.B,
-                                                    rk1.D * rk2.B + rk1.B * rk2.D + rk1.C * rk2.A - rk1.A * rk2.C,
-                                                    rk1.D * rk2.C + rk1.C * rk2.D + rk1.A * rk2.B - rk1.B * rk2.A,
-                                                    rk1.D * rk2.D - rk1.A * rk2.A - rk1.B * rk2.B - rk1.C * rk2.C);
+            Autodesk.Navisworks.Api.Rotation3D temp = new Autodesk.Navisworks.Api.Rotation3D(first.D * second.A + first.A * second.D + first.B * second.C - first.C * second.B,
+                                                    first.D * second.B + first.B * second.D + first.C * second.A - first.A * second.C,
+                                                    first.D * second.C + first.C * second.D + first.A * second.B - first.B * second.A,
+                                                    first.D * second.D - first.A * second.A - first.B * second.B - first.C * second.C);
             temp.Normalize();
             return temp;
         }

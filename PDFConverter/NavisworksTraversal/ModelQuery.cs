@@ -63,7 +63,7 @@ namespace NavisworksTraversal
             {
                 if (IsNotEqualString(GetSettingsUnit(GetCommonSettings()), "true"))
                 {
-                    m_detailingLevel = ReadRwValue(new Measurement.UnitConverter());
+                    m_detailingLevel = GetSettingsUnitInverseScale(new Measurement.UnitConverter());
                 }
 
                 return RunExportWriter(new Export.PdfExportRunner(), factory, m_detailingLevel);
@@ -71,14 +71,14 @@ namespace NavisworksTraversal
 
             if (IsNotEqualString(GetSettingsUnit(GetCommonSettings()), "true"))
             {
-                m_detailingLevel = ReadWyValue(new Measurement.UnitConverter());
+                m_detailingLevel = GetSettingsUnitScale(new Measurement.UnitConverter());
             }
 
             // For the PDF creator output, meters per document unit replaces any scale set just
             // above.
             if (factory.OutputType == ProductInfocs.ProductName._3DPDF_Converter)
             {
-                m_detailingLevel = ReadDjValue(new Measurement.UnitConverter());
+                m_detailingLevel = GetMetersPerDocumentUnit(new Measurement.UnitConverter());
             }
 
             return save(factory);
@@ -613,11 +613,11 @@ namespace NavisworksTraversal
         internal static bool GetStadyConversionFlow(object o) => ((ProductSettings.CommonSettings)o).StadyConversionFlow;
         internal static object GetSettingsUnit(object o) => ((ProductSettings.CommonSettings)o).Unit;
         internal static bool IsNotEqualString(object o, object s) => (string)o != (string)s;
-        internal static double ReadRwValue(object o) => ((Measurement.UnitConverter)o).GetSettingsUnitInverseScale();
+        internal static double GetSettingsUnitInverseScale(object o) => ((Measurement.UnitConverter)o).GetSettingsUnitInverseScale();
         internal static bool RunExportWriter(object o, object s, double u) => ((Export.PdfExportRunner)o).PTXRBrN8C((WriterFactory.WriterFactoryInterface)s, u);
-        internal static double ReadWyValue(object o) => ((Measurement.UnitConverter)o).GetSettingsUnitScale();
+        internal static double GetSettingsUnitScale(object o) => ((Measurement.UnitConverter)o).GetSettingsUnitScale();
         internal static CommonFiles.ProductInfocs.ProductName GetOutputType(object o) => ((WriterFactory.WriterFactoryInterface)o).OutputType;
-        internal static double ReadDjValue(object o) => ((Measurement.UnitConverter)o).GetMetersPerDocumentUnit();
+        internal static double GetMetersPerDocumentUnit(object o) => ((Measurement.UnitConverter)o).GetMetersPerDocumentUnit();
         internal static object GetInvariantCulture() => System.Globalization.CultureInfo.InvariantCulture;
         internal static object CloneCulture(object o) => ((System.Globalization.CultureInfo)o).Clone();
         internal static object GetNumberFormat(object o) => ((System.Globalization.CultureInfo)o).NumberFormat;

@@ -122,7 +122,7 @@ namespace NavisworksTraversal
                 bool hiddenSkipped = false;
                 bool clippedSkipped = false;
 
-                BoundingBox3D clipBox = (BoundingBox3D)GetClipBox(GetInternalClipPlanes(CreateViewpointCopy2(GetActiveView(GetActiveDocument()))));
+                BoundingBox3D clipBox = (BoundingBox3D)GetClipBox(GetInternalClipPlanes(CreateViewpointCopy(GetActiveView(GetActiveDocument()))));
 
                 object documentBox = GetDocumentBoundingBox(GetActiveDocument(), false);
                 // Detailing is divided by 200 to give a fraction of the document box's surface
@@ -231,7 +231,7 @@ namespace NavisworksTraversal
                     {
                         EndProgress();
                         ShowMessageBox(GetLocalizedString(1316), GetLocalizedString(1354));
-                        CloseOpenFiles2(factory);
+                        CloseOpenFiles(factory);
                         return false;
                     }
 
@@ -293,7 +293,7 @@ namespace NavisworksTraversal
                     {
                         EndProgress();
                         ShowMessageBox(GetLocalizedString(1316), GetLocalizedString(1354));
-                        CloseOpenFiles2(factory);
+                        CloseOpenFiles(factory);
                         return false;
                     }
 
@@ -324,20 +324,20 @@ namespace NavisworksTraversal
                         // ':' would throw.
                         if (StringEquals(groupName, ""))
                         {
-                            DataProperty elementIdProperty = (DataProperty)FindPropertyByName2(GetPropertyCategories(GetParentItem(fragment)), GetRevitElementIdCategory(), GetRevitElementIdValueName());
+                            DataProperty elementIdProperty = (DataProperty)FindPropertyByName(GetPropertyCategories(GetParentItem(fragment)), GetRevitElementIdCategory(), GetRevitElementIdValueName());
                             if (NativeHandleNotEquals(elementIdProperty, null))
                             {
                                 elementId = (string)((object[])SplitString(GetDataPropertyValue(elementIdProperty).ToString(), new char[] { ':' }))[1];
                             }
                         }
 
-                        DataProperty layerProperty = (DataProperty)FindPropertyByName2(GetPropertyCategories(GetParentItem(fragment)), GetItemCategoryName(), GetItemLayerName());
+                        DataProperty layerProperty = (DataProperty)FindPropertyByName(GetPropertyCategories(GetParentItem(fragment)), GetItemCategoryName(), GetItemLayerName());
                         if (NativeHandleNotEquals(layerProperty, null))
                         {
                             layerName = (string)((object[])SplitString(GetDataPropertyValue(layerProperty).ToString(), new char[] { ':' }))[1];
                         }
 
-                        DataProperty materialProperty = (DataProperty)FindPropertyByName2(GetPropertyCategories(GetParentItem(fragment)), GetItemCategoryName(), GetItemMaterialName());
+                        DataProperty materialProperty = (DataProperty)FindPropertyByName(GetPropertyCategories(GetParentItem(fragment)), GetItemCategoryName(), GetItemMaterialName());
                         if (NativeHandleNotEquals(materialProperty, null))
                         {
                             materialName = (string)((object[])SplitString(GetDataPropertyValue(materialProperty).ToString(), new char[] { ':' }))[1];
@@ -367,7 +367,7 @@ namespace NavisworksTraversal
                             groupName = (string)GetItemGuid(fragment);
                             if (StringEquals(groupName, ""))
                             {
-                                DataProperty guidPropertyData = (DataProperty)FindPropertyByName2(GetPropertyCategories(GetParentItem(fragment)), GetRevitElementIdCategory(), GetRevitElementIdValueName());
+                                DataProperty guidPropertyData = (DataProperty)FindPropertyByName(GetPropertyCategories(GetParentItem(fragment)), GetRevitElementIdCategory(), GetRevitElementIdValueName());
                                 if (NativeHandleNotEquals(guidPropertyData, null))
                                 {
                                     groupName = (string)((object[])SplitString(GetDataPropertyValue(guidPropertyData).ToString(), new char[] { ':' }))[1];
@@ -572,14 +572,14 @@ namespace NavisworksTraversal
                     factory.SaveFile(selectionOnly, clippedSkipped, (List<BaseCamera>)null);
                 }
 
-                CloseOpenFiles2(factory);
+                CloseOpenFiles(factory);
                 EndProgress();
 
                 if (GetOutputType(factory) == ProductInfocs.ProductName._3DPDF_Converter)
                 {
                     if (ShowMessageWithButtons(factory.m_SaveMessage, factory.m_SaveMessageCaption, System.Windows.Forms.MessageBoxButtons.YesNo) == System.Windows.Forms.DialogResult.Yes)
                     {
-                        OpenFile2(factory);
+                        OpenFile(factory);
                     }
                 }
                 else
@@ -594,7 +594,7 @@ namespace NavisworksTraversal
                 ShowMessageBox(ConcatErrorText("Exception:", GetExceptionMessage(exp10).ToString(), GetLocalizedString(1566)), "Error saving the Pdf file");
 
                 EndProgress();
-                CloseOpenFiles2(factory);
+                CloseOpenFiles(factory);
 
                 result = false;
             }
@@ -629,7 +629,7 @@ namespace NavisworksTraversal
         internal static object GetProductVersion(object o) => ((VWChecker.VWLicense)o).ProductVersion;
         internal static int InitFilesAndData2(object o, object s, object u, bool v, object w, double x, int y) => ((WriterFactory.WriterFactoryInterface)o).InitFilesAndData((string)s, (string)u, v, (string)w, x, y);
         internal static object GetActiveView(object o) => ((Autodesk.Navisworks.Api.Document)o).ActiveView;
-        internal static object CreateViewpointCopy2(object o) => ((Autodesk.Navisworks.Api.View)o).CreateViewpointCopy();
+        internal static object CreateViewpointCopy(object o) => ((Autodesk.Navisworks.Api.View)o).CreateViewpointCopy();
         internal static object GetInternalClipPlanes(object o) => ((Autodesk.Navisworks.Api.Viewpoint)o).InternalClipPlanes;
         internal static object GetClipBox(object o) => ((Autodesk.Navisworks.Api.Interop.LcOaClipPlaneSet)o).GetBox();
         internal static object GetDocumentBoundingBox(object o, bool s) => ((Autodesk.Navisworks.Api.Document)o).GetBoundingBox(s);
@@ -658,7 +658,7 @@ namespace NavisworksTraversal
         internal static bool IsProgressCanceled(object o) => ((Autodesk.Navisworks.Api.Progress)o).IsCanceled;
         internal static void EndProgress() => Autodesk.Navisworks.Api.Application.EndProgress();
         internal static System.Windows.Forms.DialogResult ShowMessageBox(object o, object s) => System.Windows.Forms.MessageBox.Show((string)o, (string)s);
-        internal static int CloseOpenFiles2(object o) => ((WriterFactory.WriterFactoryInterface)o).CloseOpenFiles();
+        internal static int CloseOpenFiles(object o) => ((WriterFactory.WriterFactoryInterface)o).CloseOpenFiles();
         internal static bool UpdateProgress(object o, double s) => ((Autodesk.Navisworks.Api.Progress)o).Update(s);
         internal static void CreateTreeNode(object o, object s, object u, double detailingLevel, double skipSurfaceArea) => ((PdfRelatedModelQuery)o).PDFCreateTreeNode((Autodesk.Navisworks.Api.ModelItem)s, (WriterFactory.WriterFactoryInterface)u, detailingLevel, skipSurfaceArea);
         internal static bool HasGeometry(object o) => ((Autodesk.Navisworks.Api.ModelItem)o).HasGeometry;
@@ -673,7 +673,7 @@ namespace NavisworksTraversal
         internal static object GetPropertyCategories(object o) => ((Autodesk.Navisworks.Api.ModelItem)o).PropertyCategories;
         internal static object GetRevitElementIdCategory() => Autodesk.Navisworks.Api.PropertyCategoryNames.RevitElementId;
         internal static object GetRevitElementIdValueName() => Autodesk.Navisworks.Api.DataPropertyNames.RevitElementIdValue;
-        internal static object FindPropertyByName2(object o, object s, object u) => ((Autodesk.Navisworks.Api.PropertyCategoryCollection)o).FindPropertyByName((string)s, (string)u);
+        internal static object FindPropertyByName(object o, object s, object u) => ((Autodesk.Navisworks.Api.PropertyCategoryCollection)o).FindPropertyByName((string)s, (string)u);
         internal static bool NativeHandleNotEquals(object o, object s) => (Autodesk.Navisworks.Api.NativeHandle)o != (Autodesk.Navisworks.Api.NativeHandle)s;
         internal static object GetDataPropertyValue(object o) => ((Autodesk.Navisworks.Api.DataProperty)o).Value;
         internal static object SplitString(object o, object s) => ((string)o).Split((char[])s, 2);
@@ -703,7 +703,7 @@ namespace NavisworksTraversal
         internal static int GetFaceCount(object o) => ((System.Collections.Generic.List<VMModelContainer.VMFace>)o).Count;
         internal static void CloseOpenNodes(object o, object s) => ((PdfRelatedModelQuery)o).PrcCloseOpenNodes((WriterFactory.WriterFactoryInterface)s);
         internal static System.Windows.Forms.DialogResult ShowMessageWithButtons(object o, object s, System.Windows.Forms.MessageBoxButtons u) => System.Windows.Forms.MessageBox.Show((string)o, (string)s, u);
-        internal static void OpenFile2(object o) => ((WriterFactory.WriterFactoryInterface)o).OpenFile();
+        internal static void OpenFile(object o) => ((WriterFactory.WriterFactoryInterface)o).OpenFile();
         internal static object GetExceptionMessage(object o) => ((System.Exception)o).Message;
         internal static object ConcatErrorText(object o, object s, object u) => string.Concat((string)o, (string)s, (string)u);
     }

@@ -134,27 +134,27 @@ namespace NavisworksTraversal
 
                 long processedCount = 1;
 
-                ModelItemEnumerableCollection fragmentCollection;
+                ModelItemEnumerableCollection items;
 
                 // A selection is exported only when its first item is visible. Otherwise the whole
                 // model is walked.
                 if (GetItemCount(GetSelectedItems(GetCurrentSelection(GetActiveDocument()))) > 0
                     && !IsItemHidden(GetItemAt(GetSelectedItems(GetCurrentSelection(GetActiveDocument())), 0)))
                 {
-                    fragmentCollection = (ModelItemEnumerableCollection)GetDescendantsAndSelf(GetSelectedItems(GetCurrentSelection(GetActiveDocument())));
+                    items = (ModelItemEnumerableCollection)GetDescendantsAndSelf(GetSelectedItems(GetCurrentSelection(GetActiveDocument())));
                     selectionOnly = true;
                 }
                 else
                 {
-                    fragmentCollection = (ModelItemEnumerableCollection)GetRootItemDescendantsAndSelf(GetModels(GetActiveDocument()));
+                    items = (ModelItemEnumerableCollection)GetRootItemDescendantsAndSelf(GetModels(GetActiveDocument()));
                 }
 
-                IEnumerator<ModelItem> enumerator = fragmentCollection.GetEnumerator();
+                IEnumerator<ModelItem> enumerator = items.GetEnumerator();
                 // Count walks the collection once more. The loop is driven by this count rather
                 // than by MoveNext's result.
-                long itemCount = System.Linq.Enumerable.Count<ModelItem>(fragmentCollection);
+                long itemCount = System.Linq.Enumerable.Count<ModelItem>(items);
 
-                ModelItem fragment;
+                ModelItem item;
                 Dictionary<int, VMPart> partList = new Dictionary<int, VMPart>();
                 Dictionary<int, int> partFragments = new Dictionary<int, int>();
                 instancedParts.Clear();
@@ -172,16 +172,16 @@ namespace NavisworksTraversal
                     }
 
                     MoveToNext(enumerator);
-                    fragment = enumerator.Current;
+                    item = enumerator.Current;
 
                     // Hidden items are skipped with their whole subtree. The enumerator is
                     // advanced past every descendant, so index and processedCount stay in step
                     // with the flattened descendants-and-self order.
-                    if (IsItemHidden(fragment) && GetSkipHiddenEntities(GetCommonSettings()))
+                    if (IsItemHidden(item) && GetSkipHiddenEntities(GetCommonSettings()))
                     {
                         hiddenSkipped = true;
 
-                        int descendantCount = System.Linq.Enumerable.Count<ModelItem>((IEnumerable<ModelItem>)GetDescendants(fragment));
+                        int descendantCount = System.Linq.Enumerable.Count<ModelItem>((IEnumerable<ModelItem>)GetDescendants(item));
                         index += descendantCount;
                         for (int skip = 0; skip < descendantCount; skip++)
                         {
@@ -202,11 +202,11 @@ namespace NavisworksTraversal
                         {
                             // Items fully outside the box are dropped with their subtree, the same
                             // way as hidden ones.
-                            if (!BoxIntersects(clipBox, GetItemBoundingBox(fragment)))
+                            if (!BoxIntersects(clipBox, GetItemBoundingBox(item)))
                             {
                                 clippedSkipped = true;
 
-                                int descendantCount = System.Linq.Enumerable.Count<ModelItem>((IEnumerable<ModelItem>)GetDescendants(fragment));
+                                int descendantCount = System.Linq.Enumerable.Count<ModelItem>((IEnumerable<ModelItem>)GetDescendants(item));
                                 index += descendantCount;
                                 for (int skip = 0; skip < descendantCount; skip++)
                                 {
@@ -219,7 +219,7 @@ namespace NavisworksTraversal
 
                             // Items that straddle the box are exported, but the collector is told
                             // to cut their primitives against it.
-                            if (!BoxContains(clipBox, GetItemBoundingBox(fragment)))
+                            if (!BoxContains(clipBox, GetItemBoundingBox(item)))
                             {
                                 partiallyClipped = true;
                             }
@@ -247,16 +247,16 @@ namespace NavisworksTraversal
 
                     if (GetOutputType(factory) == ProductInfocs.ProductName._3DPDF_Converter)
                     {
-                        CreateTreeNode(m_pdfRelatedModelQueryObject, fragment, factory, detailingLevel, skipSurfaceArea);
+                        CreateTreeNode(m_pdfRelatedModelQueryObject, item, factory, detailingLevel, skipSurfaceArea);
                     }
 
-                    if (!HasGeometry(fragment))
+                    if (!HasGeometry(item))
                     {
                         index++;
                         continue;
                     }
 
-                    int instanceHash = GetInstanceHashCode(fragment);
+                    int instanceHash = GetInstanceHashCode(item);
                     int instanceCount = 1;
                     bool isInstanced = false;
 
@@ -272,7 +272,7 @@ namespace NavisworksTraversal
                     {
                         // Only objects with more than one instance are recorded. A single-instance
                         // item is exported on its own each time.
-                        instanceCount = System.Linq.Enumerable.Count<ModelItem>((IEnumerable<ModelItem>)GetInstances(fragment));
+                        instanceCount = System.Linq.Enumerable.Count<ModelItem>((IEnumerable<ModelItem>)GetInstances(item));
                         if (instanceCount > 1)
                         {
                             isInstanced = true;
@@ -283,7 +283,7 @@ namespace NavisworksTraversal
 
                     // This size check comes after instance registration, so small instanced items
                     // still set up their fragment offset bookkeeping.
-                    if (detailingLevel != 0d && GetSurfaceArea(GetItemBoundingBox(fragment)) < skipSurfaceArea)
+                    if (detailingLevel != 0d && GetSurfaceArea(GetItemBoundingBox(item)) < skipSurfaceArea)
                     {
                         index++;
                         continue;
@@ -299,7 +299,7 @@ namespace NavisworksTraversal
 
                     itemNumber++;
 
-                    string partName = (string)GetItemText(fragment);
+                    string partName = (string)GetItemText(item);
                     if (GetOutputType(factory) == (ProductInfocs.ProductName)0)
                     {
                         partName = (string)ConcatThreeStrings(partName, GetLocalizedString(1372), itemNumber);
@@ -318,32 +318,32 @@ namespace NavisworksTraversal
                         string layerName = "";
                         string materialName = "";
 
-                        groupName = (string)GetItemGuid(fragment);
+                        groupName = (string)GetItemGuid(item);
                         // When the item has no GUID, the Revit element id of the parent is used.
                         // The part after the first ':' in the value is taken, and a value without
                         // ':' would throw.
                         if (StringEquals(groupName, ""))
                         {
-                            DataProperty elementIdProperty = (DataProperty)FindPropertyByName(GetPropertyCategories(GetParentItem(fragment)), GetRevitElementIdCategory(), GetRevitElementIdValueName());
+                            DataProperty elementIdProperty = (DataProperty)FindPropertyByName(GetPropertyCategories(GetParentItem(item)), GetRevitElementIdCategory(), GetRevitElementIdValueName());
                             if (NativeHandleNotEquals(elementIdProperty, null))
                             {
                                 elementId = (string)((object[])SplitString(GetDataPropertyValue(elementIdProperty).ToString(), new char[] { ':' }))[1];
                             }
                         }
 
-                        DataProperty layerProperty = (DataProperty)FindPropertyByName(GetPropertyCategories(GetParentItem(fragment)), GetItemCategoryName(), GetItemLayerName());
+                        DataProperty layerProperty = (DataProperty)FindPropertyByName(GetPropertyCategories(GetParentItem(item)), GetItemCategoryName(), GetItemLayerName());
                         if (NativeHandleNotEquals(layerProperty, null))
                         {
                             layerName = (string)((object[])SplitString(GetDataPropertyValue(layerProperty).ToString(), new char[] { ':' }))[1];
                         }
 
-                        DataProperty materialProperty = (DataProperty)FindPropertyByName(GetPropertyCategories(GetParentItem(fragment)), GetItemCategoryName(), GetItemMaterialName());
+                        DataProperty materialProperty = (DataProperty)FindPropertyByName(GetPropertyCategories(GetParentItem(item)), GetItemCategoryName(), GetItemMaterialName());
                         if (NativeHandleNotEquals(materialProperty, null))
                         {
                             materialName = (string)((object[])SplitString(GetDataPropertyValue(materialProperty).ToString(), new char[] { ':' }))[1];
                         }
 
-                        string csvLine = (string)FormatString(GetLocalizedString(1378), new object[] { itemNumber, partName, GetClassDisplayName(fragment), groupName, elementId, layerName, materialName });
+                        string csvLine = (string)FormatString(GetLocalizedString(1378), new object[] { itemNumber, partName, GetClassDisplayName(item), groupName, elementId, layerName, materialName });
 
                         if (WritePropertyCsv(factory, csvLine) == -1)
                         {
@@ -364,10 +364,10 @@ namespace NavisworksTraversal
                         }
                         else
                         {
-                            groupName = (string)GetItemGuid(fragment);
+                            groupName = (string)GetItemGuid(item);
                             if (StringEquals(groupName, ""))
                             {
-                                DataProperty guidPropertyData = (DataProperty)FindPropertyByName(GetPropertyCategories(GetParentItem(fragment)), GetRevitElementIdCategory(), GetRevitElementIdValueName());
+                                DataProperty guidPropertyData = (DataProperty)FindPropertyByName(GetPropertyCategories(GetParentItem(item)), GetRevitElementIdCategory(), GetRevitElementIdValueName());
                                 if (NativeHandleNotEquals(guidPropertyData, null))
                                 {
                                     groupName = (string)((object[])SplitString(GetDataPropertyValue(guidPropertyData).ToString(), new char[] { ':' }))[1];
@@ -381,12 +381,12 @@ namespace NavisworksTraversal
                         }
                     }
 
-                    InwOaPath aPath = (InwOaPath)ToInwOaPath(fragment);
+                    InwOaPath aPath = (InwOaPath)ToInwOaPath(item);
                     VMPart part = new VMPart(partName);
 
                     if (GetPropertyToPdf(GetCommonSettings()) && GetOutputType(factory) == ProductInfocs.ProductName._3DPDF_Converter)
                     {
-                        m_pdfRelatedModelQueryObject.PDFProperties(fragment, ref part);
+                        m_pdfRelatedModelQueryObject.PDFProperties(item, ref part);
                     }
 
                     if (isInstanced)
@@ -426,7 +426,7 @@ namespace NavisworksTraversal
                     for (int fragmentIndex = 0; fragmentIndex < fragmentTotal / instanceCount; fragmentIndex++)
                     {
                         MoveToNext(fragmentEnumerator);
-                        InwOaFragment3 fragment3 = (InwOaFragment3)GetCurrentEnumeratorItem(fragmentEnumerator);
+                        InwOaFragment3 fragment = (InwOaFragment3)GetCurrentEnumeratorItem(fragmentEnumerator);
 
                         if (isInstanced)
                         {
@@ -435,7 +435,7 @@ namespace NavisworksTraversal
                             // by element.
                             if (selectionOnly | hiddenSkipped | clippedSkipped)
                             {
-                                Array fragmentPathData = (Array)fragment3.path.ArrayData;
+                                Array fragmentPathData = (Array)fragment.path.ArrayData;
                                 bool samePath = true;
 
                                 if (GetArrayLength(fragmentPathData, 0) != GetArrayLength(itemPathData, 0)
@@ -488,15 +488,15 @@ namespace NavisworksTraversal
                                 // 0, 4, 8.
                                 fragmentOffset += fragmentTotal / instanceCount;
                                 partFragments[instanceHash] = fragmentOffset;
-                                fragment3 = (InwOaFragment3)GetCurrentEnumeratorItem(fragmentEnumerator);
+                                fragment = (InwOaFragment3)GetCurrentEnumeratorItem(fragmentEnumerator);
                             }
                         }
 
                         GetComBridgeState();
-                        _ = (InwOaPath3)fragment3.path;
-                        Matrix3D transformation = ToMatrix3D((Array)fragment3.GetLocalToWorldMatrix().Matrix);
+                        _ = (InwOaPath3)fragment.path;
+                        Matrix3D transformation = ToMatrix3D((Array)fragment.GetLocalToWorldMatrix().Matrix);
 
-                        VMMaterial tempMaterial = (VMMaterial)ConvertAppearance((Array)fragment3.Appearance);
+                        VMMaterial tempMaterial = (VMMaterial)ConvertAppearance((Array)fragment.Appearance);
                         // Materials are removed from duplicates by VMMaterial equality. A face
                         // stores its index into the list that is written once after the walk.
                         if (!materialList.Contains(tempMaterial))
@@ -511,7 +511,7 @@ namespace NavisworksTraversal
 
                             // The vertex property value 5 is passed unchanged to the COM primitive
                             // generator.
-                            fragment3.GenerateSimplePrimitives((nwEVertexProperty)5, collector);
+                            fragment.GenerateSimplePrimitives((nwEVertexProperty)5, collector);
 
                             VMFace faceData = (VMFace)GetFaceData(collector);
                             // A fragment with no vertices still adds a face, so face positions

@@ -28,12 +28,12 @@ namespace NavisworksTraversal
         private double m_detailingLevel;
         private PdfRelatedModelQuery m_pdfRelatedModelQueryObject;
 
-        private Dictionary<long, int> instancedParts;
+        private Dictionary<long, int> instanceCounts;
 
         public ModelQuery()
         {
             m_detailingLevel = 1d;
-            instancedParts = new Dictionary<long, int>();
+            instanceCounts = new Dictionary<long, int>();
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
@@ -156,8 +156,8 @@ namespace NavisworksTraversal
 
                 ModelItem item;
                 Dictionary<int, VMPart> partList = new Dictionary<int, VMPart>();
-                Dictionary<int, int> partFragments = new Dictionary<int, int>();
-                instancedParts.Clear();
+                Dictionary<int, int> fragmentOffsets = new Dictionary<int, int>();
+                instanceCounts.Clear();
                 Array itemPathData = null;
                 int index = 0;
                 double progressDouble = 0;
@@ -260,12 +260,12 @@ namespace NavisworksTraversal
                     int instanceCount = 1;
                     bool isInstanced = false;
 
-                    // instancedParts lives for the whole ModelQuery but is emptied at the start
-                    // of each save, as partFragments and partList are new, so a hash found here
-                    // always has its partFragments entry below.
-                    if (instancedParts.ContainsKey(instanceHash))
+                    // instanceCounts lives for the whole ModelQuery but is emptied at the start
+                    // of each save, as fragmentOffsets and partList are new, so a hash found here
+                    // always has its fragmentOffsets entry below.
+                    if (instanceCounts.ContainsKey(instanceHash))
                     {
-                        instanceCount = instancedParts[instanceHash];
+                        instanceCount = instanceCounts[instanceHash];
                         isInstanced = true;
                     }
                     else
@@ -276,8 +276,8 @@ namespace NavisworksTraversal
                         if (instanceCount > 1)
                         {
                             isInstanced = true;
-                            instancedParts.Add(instanceHash, instanceCount);
-                            partFragments.Add(instanceHash, 0);
+                            instanceCounts.Add(instanceHash, instanceCount);
+                            fragmentOffsets.Add(instanceHash, 0);
                         }
                     }
 
@@ -469,7 +469,7 @@ namespace NavisworksTraversal
                             {
                                 fragmentsPositioned = true;
 
-                                int fragmentOffset = partFragments[instanceHash];
+                                int fragmentOffset = fragmentOffsets[instanceHash];
                                 for (int skip = 0; skip < fragmentOffset; skip++)
                                 {
                                     MoveToNext(fragmentEnumerator);
@@ -487,7 +487,7 @@ namespace NavisworksTraversal
                                 // instance. Example: with 4 fragments per instance, the offsets go
                                 // 0, 4, 8.
                                 fragmentOffset += fragmentTotal / instanceCount;
-                                partFragments[instanceHash] = fragmentOffset;
+                                fragmentOffsets[instanceHash] = fragmentOffset;
                                 fragment = (InwOaFragment3)GetCurrentEnumeratorItem(fragmentEnumerator);
                             }
                         }

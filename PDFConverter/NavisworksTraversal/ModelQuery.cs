@@ -367,10 +367,10 @@ namespace NavisworksTraversal
                             groupName = (string)GetItemGuid(item);
                             if (StringEquals(groupName, ""))
                             {
-                                DataProperty guidPropertyData = (DataProperty)FindPropertyByName(GetPropertyCategories(GetParentItem(item)), GetRevitElementIdCategory(), GetRevitElementIdValueName());
-                                if (NativeHandleNotEquals(guidPropertyData, null))
+                                DataProperty elementIdProperty = (DataProperty)FindPropertyByName(GetPropertyCategories(GetParentItem(item)), GetRevitElementIdCategory(), GetRevitElementIdValueName());
+                                if (NativeHandleNotEquals(elementIdProperty, null))
                                 {
-                                    groupName = (string)((object[])SplitString(GetDataPropertyValue(guidPropertyData).ToString(), new char[] { ':' }))[1];
+                                    groupName = (string)((object[])SplitString(GetDataPropertyValue(elementIdProperty).ToString(), new char[] { ':' }))[1];
                                 }
                             }
                         }
@@ -381,7 +381,7 @@ namespace NavisworksTraversal
                         }
                     }
 
-                    InwOaPath aPath = (InwOaPath)ToInwOaPath(item);
+                    InwOaPath itemPath = (InwOaPath)ToInwOaPath(item);
                     VMPart part = new VMPart(partName);
 
                     if (GetPropertyToPdf(GetCommonSettings()) && GetOutputType(factory) == ProductInfocs.ProductName._3DPDF_Converter)
@@ -391,7 +391,7 @@ namespace NavisworksTraversal
 
                     if (isInstanced)
                     {
-                        itemPathData = (Array)aPath.ArrayData;
+                        itemPathData = (Array)itemPath.ArrayData;
                     }
 
                     bool createFaces = true;
@@ -406,8 +406,8 @@ namespace NavisworksTraversal
                     }
 
                     int faceIndex = 0;
-                    int fragmentTotal = GetFragmentCount(aPath.Fragments());
-                    IEnumerator fragmentEnumerator = aPath.Fragments().GetEnumerator();
+                    int fragmentTotal = GetFragmentCount(itemPath.Fragments());
+                    IEnumerator fragmentEnumerator = itemPath.Fragments().GetEnumerator();
                     bool fragmentsPositioned = false;
 
                     // When only a selection is exported, or items were skipped, the instances seen
@@ -496,12 +496,12 @@ namespace NavisworksTraversal
                         _ = (InwOaPath3)fragment.path;
                         Matrix3D transformation = ToMatrix3D((Array)fragment.GetLocalToWorldMatrix().Matrix);
 
-                        VMMaterial tempMaterial = (VMMaterial)ConvertAppearance((Array)fragment.Appearance);
+                        VMMaterial material = (VMMaterial)ConvertAppearance((Array)fragment.Appearance);
                         // Materials are removed from duplicates by VMMaterial equality. A face
                         // stores its index into the list that is written once after the walk.
-                        if (!materialList.Contains(tempMaterial))
+                        if (!materialList.Contains(material))
                         {
-                            materialList.Add(tempMaterial);
+                            materialList.Add(material);
                         }
 
                         if (createFaces)
@@ -527,15 +527,15 @@ namespace NavisworksTraversal
                             }
 
                             SetPartTransformation(face, transformation);
-                            face.materialIndex = materialList.IndexOf(tempMaterial);
-                            face.faceMaterial = tempMaterial;
+                            face.materialIndex = materialList.IndexOf(material);
+                            face.faceMaterial = material;
                             AddFaceToPart(part, face, false);
                         }
                         else
                         {
                             SetPartTransformation(part.faceList[faceIndex], transformation);
-                            part.faceList[faceIndex].materialIndex = materialList.IndexOf(tempMaterial);
-                            part.faceList[faceIndex].faceMaterial = tempMaterial;
+                            part.faceList[faceIndex].materialIndex = materialList.IndexOf(material);
+                            part.faceList[faceIndex].faceMaterial = material;
                             faceIndex++;
                         }
                     }
@@ -589,9 +589,9 @@ namespace NavisworksTraversal
 
                 result = true;
             }
-            catch (Exception exp10)
+            catch (Exception ex)
             {
-                ShowMessageBox(ConcatErrorText("Exception:", GetExceptionMessage(exp10).ToString(), GetLocalizedString(1566)), "Error saving the Pdf file");
+                ShowMessageBox(ConcatErrorText("Exception:", GetExceptionMessage(ex).ToString(), GetLocalizedString(1566)), "Error saving the Pdf file");
 
                 EndProgress();
                 CloseOpenFiles(factory);

@@ -49,9 +49,7 @@ namespace NavisworksTraversal
                 return false;
             }
 
-            string versionOpened = (string)(Autodesk.Navisworks.Api.Application.ActiveDocument.FileName);
-
-            if (string.IsNullOrEmpty(versionOpened))
+            if (string.IsNullOrEmpty(Autodesk.Navisworks.Api.Application.ActiveDocument.FileName))
             {
                 System.Windows.Forms.MessageBox.Show("Please open a document before trying to export to PDF");
                 return false;

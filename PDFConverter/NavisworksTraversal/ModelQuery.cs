@@ -298,7 +298,7 @@ namespace NavisworksTraversal
                     itemNumber++;
 
                     string partName = (string)GetItemText(item);
-                    if (GetOutputType(factory) == (ProductInfocs.ProductName)0)
+                    if (GetOutputType(factory) == ProductInfocs.ProductName.OBJ_Converter)
                     {
                         partName = (string)ConcatThreeStrings(partName, GetLocalizedString(1372), itemNumber);
                     }
@@ -565,7 +565,7 @@ namespace NavisworksTraversal
 
                 factory.WriteMaterial(materialList);
 
-                if (GetOutputType(factory) == ProductInfocs.ProductName._3DPDF_Converter || GetOutputType(factory) == (ProductInfocs.ProductName)9)
+                if (GetOutputType(factory) == ProductInfocs.ProductName._3DPDF_Converter || GetOutputType(factory) == ProductInfocs.ProductName.AR_VR)
                 {
                     factory.SaveFile(selectionOnly, clippedSkipped, (List<BaseCamera>)null);
                 }

@@ -16,8 +16,8 @@ namespace NavisworksTraversal
 	{
 		private int m_nPrevLevel;
 		private int m_nLevel;
-		private int nCount;
-		private string m_strNodeType;
+		private int m_nOpenNodeCount;
+		private string m_strNodeName;
 
 		/// <summary>
 		/// Errors while walking the tree are swallowed, so a failed item leaves the open-node count
@@ -32,23 +32,23 @@ namespace NavisworksTraversal
                 m_nLevel = item.Ancestors.Count() + 1;
                 int nDiff = m_nLevel - m_nPrevLevel;
                 m_nPrevLevel = m_nLevel;
-                m_strNodeType = (string)Converters.NavisworksHelpers.GetItemKey(item);
+                m_strNodeName = (string)Converters.NavisworksHelpers.GetItemKey(item);
 
                 // A sibling at the same depth closes the node still open at that level, when
-                // nCount reaches this depth; as below, only an item without geometry opens one.
+                // m_nOpenNodeCount reaches this depth; as below, only an item without geometry opens one.
                 if (nDiff == 0)
                 {
-                    if (nCount >= m_nLevel)
+                    if (m_nOpenNodeCount >= m_nLevel)
                     {
                         iFactory.CloseTreeNode();
-                        nCount--;
+                        m_nOpenNodeCount--;
                     }
                     if (item.HasGeometry)
                     {
                         return;
                     }
-                    iFactory.OpenTreeNode(m_strNodeType);
-                    nCount++;
+                    iFactory.OpenTreeNode(m_strNodeName);
+                    m_nOpenNodeCount++;
                 }
                 else if (nDiff > 0)
                 {
@@ -56,38 +56,38 @@ namespace NavisworksTraversal
                     // leaves never get a node of their own.
                     if (!item.HasGeometry)
                     {
-                        iFactory.OpenTreeNode(m_strNodeType);
-                        nCount++;
+                        iFactory.OpenTreeNode(m_strNodeName);
+                        m_nOpenNodeCount++;
                     }
                 }
                 else
                 {
                     // nDiff is negative here, so this runs once per level climbed, e.g. from level
-                    // 5 to 3 it tries two closes. The nCount check keeps it from closing nodes
+                    // 5 to 3 it tries two closes. The m_nOpenNodeCount check keeps it from closing nodes
                     // that were never opened.
                     for (int n = 0; n > nDiff; n--)
                     {
-                        if (nCount > 0)
+                        if (m_nOpenNodeCount > 0)
                         {
                             iFactory.CloseTreeNode();
-                            nCount--;
+                            m_nOpenNodeCount--;
                         }
                     }
 
                     // After climbing, a sibling node may still be open at this depth; close it
                     // before this item's node opens, or before a geometry item is written.
-                    if (m_nLevel <= nCount)
+                    if (m_nLevel <= m_nOpenNodeCount)
                     {
                         iFactory.CloseTreeNode();
-                        nCount--;
+                        m_nOpenNodeCount--;
                     }
 
                     if (item.HasGeometry)
                     {
                         return;
                     }
-                    iFactory.OpenTreeNode(m_strNodeType);
-                    nCount++;
+                    iFactory.OpenTreeNode(m_strNodeName);
+                    m_nOpenNodeCount++;
                 }
 			}
 			catch { }
@@ -96,16 +96,16 @@ namespace NavisworksTraversal
         [MethodImpl(MethodImplOptions.NoInlining)]
         public void PrcCloseOpenNodes(WriterFactoryInterface iFactory)
 		{
-			// Closes at most m_nLevel nodes and stops early once nCount is zero, so only nodes
+			// Closes at most m_nLevel nodes and stops early once m_nOpenNodeCount is zero, so only nodes
 			// this class opened are closed.
 			for(int i = 0;i < m_nLevel;i++)
 			{
-                if (nCount <= 0)
+                if (m_nOpenNodeCount <= 0)
                 {
                     break;
                 }
                 iFactory.CloseTreeNode();
-                nCount--;
+                m_nOpenNodeCount--;
             }
         }
         [MethodImpl(MethodImplOptions.NoInlining)]
@@ -180,7 +180,7 @@ namespace NavisworksTraversal
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		public PdfRelatedModelQuery()
 		{
-			m_strNodeType = "";
+			m_strNodeName = "";
 		}
 	}
 }

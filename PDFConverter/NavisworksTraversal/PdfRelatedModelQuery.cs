@@ -111,8 +111,8 @@ namespace NavisworksTraversal
         [MethodImpl(MethodImplOptions.NoInlining)]
         public void PDFProperties(ModelItem item, ref VMModelContainer.VMPart part)
         {
-            string strValue = "";
-            string strValue2 = "";
+            string strDisplayValue = "";
+            string strTimeValue = "";
             DateTime dtTime;
 
             try
@@ -136,10 +136,10 @@ namespace NavisworksTraversal
                                         // Keeps all the text after the first colon, e.g.
                                         // "DisplayString:Wall" gives "Wall". With no colon the
                                         // index throws and the inner catch reports it.
-                                        strValue = prop.Value.ToString().Split(new char[] { ':' }, 2)[1];
-                                        if (!String.IsNullOrEmpty(strValue))
+                                        strDisplayValue = prop.Value.ToString().Split(new char[] { ':' }, 2)[1];
+                                        if (!String.IsNullOrEmpty(strDisplayValue))
                                         {
-                                            part.PropertyList.Add(prop.DisplayName, strValue);
+                                            part.PropertyList.Add(prop.DisplayName, strDisplayValue);
                                         }
                                     }
                                 }
@@ -154,13 +154,13 @@ namespace NavisworksTraversal
                                     dtTime = prop.Value.ToDateTime();
                                     // Keeps the date and time in the invariant culture, e.g.
                                     // "01/02/2024 14:05:00", the same in every culture.
-                                    strValue2 = dtTime.ToString(System.Globalization.CultureInfo.InvariantCulture);
+                                    strTimeValue = dtTime.ToString(System.Globalization.CultureInfo.InvariantCulture);
 
-                                    if (String.IsNullOrEmpty(strValue2))
+                                    if (String.IsNullOrEmpty(strTimeValue))
                                     {
                                         continue;
                                     }
-                                    part.PropertyList.Add(prop.DisplayName, strValue2);
+                                    part.PropertyList.Add(prop.DisplayName, strTimeValue);
                                 }
                             }
                             catch

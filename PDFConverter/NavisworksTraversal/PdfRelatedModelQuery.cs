@@ -32,7 +32,7 @@ namespace NavisworksTraversal
                 m_nLevel = item.Ancestors.Count() + 1;
                 int nDiff = m_nLevel - m_nPrevLevel;
                 m_nPrevLevel = m_nLevel;
-                m_strNodeName = (string)Converters.NavisworksHelpers.GetItemKey(item);
+                m_strNodeName = Converters.NavisworksHelpers.GetItemKey(item);
 
                 // A sibling at the same depth closes the node still open at that level, when
                 // m_nOpenNodeCount reaches this depth; as below, only an item without geometry opens one.

@@ -24,7 +24,7 @@ namespace NavisworksTraversal
                 this.currentDepth = item.Ancestors.Count<ModelItem>() + 1;
                 int depthChange = this.currentDepth - this.previousDepth;
                 this.previousDepth = this.currentDepth;
-                this.nodeName = (string)NavisworksHelpers.GetItemKey(item);
+                this.nodeName = NavisworksHelpers.GetItemKey(item);
 
                 if (depthChange == 0)
                 {

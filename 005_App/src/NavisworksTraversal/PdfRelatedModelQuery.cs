@@ -115,12 +115,12 @@ namespace NavisworksTraversal
                 foreach (PropertyCategory category in item.PropertyCategories)
                 {
                     string categoryName = category.Name;
-                    if (categoryName.Contains((string)StringTable.GS3VrYB51(902))
-                        || categoryName.Contains((string)StringTable.GS3VrYB51(922))
-                        || categoryName.Contains((string)StringTable.GS3VrYB51(966))
-                        || categoryName.Contains((string)StringTable.GS3VrYB51(998))
-                        || categoryName.Contains((string)StringTable.GS3VrYB51(1040))
-                        || categoryName.Contains((string)StringTable.GS3VrYB51(1074)))
+                    if (categoryName.Contains(StringTable.GS3VrYB51(902))
+                        || categoryName.Contains(StringTable.GS3VrYB51(922))
+                        || categoryName.Contains(StringTable.GS3VrYB51(966))
+                        || categoryName.Contains(StringTable.GS3VrYB51(998))
+                        || categoryName.Contains(StringTable.GS3VrYB51(1040))
+                        || categoryName.Contains(StringTable.GS3VrYB51(1074)))
                     {
                         foreach (DataProperty property in category.Properties)
                         {
@@ -155,7 +155,7 @@ namespace NavisworksTraversal
                             {
                                 // A failure on one property shows a message and moves on to the
                                 // next property instead of stopping the category.
-                                string errorText = (string)StringTable.GS3VrYB51(1128);
+                                string errorText = StringTable.GS3VrYB51(1128);
                                 MessageBox.Show(errorText, errorText);
                             }
                         }

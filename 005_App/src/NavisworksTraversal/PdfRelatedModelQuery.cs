@@ -164,9 +164,7 @@ namespace NavisworksTraversal
             }
             catch
             {
-                string messageBoxText = "PDFProperties";
-                string caption = "PDFProperties";
-                MessageBox.Show(messageBoxText, caption);
+                MessageBox.Show("PDFProperties", "PDFProperties");
             }
         }
 

@@ -10,9 +10,9 @@ namespace NavisworksTraversal
     public class PdfRelatedModelQuery
     {
         #region class memeber
-        int lastCount;             // oCount of the previous item
-        int oCount;                // oCount;
-        int level;                 // level;        
+        int previousDepth;         // currentDepth of the previous item
+        int currentDepth;          // currentDepth;
+        int openNodeCount;         // openNodeCount;        
         string nodeName = GetResourceString(1164);
         #endregion
 
@@ -24,29 +24,29 @@ namespace NavisworksTraversal
             try
             {
                 // Depth is one more than the ancestor count, so a root item has depth 1.
-                oCount = item.Ancestors.Count() + 1;
+                currentDepth = item.Ancestors.Count() + 1;
                 int cDepth;
                 // Positive means the item is deeper than the previous one, negative means
                 // shallower, and zero means a sibling at the same depth.
-                int depthChange = oCount - lastCount;
+                int depthChange = currentDepth - previousDepth;
                 // This is stored before any early return, so the next item's depth change is
                 // always measured against this item, even if this one opens no node.
-                lastCount = oCount;
+                previousDepth = currentDepth;
                 nodeName = (string)ComInteropHelper.GetNodeName(item);
 
                 if (depthChange == 0)
                 {
                     // the two nodes are on the same level: a node still open at this depth is
                     // closed, and only an item without geometry opens one
-                    if (level >= oCount)
+                    if (openNodeCount >= currentDepth)
                     {
                         iFactory.CloseTreeNode();
-                        level--;
+                        openNodeCount--;
                     }
                     if (item.HasGeometry)
                         return;
                     iFactory.OpenTreeNode(nodeName);
-                    level++;
+                    openNodeCount++;
                 }
                 else if (depthChange > 0)
                 {
@@ -54,34 +54,34 @@ namespace NavisworksTraversal
                     if (item.HasGeometry)
                         return;
                     iFactory.OpenTreeNode(nodeName);
-                    level++;
+                    openNodeCount++;
                 }
                 else
                 {
                     // close the nodes below the last common parent
                     for (cDepth = 0; cDepth > depthChange; cDepth--)
                     {
-                        // The guard keeps level from dropping below zero when fewer nodes are open
+                        // The guard keeps openNodeCount from dropping below zero when fewer nodes are open
                         // than levels were stepped up.
-                        if (level > 0)
+                        if (openNodeCount > 0)
                         {
                             iFactory.CloseTreeNode();
-                            level--;
+                            openNodeCount--;
                         }
                     }
 
-                    // If the open level still reaches this depth, that node is a finished sibling,
+                    // If openNodeCount still reaches this depth, that node is a finished sibling,
                     // so it is closed before this item's node is opened or its geometry written.
-                    if (oCount <= level)
+                    if (currentDepth <= openNodeCount)
                     {
                         iFactory.CloseTreeNode();
-                        level--;
+                        openNodeCount--;
                     }
 
                     if (item.HasGeometry)
                         return;
                     iFactory.OpenTreeNode(nodeName);
-                    level++;
+                    openNodeCount++;
                 }
             }
             catch
@@ -94,16 +94,16 @@ namespace NavisworksTraversal
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         public void PrcCloseOpenNodes(WriterFactory.WriterFactoryInterface iFactory)
         {
-            // At most as many nodes as the last item's depth are closed, stopping once level
+            // At most as many nodes as the last item's depth are closed, stopping once openNodeCount
             // reaches zero.
-            for (int i = 0; i < oCount; i++)   // several nodes must be closed
+            for (int i = 0; i < currentDepth; i++)   // several nodes must be closed
             {
-                if (level > 0)
+                if (openNodeCount > 0)
                 {
                     iFactory.CloseTreeNode();
-                    level--;
+                    openNodeCount--;
                 }
-                if (level <= 0)
+                if (openNodeCount <= 0)
                     break;
             }
         }

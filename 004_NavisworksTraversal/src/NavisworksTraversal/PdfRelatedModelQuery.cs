@@ -12,9 +12,9 @@ namespace NavisworksTraversal
     /// </summary>
     public class PdfRelatedModelQuery
     {
-        private int previousLevel;
-        private int nodeLevels;
-        private int openNodes;
+        private int previousDepth;
+        private int currentDepth;
+        private int openNodeCount;
 
         /// <summary>
         /// Create the required model tree node levels for the 2D PDF
@@ -25,51 +25,51 @@ namespace NavisworksTraversal
             try
             {
                 // Depth counted from the root: an item with no ancestors has depth 1.
-                nodeLevels = item.Ancestors.Count() + 1;
+                currentDepth = item.Ancestors.Count() + 1;
 
                 // Calculate if new nodes will appear in the PDF layer tree
-                int subNodes = (nodeLevels - previousLevel);
+                int depthChange = (currentDepth - previousDepth);
                 // Stored before any node is written, so the next call compares against this item
                 // even if a write below throws.
-                previousLevel = nodeLevels;
+                previousDepth = currentDepth;
                 string name = item.DisplayName.ToString();
 
                 // The item is deeper than the last one
-                if (subNodes > 0)
+                if (depthChange > 0)
                 {
                     // Only an item without geometry gets its own node
                     if (item.HasGeometry == false)
                     {
                         iFactory.OpenTreeNode(name); //Open treenode
-                        openNodes++;
+                        openNodeCount++;
                     }
                 }
-                else if (subNodes == 0) // The item is on the same level as the last one
+                else if (depthChange == 0) // The item is on the same level as the last one
                 {
                     // Close the node of the previous sibling
-                    if (openNodes >= nodeLevels)
+                    if (openNodeCount >= currentDepth)
                     {
                         iFactory.CloseTreeNode();
-                        openNodes--;
+                        openNodeCount--;
                     }
                     // Only an item without geometry gets its own node
                     if (item.HasGeometry == false)
                     {
                         iFactory.OpenTreeNode(name); //Open treenode
-                        openNodes++;
+                        openNodeCount++;
                     }
                 }
                 else
                 {
-                    // subNodes is negative here, so this runs -subNodes times: previous depth 5,
-                    // current depth 3 gives two closes. The openNodes check keeps the count from
+                    // depthChange is negative here, so this runs -depthChange times: previous depth 5,
+                    // current depth 3 gives two closes. The openNodeCount check keeps the count from
                     // going below zero.
-                    for (int i = 0; i > subNodes; i--)
+                    for (int i = 0; i > depthChange; i--)
                     {
-                        if (openNodes > 0)
+                        if (openNodeCount > 0)
                         {
                             iFactory.CloseTreeNode(); //close all levels that are too much
-                            openNodes--;
+                            openNodeCount--;
                         }
                     }
 
@@ -77,19 +77,19 @@ namespace NavisworksTraversal
                     {
                         // If the count of open nodes still reaches this depth, the last node
                         // belongs to a sibling and is closed before this item's node opens.
-                        if (nodeLevels <= openNodes)
+                        if (currentDepth <= openNodeCount)
                         {
                             iFactory.CloseTreeNode();
-                            openNodes--;
+                            openNodeCount--;
                         }
                         iFactory.OpenTreeNode(name); //Open treenode
-                        openNodes++;
+                        openNodeCount++;
                     }
-                    else if (nodeLevels <= openNodes)
+                    else if (currentDepth <= openNodeCount)
                     {
                         // A geometry item closes a sibling's node still open at this depth.
                         iFactory.CloseTreeNode();
-                        openNodes--;
+                        openNodeCount--;
                     }
                 }
             }
@@ -103,12 +103,12 @@ namespace NavisworksTraversal
         {
             // Closes at most as many nodes as the depth of the last item seen, stopping once none
             // are open.
-            for (int j = 0; j < nodeLevels; j++)
+            for (int j = 0; j < currentDepth; j++)
             {
-                if (openNodes > 0)
+                if (openNodeCount > 0)
                 {
                     iFactory.CloseTreeNode();
-                    openNodes--;
+                    openNodeCount--;
                 }
             }
         }

@@ -121,7 +121,7 @@ namespace NavisworksTraversal
         {
             try
             {
-                PropertyCategoryCollection PropCatCol = (PropertyCategoryCollection)item.PropertyCategories;
+                PropertyCategoryCollection PropCatCol = item.PropertyCategories;
                 string data = "";
                 string time = "";
                 foreach (PropertyCategory PropCat in PropCatCol)
@@ -135,7 +135,7 @@ namespace NavisworksTraversal
                         PropCat.Name.Contains("LCOM_LBIM_SPATIAL_STRUCTURE") ||
                         PropCat.Name.Contains("LCOM_LBIM_CLASSIFICATION_MANAGEMENT"))
                     {
-                        DataPropertyCollection PropCol = (DataPropertyCollection)PropCat.Properties;
+                        DataPropertyCollection PropCol = PropCat.Properties;
                         //This part is checking the properties in a PropertyCategory
                         foreach (DataProperty dataPropertie in PropCol)
                         {

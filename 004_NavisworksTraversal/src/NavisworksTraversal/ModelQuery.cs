@@ -96,7 +96,7 @@ namespace NavisworksTraversal
 				m_PdfModelQuery = new PdfRelatedModelQuery();
 			}
 
-			Progress result = Autodesk.Navisworks.Api.Application.BeginProgress("PdfCreator", iFactory.m_ProgressMessage);
+			Progress progress = Autodesk.Navisworks.Api.Application.BeginProgress("PdfCreator", iFactory.m_ProgressMessage);
 
 			try
 			{
@@ -213,7 +213,7 @@ namespace NavisworksTraversal
 						}
 					}
 
-					if (result.IsCanceled)
+					if (progress.IsCanceled)
 					{
 						Autodesk.Navisworks.Api.Application.EndProgress();
 						System.Windows.Forms.MessageBox.Show(StringTable.GetString(1316), StringTable.GetString(1354));
@@ -227,7 +227,7 @@ namespace NavisworksTraversal
 
 					if (progressRatio <= 1)
 					{
-						result.Update(progressRatio);
+						progress.Update(progressRatio);
 					}
 
 					proceeded++;
@@ -274,7 +274,7 @@ namespace NavisworksTraversal
 						continue;
 					}
 
-					if (result.IsCanceled)
+					if (progress.IsCanceled)
 					{
 						Autodesk.Navisworks.Api.Application.EndProgress();
 						System.Windows.Forms.MessageBox.Show(StringTable.GetString(1316), StringTable.GetString(1354));

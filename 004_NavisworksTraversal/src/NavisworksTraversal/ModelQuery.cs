@@ -291,7 +291,7 @@ namespace NavisworksTraversal
 						partName = partName + StringTable.GetString(1372) + partIndex;
 					}
 
-					string itemName = "";
+					string groupName = "";
 					string revitElementId = "";
 					bool bPropertiesRead = false;
 
@@ -303,9 +303,9 @@ namespace NavisworksTraversal
 						string layerName = "";
 						string materialName = "";
 
-						itemName = ItemConverter.GetItemName(item);
+						groupName = ItemConverter.GetItemName(item);
 
-						if (itemName == "")
+						if (groupName == "")
 						{
 							DataProperty elementIdProperty = item.Parent.PropertyCategories.FindPropertyByName(PropertyCategoryNames.RevitElementId, DataPropertyNames.RevitElementIdValue);
 
@@ -331,7 +331,7 @@ namespace NavisworksTraversal
 							materialName = materialProperty.Value.ToString().Split(new char[] { ':' }, 2)[1];
 						}
 
-						string csvLine = string.Format(StringTable.GetString(1378), partIndex, partName, item.ClassDisplayName, itemName, revitElementId, layerName, materialName);
+						string csvLine = string.Format(StringTable.GetString(1378), partIndex, partName, item.ClassDisplayName, groupName, revitElementId, layerName, materialName);
 
 						if (iFactory.WritePropertyCSV(csvLine) == -1)
 						{
@@ -347,27 +347,27 @@ namespace NavisworksTraversal
 						{
 							if (revitElementId != "")
 							{
-								itemName = revitElementId;
+								groupName = revitElementId;
 							}
 						}
 						else
 						{
-							itemName = ItemConverter.GetItemName(item);
+							groupName = ItemConverter.GetItemName(item);
 
-							if (itemName == "")
+							if (groupName == "")
 							{
 								DataProperty elementIdProperty = item.Parent.PropertyCategories.FindPropertyByName(PropertyCategoryNames.RevitElementId, DataPropertyNames.RevitElementIdValue);
 
 								if (elementIdProperty != null)
 								{
-									itemName = elementIdProperty.Value.ToString().Split(new char[] { ':' })[1];
+									groupName = elementIdProperty.Value.ToString().Split(new char[] { ':' })[1];
 								}
 							}
 						}
 
-						if (itemName != "")
+						if (groupName != "")
 						{
-							partName = itemName;
+							partName = groupName;
 						}
 					}
 

@@ -69,11 +69,11 @@ namespace NavisworksTraversal
             if (iFactory.OutputType == ProductName.PDF)
                 detailingLevel = new UnitScaling.UnitScaleConverter().GetFactorToMeters();
 
-            return openFile(iFactory);
+            return save(iFactory);
         }
 
         //--------------------------------  NWD File  --------------------------------------
-        private bool openFile(WriterFactory.WriterFactoryInterface o)
+        private bool save(WriterFactory.WriterFactoryInterface o)
         {
             bool success;
             Autodesk.Navisworks.Api.Progress progress;

@@ -126,7 +126,7 @@ namespace NavisworksTraversal
 				// the model box's surface area are skipped.
 				double detailingLevel = ProductSettings.CommonSettings.getSettings.Detailing / 200f;
 				double skipSurfaceArea = modelBox.SurfaceArea * detailingLevel;
-				long proceeded = 1;
+				long processedCount = 1;
 
 				ModelItemEnumerableCollection items = null;
 				ModelItemCollection selectedItems = doc.CurrentSelection.SelectedItems;
@@ -171,7 +171,7 @@ namespace NavisworksTraversal
 						bHiddenSkipped = true;
 						descendantCount = item.Descendants.Count();
 						// A hidden item takes its whole subtree with it. The descendants follow it
-						// in the enumeration, so they are stepped over here, and proceeded is
+						// in the enumeration, so they are stepped over here, and processedCount is
 						// advanced so the progress ratio stays correct.
 						itemIndex += descendantCount;
 
@@ -180,7 +180,7 @@ namespace NavisworksTraversal
 							itemEnumerator.MoveNext();
 						}
 
-						proceeded += descendantCount;
+						processedCount += descendantCount;
 						continue;
 					}
 
@@ -201,7 +201,7 @@ namespace NavisworksTraversal
 								itemEnumerator.MoveNext();
 							}
 
-							proceeded += descendantCount;
+							processedCount += descendantCount;
 							continue;
 						}
 
@@ -221,16 +221,16 @@ namespace NavisworksTraversal
 						return false;
 					}
 
-					// proceeded starts at 1 and jumps over skipped subtrees, so the ratio is
+					// processedCount starts at 1 and jumps over skipped subtrees, so the ratio is
 					// checked before being reported.
-					double progressRatio = (double)proceeded / (double)itemCount;
+					double progressRatio = (double)processedCount / (double)itemCount;
 
 					if (progressRatio <= 1)
 					{
 						progress.Update(progressRatio);
 					}
 
-					proceeded++;
+					processedCount++;
 
 					if (iFactory.OutputType == CommonFiles.ProductInfocs.ProductName.PDF)
 					{

@@ -47,8 +47,7 @@ namespace NavisworksTraversal
 
 			Document doc = Autodesk.Navisworks.Api.Application.ActiveDocument;
 
-			var strDocName = doc.FileName;
-			if(string.IsNullOrEmpty(strDocName))
+			if(string.IsNullOrEmpty(doc.FileName))
 			{
 				System.Windows.Forms.MessageBox.Show("Saving your model is requested.");
 				return false;

@@ -173,7 +173,7 @@ namespace NavisworksTraversal
 
         private static string GetResourceString(int id)
         {
-            return (string)StringResources.ResourceLookup.GetString(id);
+            return StringResources.ResourceLookup.GetString(id);
         }
         #endregion
     }

@@ -28,12 +28,12 @@ namespace NavisworksTraversal
         private double m_detailingLevel;
         private PdfRelatedModelQuery m_pdfRelatedModelQueryObject;
 
-        private Dictionary<long, int> instancedParts;
+        private Dictionary<long, int> instanceCounts;
 
         public ModelQuery()
         {
             m_detailingLevel = 1d;
-            instancedParts = new Dictionary<long, int>();
+            instanceCounts = new Dictionary<long, int>();
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
@@ -49,9 +49,7 @@ namespace NavisworksTraversal
                 return false;
             }
 
-            string versionOpened = (string)(Autodesk.Navisworks.Api.Application.ActiveDocument.FileName);
-
-            if (string.IsNullOrEmpty(versionOpened))
+            if (string.IsNullOrEmpty(Autodesk.Navisworks.Api.Application.ActiveDocument.FileName))
             {
                 System.Windows.Forms.MessageBox.Show("Please open a document before trying to export to PDF");
                 return false;
@@ -63,7 +61,7 @@ namespace NavisworksTraversal
             {
                 if (IsNotEqualString(GetSettingsUnit(GetCommonSettings()), "true"))
                 {
-                    m_detailingLevel = ReadRwValue(new Measurement.UnitConverter());
+                    m_detailingLevel = GetSettingsUnitInverseScale(new Measurement.UnitConverter());
                 }
 
                 return RunExportWriter(new Export.PdfExportRunner(), factory, m_detailingLevel);
@@ -71,14 +69,14 @@ namespace NavisworksTraversal
 
             if (IsNotEqualString(GetSettingsUnit(GetCommonSettings()), "true"))
             {
-                m_detailingLevel = ReadWyValue(new Measurement.UnitConverter());
+                m_detailingLevel = GetSettingsUnitScale(new Measurement.UnitConverter());
             }
 
             // For the PDF creator output, meters per document unit replaces any scale set just
             // above.
             if (factory.OutputType == ProductInfocs.ProductName._3DPDF_Converter)
             {
-                m_detailingLevel = ReadDjValue(new Measurement.UnitConverter());
+                m_detailingLevel = GetMetersPerDocumentUnit(new Measurement.UnitConverter());
             }
 
             return save(factory);
@@ -122,7 +120,7 @@ namespace NavisworksTraversal
                 bool hiddenSkipped = false;
                 bool clippedSkipped = false;
 
-                BoundingBox3D clipBox = (BoundingBox3D)GetClipBox(GetInternalClipPlanes(CreateViewpointCopy2(GetActiveView(GetActiveDocument()))));
+                BoundingBox3D clipBox = (BoundingBox3D)GetClipBox(GetInternalClipPlanes(CreateViewpointCopy(GetActiveView(GetActiveDocument()))));
 
                 object documentBox = GetDocumentBoundingBox(GetActiveDocument(), false);
                 // Detailing is divided by 200 to give a fraction of the document box's surface
@@ -134,30 +132,30 @@ namespace NavisworksTraversal
 
                 long processedCount = 1;
 
-                ModelItemEnumerableCollection fragmentCollection;
+                ModelItemEnumerableCollection items;
 
                 // A selection is exported only when its first item is visible. Otherwise the whole
                 // model is walked.
                 if (GetItemCount(GetSelectedItems(GetCurrentSelection(GetActiveDocument()))) > 0
                     && !IsItemHidden(GetItemAt(GetSelectedItems(GetCurrentSelection(GetActiveDocument())), 0)))
                 {
-                    fragmentCollection = (ModelItemEnumerableCollection)GetDescendantsAndSelf(GetSelectedItems(GetCurrentSelection(GetActiveDocument())));
+                    items = (ModelItemEnumerableCollection)GetDescendantsAndSelf(GetSelectedItems(GetCurrentSelection(GetActiveDocument())));
                     selectionOnly = true;
                 }
                 else
                 {
-                    fragmentCollection = (ModelItemEnumerableCollection)GetRootItemDescendantsAndSelf(GetModels(GetActiveDocument()));
+                    items = (ModelItemEnumerableCollection)GetRootItemDescendantsAndSelf(GetModels(GetActiveDocument()));
                 }
 
-                IEnumerator<ModelItem> enumerator = fragmentCollection.GetEnumerator();
+                IEnumerator<ModelItem> enumerator = items.GetEnumerator();
                 // Count walks the collection once more. The loop is driven by this count rather
                 // than by MoveNext's result.
-                long itemCount = System.Linq.Enumerable.Count<ModelItem>(fragmentCollection);
+                long itemCount = System.Linq.Enumerable.Count<ModelItem>(items);
 
-                ModelItem fragment;
+                ModelItem item;
                 Dictionary<int, VMPart> partList = new Dictionary<int, VMPart>();
-                Dictionary<int, int> partFragments = new Dictionary<int, int>();
-                instancedParts.Clear();
+                Dictionary<int, int> fragmentOffsets = new Dictionary<int, int>();
+                instanceCounts.Clear();
                 Array itemPathData = null;
                 int index = 0;
                 double progressDouble = 0;
@@ -172,16 +170,16 @@ namespace NavisworksTraversal
                     }
 
                     MoveToNext(enumerator);
-                    fragment = enumerator.Current;
+                    item = enumerator.Current;
 
                     // Hidden items are skipped with their whole subtree. The enumerator is
                     // advanced past every descendant, so index and processedCount stay in step
                     // with the flattened descendants-and-self order.
-                    if (IsItemHidden(fragment) && GetSkipHiddenEntities(GetCommonSettings()))
+                    if (IsItemHidden(item) && GetSkipHiddenEntities(GetCommonSettings()))
                     {
                         hiddenSkipped = true;
 
-                        int descendantCount = System.Linq.Enumerable.Count<ModelItem>((IEnumerable<ModelItem>)GetDescendants(fragment));
+                        int descendantCount = System.Linq.Enumerable.Count<ModelItem>((IEnumerable<ModelItem>)GetDescendants(item));
                         index += descendantCount;
                         for (int skip = 0; skip < descendantCount; skip++)
                         {
@@ -202,11 +200,11 @@ namespace NavisworksTraversal
                         {
                             // Items fully outside the box are dropped with their subtree, the same
                             // way as hidden ones.
-                            if (!BoxIntersects(clipBox, GetItemBoundingBox(fragment)))
+                            if (!BoxIntersects(clipBox, GetItemBoundingBox(item)))
                             {
                                 clippedSkipped = true;
 
-                                int descendantCount = System.Linq.Enumerable.Count<ModelItem>((IEnumerable<ModelItem>)GetDescendants(fragment));
+                                int descendantCount = System.Linq.Enumerable.Count<ModelItem>((IEnumerable<ModelItem>)GetDescendants(item));
                                 index += descendantCount;
                                 for (int skip = 0; skip < descendantCount; skip++)
                                 {
@@ -219,7 +217,7 @@ namespace NavisworksTraversal
 
                             // Items that straddle the box are exported, but the collector is told
                             // to cut their primitives against it.
-                            if (!BoxContains(clipBox, GetItemBoundingBox(fragment)))
+                            if (!BoxContains(clipBox, GetItemBoundingBox(item)))
                             {
                                 partiallyClipped = true;
                             }
@@ -231,7 +229,7 @@ namespace NavisworksTraversal
                     {
                         EndProgress();
                         ShowMessageBox(GetLocalizedString(1316), GetLocalizedString(1354));
-                        CloseOpenFiles2(factory);
+                        CloseOpenFiles(factory);
                         return false;
                     }
 
@@ -247,43 +245,43 @@ namespace NavisworksTraversal
 
                     if (GetOutputType(factory) == ProductInfocs.ProductName._3DPDF_Converter)
                     {
-                        CreateTreeNode(m_pdfRelatedModelQueryObject, fragment, factory, detailingLevel, skipSurfaceArea);
+                        CreateTreeNode(m_pdfRelatedModelQueryObject, item, factory, detailingLevel, skipSurfaceArea);
                     }
 
-                    if (!HasGeometry(fragment))
+                    if (!HasGeometry(item))
                     {
                         index++;
                         continue;
                     }
 
-                    int instanceHash = GetInstanceHashCode(fragment);
+                    int instanceHash = GetInstanceHashCode(item);
                     int instanceCount = 1;
                     bool isInstanced = false;
 
-                    // instancedParts lives for the whole ModelQuery but is emptied at the start
-                    // of each save, as partFragments and partList are new, so a hash found here
-                    // always has its partFragments entry below.
-                    if (instancedParts.ContainsKey(instanceHash))
+                    // instanceCounts lives for the whole ModelQuery but is emptied at the start
+                    // of each save, as fragmentOffsets and partList are new, so a hash found here
+                    // always has its fragmentOffsets entry below.
+                    if (instanceCounts.ContainsKey(instanceHash))
                     {
-                        instanceCount = instancedParts[instanceHash];
+                        instanceCount = instanceCounts[instanceHash];
                         isInstanced = true;
                     }
                     else
                     {
                         // Only objects with more than one instance are recorded. A single-instance
                         // item is exported on its own each time.
-                        instanceCount = System.Linq.Enumerable.Count<ModelItem>((IEnumerable<ModelItem>)GetInstances(fragment));
+                        instanceCount = System.Linq.Enumerable.Count<ModelItem>((IEnumerable<ModelItem>)GetInstances(item));
                         if (instanceCount > 1)
                         {
                             isInstanced = true;
-                            instancedParts.Add(instanceHash, instanceCount);
-                            partFragments.Add(instanceHash, 0);
+                            instanceCounts.Add(instanceHash, instanceCount);
+                            fragmentOffsets.Add(instanceHash, 0);
                         }
                     }
 
                     // This size check comes after instance registration, so small instanced items
                     // still set up their fragment offset bookkeeping.
-                    if (detailingLevel != 0d && GetSurfaceArea(GetItemBoundingBox(fragment)) < skipSurfaceArea)
+                    if (detailingLevel != 0d && GetSurfaceArea(GetItemBoundingBox(item)) < skipSurfaceArea)
                     {
                         index++;
                         continue;
@@ -293,14 +291,14 @@ namespace NavisworksTraversal
                     {
                         EndProgress();
                         ShowMessageBox(GetLocalizedString(1316), GetLocalizedString(1354));
-                        CloseOpenFiles2(factory);
+                        CloseOpenFiles(factory);
                         return false;
                     }
 
                     itemNumber++;
 
-                    string partName = (string)GetItemText(fragment);
-                    if (GetOutputType(factory) == (ProductInfocs.ProductName)0)
+                    string partName = (string)GetItemText(item);
+                    if (GetOutputType(factory) == ProductInfocs.ProductName.OBJ_Converter)
                     {
                         partName = (string)ConcatThreeStrings(partName, GetLocalizedString(1372), itemNumber);
                     }
@@ -318,32 +316,32 @@ namespace NavisworksTraversal
                         string layerName = "";
                         string materialName = "";
 
-                        groupName = (string)GetItemGuid(fragment);
+                        groupName = (string)GetItemGuid(item);
                         // When the item has no GUID, the Revit element id of the parent is used.
                         // The part after the first ':' in the value is taken, and a value without
                         // ':' would throw.
                         if (StringEquals(groupName, ""))
                         {
-                            DataProperty elementIdProperty = (DataProperty)FindPropertyByName2(GetPropertyCategories(GetParentItem(fragment)), GetRevitElementIdCategory(), GetRevitElementIdValueName());
+                            DataProperty elementIdProperty = (DataProperty)FindPropertyByName(GetPropertyCategories(GetParentItem(item)), GetRevitElementIdCategory(), GetRevitElementIdValueName());
                             if (NativeHandleNotEquals(elementIdProperty, null))
                             {
                                 elementId = (string)((object[])SplitString(GetDataPropertyValue(elementIdProperty).ToString(), new char[] { ':' }))[1];
                             }
                         }
 
-                        DataProperty layerProperty = (DataProperty)FindPropertyByName2(GetPropertyCategories(GetParentItem(fragment)), GetItemCategoryName(), GetItemLayerName());
+                        DataProperty layerProperty = (DataProperty)FindPropertyByName(GetPropertyCategories(GetParentItem(item)), GetItemCategoryName(), GetItemLayerName());
                         if (NativeHandleNotEquals(layerProperty, null))
                         {
                             layerName = (string)((object[])SplitString(GetDataPropertyValue(layerProperty).ToString(), new char[] { ':' }))[1];
                         }
 
-                        DataProperty materialProperty = (DataProperty)FindPropertyByName2(GetPropertyCategories(GetParentItem(fragment)), GetItemCategoryName(), GetItemMaterialName());
+                        DataProperty materialProperty = (DataProperty)FindPropertyByName(GetPropertyCategories(GetParentItem(item)), GetItemCategoryName(), GetItemMaterialName());
                         if (NativeHandleNotEquals(materialProperty, null))
                         {
                             materialName = (string)((object[])SplitString(GetDataPropertyValue(materialProperty).ToString(), new char[] { ':' }))[1];
                         }
 
-                        string csvLine = (string)FormatString(GetLocalizedString(1378), new object[] { itemNumber, partName, GetClassDisplayName(fragment), groupName, elementId, layerName, materialName });
+                        string csvLine = (string)FormatString(GetLocalizedString(1378), new object[] { itemNumber, partName, GetClassDisplayName(item), groupName, elementId, layerName, materialName });
 
                         if (WritePropertyCsv(factory, csvLine) == -1)
                         {
@@ -364,13 +362,13 @@ namespace NavisworksTraversal
                         }
                         else
                         {
-                            groupName = (string)GetItemGuid(fragment);
+                            groupName = (string)GetItemGuid(item);
                             if (StringEquals(groupName, ""))
                             {
-                                DataProperty guidPropertyData = (DataProperty)FindPropertyByName2(GetPropertyCategories(GetParentItem(fragment)), GetRevitElementIdCategory(), GetRevitElementIdValueName());
-                                if (NativeHandleNotEquals(guidPropertyData, null))
+                                DataProperty elementIdProperty = (DataProperty)FindPropertyByName(GetPropertyCategories(GetParentItem(item)), GetRevitElementIdCategory(), GetRevitElementIdValueName());
+                                if (NativeHandleNotEquals(elementIdProperty, null))
                                 {
-                                    groupName = (string)((object[])SplitString(GetDataPropertyValue(guidPropertyData).ToString(), new char[] { ':' }))[1];
+                                    groupName = (string)((object[])SplitString(GetDataPropertyValue(elementIdProperty).ToString(), new char[] { ':' }))[1];
                                 }
                             }
                         }
@@ -381,17 +379,17 @@ namespace NavisworksTraversal
                         }
                     }
 
-                    InwOaPath aPath = (InwOaPath)ToInwOaPath(fragment);
+                    InwOaPath itemPath = (InwOaPath)ToInwOaPath(item);
                     VMPart part = new VMPart(partName);
 
                     if (GetPropertyToPdf(GetCommonSettings()) && GetOutputType(factory) == ProductInfocs.ProductName._3DPDF_Converter)
                     {
-                        m_pdfRelatedModelQueryObject.PDFProperties(fragment, ref part);
+                        m_pdfRelatedModelQueryObject.PDFProperties(item, ref part);
                     }
 
                     if (isInstanced)
                     {
-                        itemPathData = (Array)aPath.ArrayData;
+                        itemPathData = (Array)itemPath.ArrayData;
                     }
 
                     bool createFaces = true;
@@ -406,8 +404,8 @@ namespace NavisworksTraversal
                     }
 
                     int faceIndex = 0;
-                    int fragmentTotal = GetFragmentCount(aPath.Fragments());
-                    IEnumerator fragmentEnumerator = aPath.Fragments().GetEnumerator();
+                    int fragmentTotal = GetFragmentCount(itemPath.Fragments());
+                    IEnumerator fragmentEnumerator = itemPath.Fragments().GetEnumerator();
                     bool fragmentsPositioned = false;
 
                     // When only a selection is exported, or items were skipped, the instances seen
@@ -426,7 +424,7 @@ namespace NavisworksTraversal
                     for (int fragmentIndex = 0; fragmentIndex < fragmentTotal / instanceCount; fragmentIndex++)
                     {
                         MoveToNext(fragmentEnumerator);
-                        InwOaFragment3 fragment3 = (InwOaFragment3)GetCurrentEnumeratorItem(fragmentEnumerator);
+                        InwOaFragment3 fragment = (InwOaFragment3)GetCurrentEnumeratorItem(fragmentEnumerator);
 
                         if (isInstanced)
                         {
@@ -435,7 +433,7 @@ namespace NavisworksTraversal
                             // by element.
                             if (selectionOnly | hiddenSkipped | clippedSkipped)
                             {
-                                Array fragmentPathData = (Array)fragment3.path.ArrayData;
+                                Array fragmentPathData = (Array)fragment.path.ArrayData;
                                 bool samePath = true;
 
                                 if (GetArrayLength(fragmentPathData, 0) != GetArrayLength(itemPathData, 0)
@@ -469,7 +467,7 @@ namespace NavisworksTraversal
                             {
                                 fragmentsPositioned = true;
 
-                                int fragmentOffset = partFragments[instanceHash];
+                                int fragmentOffset = fragmentOffsets[instanceHash];
                                 for (int skip = 0; skip < fragmentOffset; skip++)
                                 {
                                     MoveToNext(fragmentEnumerator);
@@ -487,21 +485,21 @@ namespace NavisworksTraversal
                                 // instance. Example: with 4 fragments per instance, the offsets go
                                 // 0, 4, 8.
                                 fragmentOffset += fragmentTotal / instanceCount;
-                                partFragments[instanceHash] = fragmentOffset;
-                                fragment3 = (InwOaFragment3)GetCurrentEnumeratorItem(fragmentEnumerator);
+                                fragmentOffsets[instanceHash] = fragmentOffset;
+                                fragment = (InwOaFragment3)GetCurrentEnumeratorItem(fragmentEnumerator);
                             }
                         }
 
                         GetComBridgeState();
-                        _ = (InwOaPath3)fragment3.path;
-                        Matrix3D transformation = ToMatrix3D((Array)fragment3.GetLocalToWorldMatrix().Matrix);
+                        _ = (InwOaPath3)fragment.path;
+                        Matrix3D transformation = ToMatrix3D((Array)fragment.GetLocalToWorldMatrix().Matrix);
 
-                        VMMaterial tempMaterial = (VMMaterial)ConvertAppearance((Array)fragment3.Appearance);
+                        VMMaterial material = (VMMaterial)ConvertAppearance((Array)fragment.Appearance);
                         // Materials are removed from duplicates by VMMaterial equality. A face
                         // stores its index into the list that is written once after the walk.
-                        if (!materialList.Contains(tempMaterial))
+                        if (!materialList.Contains(material))
                         {
-                            materialList.Add(tempMaterial);
+                            materialList.Add(material);
                         }
 
                         if (createFaces)
@@ -511,7 +509,7 @@ namespace NavisworksTraversal
 
                             // The vertex property value 5 is passed unchanged to the COM primitive
                             // generator.
-                            fragment3.GenerateSimplePrimitives((nwEVertexProperty)5, collector);
+                            fragment.GenerateSimplePrimitives((nwEVertexProperty)5, collector);
 
                             VMFace faceData = (VMFace)GetFaceData(collector);
                             // A fragment with no vertices still adds a face, so face positions
@@ -527,15 +525,15 @@ namespace NavisworksTraversal
                             }
 
                             SetPartTransformation(face, transformation);
-                            face.materialIndex = materialList.IndexOf(tempMaterial);
-                            face.faceMaterial = tempMaterial;
+                            face.materialIndex = materialList.IndexOf(material);
+                            face.faceMaterial = material;
                             AddFaceToPart(part, face, false);
                         }
                         else
                         {
                             SetPartTransformation(part.faceList[faceIndex], transformation);
-                            part.faceList[faceIndex].materialIndex = materialList.IndexOf(tempMaterial);
-                            part.faceList[faceIndex].faceMaterial = tempMaterial;
+                            part.faceList[faceIndex].materialIndex = materialList.IndexOf(material);
+                            part.faceList[faceIndex].faceMaterial = material;
                             faceIndex++;
                         }
                     }
@@ -567,19 +565,19 @@ namespace NavisworksTraversal
 
                 factory.WriteMaterial(materialList);
 
-                if (GetOutputType(factory) == ProductInfocs.ProductName._3DPDF_Converter || GetOutputType(factory) == (ProductInfocs.ProductName)9)
+                if (GetOutputType(factory) == ProductInfocs.ProductName._3DPDF_Converter || GetOutputType(factory) == ProductInfocs.ProductName.AR_VR)
                 {
                     factory.SaveFile(selectionOnly, clippedSkipped, (List<BaseCamera>)null);
                 }
 
-                CloseOpenFiles2(factory);
+                CloseOpenFiles(factory);
                 EndProgress();
 
                 if (GetOutputType(factory) == ProductInfocs.ProductName._3DPDF_Converter)
                 {
                     if (ShowMessageWithButtons(factory.m_SaveMessage, factory.m_SaveMessageCaption, System.Windows.Forms.MessageBoxButtons.YesNo) == System.Windows.Forms.DialogResult.Yes)
                     {
-                        OpenFile2(factory);
+                        OpenFile(factory);
                     }
                 }
                 else
@@ -589,12 +587,12 @@ namespace NavisworksTraversal
 
                 result = true;
             }
-            catch (Exception exp10)
+            catch (Exception ex)
             {
-                ShowMessageBox(ConcatErrorText("Exception:", GetExceptionMessage(exp10).ToString(), GetLocalizedString(1566)), "Error saving the Pdf file");
+                ShowMessageBox(ConcatErrorText("Exception:", GetExceptionMessage(ex).ToString(), GetLocalizedString(1566)), "Error saving the Pdf file");
 
                 EndProgress();
-                CloseOpenFiles2(factory);
+                CloseOpenFiles(factory);
 
                 result = false;
             }
@@ -613,11 +611,11 @@ namespace NavisworksTraversal
         internal static bool GetStadyConversionFlow(object o) => ((ProductSettings.CommonSettings)o).StadyConversionFlow;
         internal static object GetSettingsUnit(object o) => ((ProductSettings.CommonSettings)o).Unit;
         internal static bool IsNotEqualString(object o, object s) => (string)o != (string)s;
-        internal static double ReadRwValue(object o) => ((Measurement.UnitConverter)o).GetSettingsUnitInverseScale();
+        internal static double GetSettingsUnitInverseScale(object o) => ((Measurement.UnitConverter)o).GetSettingsUnitInverseScale();
         internal static bool RunExportWriter(object o, object s, double u) => ((Export.PdfExportRunner)o).PTXRBrN8C((WriterFactory.WriterFactoryInterface)s, u);
-        internal static double ReadWyValue(object o) => ((Measurement.UnitConverter)o).GetSettingsUnitScale();
+        internal static double GetSettingsUnitScale(object o) => ((Measurement.UnitConverter)o).GetSettingsUnitScale();
         internal static CommonFiles.ProductInfocs.ProductName GetOutputType(object o) => ((WriterFactory.WriterFactoryInterface)o).OutputType;
-        internal static double ReadDjValue(object o) => ((Measurement.UnitConverter)o).GetMetersPerDocumentUnit();
+        internal static double GetMetersPerDocumentUnit(object o) => ((Measurement.UnitConverter)o).GetMetersPerDocumentUnit();
         internal static object GetInvariantCulture() => System.Globalization.CultureInfo.InvariantCulture;
         internal static object CloneCulture(object o) => ((System.Globalization.CultureInfo)o).Clone();
         internal static object GetNumberFormat(object o) => ((System.Globalization.CultureInfo)o).NumberFormat;
@@ -629,7 +627,7 @@ namespace NavisworksTraversal
         internal static object GetProductVersion(object o) => ((VWChecker.VWLicense)o).ProductVersion;
         internal static int InitFilesAndData2(object o, object s, object u, bool v, object w, double x, int y) => ((WriterFactory.WriterFactoryInterface)o).InitFilesAndData((string)s, (string)u, v, (string)w, x, y);
         internal static object GetActiveView(object o) => ((Autodesk.Navisworks.Api.Document)o).ActiveView;
-        internal static object CreateViewpointCopy2(object o) => ((Autodesk.Navisworks.Api.View)o).CreateViewpointCopy();
+        internal static object CreateViewpointCopy(object o) => ((Autodesk.Navisworks.Api.View)o).CreateViewpointCopy();
         internal static object GetInternalClipPlanes(object o) => ((Autodesk.Navisworks.Api.Viewpoint)o).InternalClipPlanes;
         internal static object GetClipBox(object o) => ((Autodesk.Navisworks.Api.Interop.LcOaClipPlaneSet)o).GetBox();
         internal static object GetDocumentBoundingBox(object o, bool s) => ((Autodesk.Navisworks.Api.Document)o).GetBoundingBox(s);
@@ -658,7 +656,7 @@ namespace NavisworksTraversal
         internal static bool IsProgressCanceled(object o) => ((Autodesk.Navisworks.Api.Progress)o).IsCanceled;
         internal static void EndProgress() => Autodesk.Navisworks.Api.Application.EndProgress();
         internal static System.Windows.Forms.DialogResult ShowMessageBox(object o, object s) => System.Windows.Forms.MessageBox.Show((string)o, (string)s);
-        internal static int CloseOpenFiles2(object o) => ((WriterFactory.WriterFactoryInterface)o).CloseOpenFiles();
+        internal static int CloseOpenFiles(object o) => ((WriterFactory.WriterFactoryInterface)o).CloseOpenFiles();
         internal static bool UpdateProgress(object o, double s) => ((Autodesk.Navisworks.Api.Progress)o).Update(s);
         internal static void CreateTreeNode(object o, object s, object u, double detailingLevel, double skipSurfaceArea) => ((PdfRelatedModelQuery)o).PDFCreateTreeNode((Autodesk.Navisworks.Api.ModelItem)s, (WriterFactory.WriterFactoryInterface)u, detailingLevel, skipSurfaceArea);
         internal static bool HasGeometry(object o) => ((Autodesk.Navisworks.Api.ModelItem)o).HasGeometry;
@@ -673,7 +671,7 @@ namespace NavisworksTraversal
         internal static object GetPropertyCategories(object o) => ((Autodesk.Navisworks.Api.ModelItem)o).PropertyCategories;
         internal static object GetRevitElementIdCategory() => Autodesk.Navisworks.Api.PropertyCategoryNames.RevitElementId;
         internal static object GetRevitElementIdValueName() => Autodesk.Navisworks.Api.DataPropertyNames.RevitElementIdValue;
-        internal static object FindPropertyByName2(object o, object s, object u) => ((Autodesk.Navisworks.Api.PropertyCategoryCollection)o).FindPropertyByName((string)s, (string)u);
+        internal static object FindPropertyByName(object o, object s, object u) => ((Autodesk.Navisworks.Api.PropertyCategoryCollection)o).FindPropertyByName((string)s, (string)u);
         internal static bool NativeHandleNotEquals(object o, object s) => (Autodesk.Navisworks.Api.NativeHandle)o != (Autodesk.Navisworks.Api.NativeHandle)s;
         internal static object GetDataPropertyValue(object o) => ((Autodesk.Navisworks.Api.DataProperty)o).Value;
         internal static object SplitString(object o, object s) => ((string)o).Split((char[])s, 2);
@@ -703,7 +701,7 @@ namespace NavisworksTraversal
         internal static int GetFaceCount(object o) => ((System.Collections.Generic.List<VMModelContainer.VMFace>)o).Count;
         internal static void CloseOpenNodes(object o, object s) => ((PdfRelatedModelQuery)o).PrcCloseOpenNodes((WriterFactory.WriterFactoryInterface)s);
         internal static System.Windows.Forms.DialogResult ShowMessageWithButtons(object o, object s, System.Windows.Forms.MessageBoxButtons u) => System.Windows.Forms.MessageBox.Show((string)o, (string)s, u);
-        internal static void OpenFile2(object o) => ((WriterFactory.WriterFactoryInterface)o).OpenFile();
+        internal static void OpenFile(object o) => ((WriterFactory.WriterFactoryInterface)o).OpenFile();
         internal static object GetExceptionMessage(object o) => ((System.Exception)o).Message;
         internal static object ConcatErrorText(object o, object s, object u) => string.Concat((string)o, (string)s, (string)u);
     }

@@ -16,8 +16,8 @@ namespace NavisworksTraversal
 	{
 		private int m_nPrevLevel;
 		private int m_nLevel;
-		private int nCount;
-		private string m_strNodeType;
+		private int m_nOpenNodeCount;
+		private string m_strNodeName;
 
 		/// <summary>
 		/// Errors while walking the tree are swallowed, so a failed item leaves the open-node count
@@ -32,23 +32,23 @@ namespace NavisworksTraversal
                 m_nLevel = item.Ancestors.Count() + 1;
                 int nDiff = m_nLevel - m_nPrevLevel;
                 m_nPrevLevel = m_nLevel;
-                m_strNodeType = (string)Converters.NavisworksHelpers.GetItemKey(item);
+                m_strNodeName = Converters.NavisworksHelpers.GetItemKey(item);
 
                 // A sibling at the same depth closes the node still open at that level, when
-                // nCount reaches this depth; as below, only an item without geometry opens one.
+                // m_nOpenNodeCount reaches this depth; as below, only an item without geometry opens one.
                 if (nDiff == 0)
                 {
-                    if (nCount >= m_nLevel)
+                    if (m_nOpenNodeCount >= m_nLevel)
                     {
                         iFactory.CloseTreeNode();
-                        nCount--;
+                        m_nOpenNodeCount--;
                     }
                     if (item.HasGeometry)
                     {
                         return;
                     }
-                    iFactory.OpenTreeNode(m_strNodeType);
-                    nCount++;
+                    iFactory.OpenTreeNode(m_strNodeName);
+                    m_nOpenNodeCount++;
                 }
                 else if (nDiff > 0)
                 {
@@ -56,38 +56,38 @@ namespace NavisworksTraversal
                     // leaves never get a node of their own.
                     if (!item.HasGeometry)
                     {
-                        iFactory.OpenTreeNode(m_strNodeType);
-                        nCount++;
+                        iFactory.OpenTreeNode(m_strNodeName);
+                        m_nOpenNodeCount++;
                     }
                 }
                 else
                 {
                     // nDiff is negative here, so this runs once per level climbed, e.g. from level
-                    // 5 to 3 it tries two closes. The nCount check keeps it from closing nodes
+                    // 5 to 3 it tries two closes. The m_nOpenNodeCount check keeps it from closing nodes
                     // that were never opened.
                     for (int n = 0; n > nDiff; n--)
                     {
-                        if (nCount > 0)
+                        if (m_nOpenNodeCount > 0)
                         {
                             iFactory.CloseTreeNode();
-                            nCount--;
+                            m_nOpenNodeCount--;
                         }
                     }
 
                     // After climbing, a sibling node may still be open at this depth; close it
                     // before this item's node opens, or before a geometry item is written.
-                    if (m_nLevel <= nCount)
+                    if (m_nLevel <= m_nOpenNodeCount)
                     {
                         iFactory.CloseTreeNode();
-                        nCount--;
+                        m_nOpenNodeCount--;
                     }
 
                     if (item.HasGeometry)
                     {
                         return;
                     }
-                    iFactory.OpenTreeNode(m_strNodeType);
-                    nCount++;
+                    iFactory.OpenTreeNode(m_strNodeName);
+                    m_nOpenNodeCount++;
                 }
 			}
 			catch { }
@@ -96,23 +96,23 @@ namespace NavisworksTraversal
         [MethodImpl(MethodImplOptions.NoInlining)]
         public void PrcCloseOpenNodes(WriterFactoryInterface iFactory)
 		{
-			// Closes at most m_nLevel nodes and stops early once nCount is zero, so only nodes
+			// Closes at most m_nLevel nodes and stops early once m_nOpenNodeCount is zero, so only nodes
 			// this class opened are closed.
 			for(int i = 0;i < m_nLevel;i++)
 			{
-                if (nCount <= 0)
+                if (m_nOpenNodeCount <= 0)
                 {
                     break;
                 }
                 iFactory.CloseTreeNode();
-                nCount--;
+                m_nOpenNodeCount--;
             }
         }
         [MethodImpl(MethodImplOptions.NoInlining)]
         public void PDFProperties(ModelItem item, ref VMModelContainer.VMPart part)
         {
-            string strValue = "";
-            string strValue2 = "";
+            string strDisplayValue = "";
+            string strTimeValue = "";
             DateTime dtTime;
 
             try
@@ -136,10 +136,10 @@ namespace NavisworksTraversal
                                         // Keeps all the text after the first colon, e.g.
                                         // "DisplayString:Wall" gives "Wall". With no colon the
                                         // index throws and the inner catch reports it.
-                                        strValue = prop.Value.ToString().Split(new char[] { ':' }, 2)[1];
-                                        if (!String.IsNullOrEmpty(strValue))
+                                        strDisplayValue = prop.Value.ToString().Split(new char[] { ':' }, 2)[1];
+                                        if (!String.IsNullOrEmpty(strDisplayValue))
                                         {
-                                            part.PropertyList.Add(prop.DisplayName, strValue);
+                                            part.PropertyList.Add(prop.DisplayName, strDisplayValue);
                                         }
                                     }
                                 }
@@ -154,13 +154,13 @@ namespace NavisworksTraversal
                                     dtTime = prop.Value.ToDateTime();
                                     // Keeps the date and time in the invariant culture, e.g.
                                     // "01/02/2024 14:05:00", the same in every culture.
-                                    strValue2 = dtTime.ToString(System.Globalization.CultureInfo.InvariantCulture);
+                                    strTimeValue = dtTime.ToString(System.Globalization.CultureInfo.InvariantCulture);
 
-                                    if (String.IsNullOrEmpty(strValue2))
+                                    if (String.IsNullOrEmpty(strTimeValue))
                                     {
                                         continue;
                                     }
-                                    part.PropertyList.Add(prop.DisplayName, strValue2);
+                                    part.PropertyList.Add(prop.DisplayName, strTimeValue);
                                 }
                             }
                             catch
@@ -180,7 +180,7 @@ namespace NavisworksTraversal
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		public PdfRelatedModelQuery()
 		{
-			m_strNodeType = "";
+			m_strNodeName = "";
 		}
 	}
 }

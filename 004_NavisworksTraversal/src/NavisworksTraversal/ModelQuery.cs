@@ -47,8 +47,7 @@ namespace NavisworksTraversal
 
 			Document doc = Autodesk.Navisworks.Api.Application.ActiveDocument;
 
-			var strDocName = doc.FileName;
-			if(string.IsNullOrEmpty(strDocName))
+			if(string.IsNullOrEmpty(doc.FileName))
 			{
 				System.Windows.Forms.MessageBox.Show("Saving your model is requested.");
 				return false;
@@ -96,7 +95,7 @@ namespace NavisworksTraversal
 				m_PdfModelQuery = new PdfRelatedModelQuery();
 			}
 
-			Progress result = Autodesk.Navisworks.Api.Application.BeginProgress("PdfCreator", iFactory.m_ProgressMessage);
+			Progress progress = Autodesk.Navisworks.Api.Application.BeginProgress("PdfCreator", iFactory.m_ProgressMessage);
 
 			try
 			{
@@ -126,7 +125,7 @@ namespace NavisworksTraversal
 				// the model box's surface area are skipped.
 				double detailingLevel = ProductSettings.CommonSettings.getSettings.Detailing / 200f;
 				double skipSurfaceArea = modelBox.SurfaceArea * detailingLevel;
-				long proceeded = 1;
+				long processedCount = 1;
 
 				ModelItemEnumerableCollection items = null;
 				ModelItemCollection selectedItems = doc.CurrentSelection.SelectedItems;
@@ -171,7 +170,7 @@ namespace NavisworksTraversal
 						bHiddenSkipped = true;
 						descendantCount = item.Descendants.Count();
 						// A hidden item takes its whole subtree with it. The descendants follow it
-						// in the enumeration, so they are stepped over here, and proceeded is
+						// in the enumeration, so they are stepped over here, and processedCount is
 						// advanced so the progress ratio stays correct.
 						itemIndex += descendantCount;
 
@@ -180,7 +179,7 @@ namespace NavisworksTraversal
 							itemEnumerator.MoveNext();
 						}
 
-						proceeded += descendantCount;
+						processedCount += descendantCount;
 						continue;
 					}
 
@@ -201,7 +200,7 @@ namespace NavisworksTraversal
 								itemEnumerator.MoveNext();
 							}
 
-							proceeded += descendantCount;
+							processedCount += descendantCount;
 							continue;
 						}
 
@@ -213,7 +212,7 @@ namespace NavisworksTraversal
 						}
 					}
 
-					if (result.IsCanceled)
+					if (progress.IsCanceled)
 					{
 						Autodesk.Navisworks.Api.Application.EndProgress();
 						System.Windows.Forms.MessageBox.Show(StringTable.GetString(1316), StringTable.GetString(1354));
@@ -221,16 +220,16 @@ namespace NavisworksTraversal
 						return false;
 					}
 
-					// proceeded starts at 1 and jumps over skipped subtrees, so the ratio is
+					// processedCount starts at 1 and jumps over skipped subtrees, so the ratio is
 					// checked before being reported.
-					double progressRatio = (double)proceeded / (double)itemCount;
+					double progressRatio = (double)processedCount / (double)itemCount;
 
 					if (progressRatio <= 1)
 					{
-						result.Update(progressRatio);
+						progress.Update(progressRatio);
 					}
 
-					proceeded++;
+					processedCount++;
 
 					if (iFactory.OutputType == CommonFiles.ProductInfocs.ProductName.PDF)
 					{
@@ -274,7 +273,7 @@ namespace NavisworksTraversal
 						continue;
 					}
 
-					if (result.IsCanceled)
+					if (progress.IsCanceled)
 					{
 						Autodesk.Navisworks.Api.Application.EndProgress();
 						System.Windows.Forms.MessageBox.Show(StringTable.GetString(1316), StringTable.GetString(1354));
@@ -291,7 +290,7 @@ namespace NavisworksTraversal
 						partName = partName + StringTable.GetString(1372) + partIndex;
 					}
 
-					string itemName = "";
+					string groupName = "";
 					string revitElementId = "";
 					bool bPropertiesRead = false;
 
@@ -303,9 +302,9 @@ namespace NavisworksTraversal
 						string layerName = "";
 						string materialName = "";
 
-						itemName = ItemConverter.GetItemName(item);
+						groupName = ItemConverter.GetItemName(item);
 
-						if (itemName == "")
+						if (groupName == "")
 						{
 							DataProperty elementIdProperty = item.Parent.PropertyCategories.FindPropertyByName(PropertyCategoryNames.RevitElementId, DataPropertyNames.RevitElementIdValue);
 
@@ -331,7 +330,7 @@ namespace NavisworksTraversal
 							materialName = materialProperty.Value.ToString().Split(new char[] { ':' }, 2)[1];
 						}
 
-						string csvLine = string.Format(StringTable.GetString(1378), partIndex, partName, item.ClassDisplayName, itemName, revitElementId, layerName, materialName);
+						string csvLine = string.Format(StringTable.GetString(1378), partIndex, partName, item.ClassDisplayName, groupName, revitElementId, layerName, materialName);
 
 						if (iFactory.WritePropertyCSV(csvLine) == -1)
 						{
@@ -347,27 +346,27 @@ namespace NavisworksTraversal
 						{
 							if (revitElementId != "")
 							{
-								itemName = revitElementId;
+								groupName = revitElementId;
 							}
 						}
 						else
 						{
-							itemName = ItemConverter.GetItemName(item);
+							groupName = ItemConverter.GetItemName(item);
 
-							if (itemName == "")
+							if (groupName == "")
 							{
 								DataProperty elementIdProperty = item.Parent.PropertyCategories.FindPropertyByName(PropertyCategoryNames.RevitElementId, DataPropertyNames.RevitElementIdValue);
 
 								if (elementIdProperty != null)
 								{
-									itemName = elementIdProperty.Value.ToString().Split(new char[] { ':' })[1];
+									groupName = elementIdProperty.Value.ToString().Split(new char[] { ':' })[1];
 								}
 							}
 						}
 
-						if (itemName != "")
+						if (groupName != "")
 						{
-							partName = itemName;
+							partName = groupName;
 						}
 					}
 

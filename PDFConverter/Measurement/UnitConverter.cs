@@ -12,7 +12,7 @@ namespace Measurement
         /// Find the number of PDF setting length units in one Navisworks model length unit
         /// </summary>
         /// <returns>Conversion factor to convert the model length units to the PDF setting length units, or 1 if the setting unit is not known</returns>
-        public double GetSettingsUnitScale()
+        public double GetDocumentToSettingsScale()
         {
             // Every public method overwrites this shared field, so it only ever holds the result
             // of the most recent call on this instance.
@@ -138,7 +138,7 @@ namespace Measurement
         /// Find the number of PDF setting length units in one centimeter
         /// </summary>
         /// <returns>Conversion factor to convert centimeters to the PDF setting length units, or 1 if the setting unit is not known</returns>
-        public double GetSettingsUnitInverseScale()
+        public double GetSettingsUnitsPerCentimeter()
         {
             // This reads only the settings and ignores the model unit. Each value is the number of
             // setting units in one centimetre, for example "mm" gives 10 and "m" gives 0.01.
@@ -210,7 +210,7 @@ namespace Measurement
         /// <returns>Conversion factor to convert the model length units to meters</returns>
         public double GetMetersPerDocumentUnit()
         {
-            // The values in this switch match the first switch in GetSettingsUnitScale, which is
+            // The values in this switch match the first switch in GetDocumentToSettingsScale, which is
             // the model-unit part of that product.
             conversionFactor = 1d;
 
@@ -272,7 +272,7 @@ namespace Measurement
         public double GetDocumentUnitsPerCentimeter()
         {
             // The values here are model units per centimetre, mirroring the setting table in
-            // GetSettingsUnitInverseScale. For example, Millimeters gives 10, Meters gives 0.01
+            // GetSettingsUnitsPerCentimeter. For example, Millimeters gives 10, Meters gives 0.01
             // and Kilometers gives 1e-05.
             conversionFactor = 1d;
 

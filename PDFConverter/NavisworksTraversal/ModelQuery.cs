@@ -61,7 +61,7 @@ namespace NavisworksTraversal
             {
                 if (IsNotEqualString(GetSettingsUnit(GetCommonSettings()), "true"))
                 {
-                    m_detailingLevel = GetSettingsUnitInverseScale(new Measurement.UnitConverter());
+                    m_detailingLevel = GetSettingsUnitsPerCentimeter(new Measurement.UnitConverter());
                 }
 
                 return RunExportWriter(new Export.PdfExportRunner(), factory, m_detailingLevel);
@@ -69,7 +69,7 @@ namespace NavisworksTraversal
 
             if (IsNotEqualString(GetSettingsUnit(GetCommonSettings()), "true"))
             {
-                m_detailingLevel = GetSettingsUnitScale(new Measurement.UnitConverter());
+                m_detailingLevel = GetDocumentToSettingsScale(new Measurement.UnitConverter());
             }
 
             // For the PDF creator output, meters per document unit replaces any scale set just
@@ -611,9 +611,9 @@ namespace NavisworksTraversal
         internal static bool GetStadyConversionFlow(object o) => ((ProductSettings.CommonSettings)o).StadyConversionFlow;
         internal static object GetSettingsUnit(object o) => ((ProductSettings.CommonSettings)o).Unit;
         internal static bool IsNotEqualString(object o, object s) => (string)o != (string)s;
-        internal static double GetSettingsUnitInverseScale(object o) => ((Measurement.UnitConverter)o).GetSettingsUnitInverseScale();
+        internal static double GetSettingsUnitsPerCentimeter(object o) => ((Measurement.UnitConverter)o).GetSettingsUnitsPerCentimeter();
         internal static bool RunExportWriter(object o, object s, double u) => ((Export.PdfExportRunner)o).PTXRBrN8C((WriterFactory.WriterFactoryInterface)s, u);
-        internal static double GetSettingsUnitScale(object o) => ((Measurement.UnitConverter)o).GetSettingsUnitScale();
+        internal static double GetDocumentToSettingsScale(object o) => ((Measurement.UnitConverter)o).GetDocumentToSettingsScale();
         internal static CommonFiles.ProductInfocs.ProductName GetOutputType(object o) => ((WriterFactory.WriterFactoryInterface)o).OutputType;
         internal static double GetMetersPerDocumentUnit(object o) => ((Measurement.UnitConverter)o).GetMetersPerDocumentUnit();
         internal static object GetInvariantCulture() => System.Globalization.CultureInfo.InvariantCulture;

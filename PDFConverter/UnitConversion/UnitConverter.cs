@@ -171,7 +171,7 @@ namespace UnitConversion
         /// becomes 393700.79. Any change to one table must be matched in the other.
         /// </summary>
         [MethodImpl(MethodImplOptions.NoInlining)]
-        public double GetSettingsUnitScale()
+        public double GetSettingsUnitsPerCentimeter()
         {
             // This reset is overwritten on every path before returning, so the result never
             // depends on an earlier call.
@@ -270,7 +270,7 @@ namespace UnitConversion
         #region GetUnitFactorForMeasure()
         /// <summary>
         /// The values are document units per centimetre, not per metre. Meters gives 0.01 and
-        /// Millimeters gives 10. They repeat the settings-side table in GetSettingsUnitScale, keyed
+        /// Millimeters gives 10. They repeat the settings-side table in GetSettingsUnitsPerCentimeter, keyed
         /// here by the document unit.
         /// </summary>
         [MethodImpl(MethodImplOptions.NoInlining)]
@@ -326,7 +326,7 @@ namespace UnitConversion
         /// GetDocumentToSettingsScale.
         /// </summary>
         [MethodImpl(MethodImplOptions.NoInlining)]
-        public double GetDocumentUnitsToMetres()
+        public double GetMetersPerDocumentUnit()
         {
             switch (GetDocumentUnits(GetActiveDocument()))
             {

@@ -13,13 +13,13 @@ namespace UnitScaling
         /// reduced to meters, then the meter value is multiplied by the count of settings units per
         /// meter. Any unmatched setting gives 1, and the document factor is dropped.
         /// </summary>
-        public double ComputeDocumentToSettingsScale()
+        public double GetDocumentToSettingsScale()
         {
             // Every path below assigns the field before returning, so no value carries over from
             // an earlier call.
             scale = 1;
             Units unit = GetDocumentUnits(GetActiveDocument());
-            // This table matches GetFactorToMeters. Keep the two in step if a unit is added.
+            // This table matches GetMetersPerDocumentUnit. Keep the two in step if a unit is added.
             switch (unit)
             {
                 case Units.Centimeters:
@@ -233,10 +233,10 @@ namespace UnitScaling
 
         /// <summary>
         /// Depends only on the settings unit, never on the document unit. The constants are not the
-        /// reciprocals of the factors in ComputeDocumentToSettingsScale, so the two methods are not
+        /// reciprocals of the factors in GetDocumentToSettingsScale, so the two methods are not
         /// inverses of each other.
         /// </summary>
-        public double ComputeSettingsToDocumentScale()
+        public double GetSettingsUnitsPerCentimeter()
         {
             // Reset first so that a null or unmatched unit returns 1.
             scale = 1;
@@ -418,7 +418,7 @@ namespace UnitScaling
                 case Units.Microinches:
                     {
                         // The figures in this table are the same set used by
-                        // ComputeSettingsToDocumentScale, keyed here by document unit instead of
+                        // GetSettingsUnitsPerCentimeter, keyed here by document unit instead of
                         // by settings string.
                         scale = 393700.79;
                         break;
@@ -458,10 +458,10 @@ namespace UnitScaling
         }
         /// <summary>
         /// Meters per document unit, with the same values as the first switch in
-        /// ComputeDocumentToSettingsScale. For example, Inches gives 0.0254, so 100 document units
+        /// GetDocumentToSettingsScale. For example, Inches gives 0.0254, so 100 document units
         /// equal 2.54 m.
         /// </summary>
-        public double GetFactorToMeters()
+        public double GetMetersPerDocumentUnit()
         {
             // Written to the shared field as well as returned, so a later read of the field sees
             // the last conversion computed by any of these methods.

@@ -281,7 +281,7 @@ namespace PDFConverter.Tests
             settings.Unit = settingUnit;
             Measurement.UnitConverter converter = new Measurement.UnitConverter();
 
-            Assert.Equal(scale, converter.GetSettingsUnitScale(), 9);
+            Assert.Equal(scale, converter.GetDocumentToSettingsScale(), 9);
             Assert.Equal(metersPerUnit, converter.GetMetersPerDocumentUnit(), 9);
         }
     }

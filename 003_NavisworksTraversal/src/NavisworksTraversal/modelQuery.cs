@@ -57,17 +57,17 @@ namespace NavisworksTraversal
             if (ProductSettings.CommonSettings.getSettings.StadyConversionFlow)
             {
                 if (ProductSettings.CommonSettings.getSettings.Unit != GetResourceText(1258))
-                    detailingLevel = new UnitScaling.UnitScaleConverter().ComputeSettingsToDocumentScale();
+                    detailingLevel = new UnitScaling.UnitScaleConverter().GetSettingsUnitsPerCentimeter();
 
                 return new PdfExport.PdfExportCommand().Execute(iFactory, detailingLevel);
             }
 
             if (ProductSettings.CommonSettings.getSettings.Unit != GetResourceText(1258))
-                detailingLevel = new UnitScaling.UnitScaleConverter().ComputeDocumentToSettingsScale();
+                detailingLevel = new UnitScaling.UnitScaleConverter().GetDocumentToSettingsScale();
 
             // PDF Product name (Creator, VM, Viewer)
             if (iFactory.OutputType == ProductName.PDF)
-                detailingLevel = new UnitScaling.UnitScaleConverter().GetFactorToMeters();
+                detailingLevel = new UnitScaling.UnitScaleConverter().GetMetersPerDocumentUnit();
 
             return save(iFactory);
         }

@@ -60,7 +60,7 @@ namespace NavisworksTraversal
 				if (ProductSettings.CommonSettings.getSettings.Unit != "millimeters")
 				{
 					UnitConverter settingsConverter = new UnitConverter();
-					m_UnitScale = settingsConverter.GetSettingsUnitScale();
+					m_UnitScale = settingsConverter.GetSettingsUnitsPerCentimeter();
 				}
 
 				return new PrcToPdfConverter().Convert(iFactory, m_UnitScale);
@@ -77,7 +77,7 @@ namespace NavisworksTraversal
 			if (iFactory.OutputType == CommonFiles.ProductInfocs.ProductName.PDF)
 			{
 				UnitConverter metreConverter = new UnitConverter();
-				m_UnitScale = metreConverter.GetDocumentUnitsToMetres();
+				m_UnitScale = metreConverter.GetMetersPerDocumentUnit();
 			}
 
 			return ExportModel(iFactory);

@@ -25,14 +25,14 @@ namespace NavisworksTraversal
     /// </summary>
     public class ModelQuery
     {
-        private double m_detailingLevel;
+        private double m_unitScale;
         private PdfRelatedModelQuery m_pdfRelatedModelQueryObject;
 
         private Dictionary<long, int> instanceCounts;
 
         public ModelQuery()
         {
-            m_detailingLevel = 1d;
+            m_unitScale = 1d;
             instanceCounts = new Dictionary<long, int>();
         }
 
@@ -61,22 +61,22 @@ namespace NavisworksTraversal
             {
                 if (IsNotEqualString(GetSettingsUnit(GetCommonSettings()), "true"))
                 {
-                    m_detailingLevel = GetSettingsUnitsPerCentimeter(new Measurement.UnitConverter());
+                    m_unitScale = GetSettingsUnitsPerCentimeter(new Measurement.UnitConverter());
                 }
 
-                return RunExportWriter(new Export.PdfExportRunner(), factory, m_detailingLevel);
+                return RunExportWriter(new Export.PdfExportRunner(), factory, m_unitScale);
             }
 
             if (IsNotEqualString(GetSettingsUnit(GetCommonSettings()), "true"))
             {
-                m_detailingLevel = GetDocumentToSettingsScale(new Measurement.UnitConverter());
+                m_unitScale = GetDocumentToSettingsScale(new Measurement.UnitConverter());
             }
 
             // For the PDF creator output, meters per document unit replaces any scale set just
             // above.
             if (factory.OutputType == ProductInfocs.ProductName._3DPDF_Converter)
             {
-                m_detailingLevel = GetMetersPerDocumentUnit(new Measurement.UnitConverter());
+                m_unitScale = GetMetersPerDocumentUnit(new Measurement.UnitConverter());
             }
 
             return save(factory);
@@ -112,7 +112,7 @@ namespace NavisworksTraversal
                 }
 
                 string fileName = (string)GetFileNameOnly(GetDocumentFileName(GetActiveDocument()));
-                InitFilesAndData2(factory, GetWriterFilePath(factory), fileName, fullLicense, GetProductVersion(GetLicense()), m_detailingLevel, 1);
+                InitFilesAndData(factory, GetWriterFilePath(factory), fileName, fullLicense, GetProductVersion(GetLicense()), m_unitScale, 1);
 
                 List<VMMaterial> materialList = new List<VMMaterial>();
 
@@ -625,7 +625,7 @@ namespace NavisworksTraversal
         internal static object GetFileNameOnly(object o) => System.IO.Path.GetFileName((string)o);
         internal static object GetWriterFilePath(object o) => ((WriterFactory.WriterFactoryInterface)o).FilePath;
         internal static object GetProductVersion(object o) => ((VWChecker.VWLicense)o).ProductVersion;
-        internal static int InitFilesAndData2(object o, object s, object u, bool v, object w, double x, int y) => ((WriterFactory.WriterFactoryInterface)o).InitFilesAndData((string)s, (string)u, v, (string)w, x, y);
+        internal static int InitFilesAndData(object o, object s, object u, bool v, object w, double x, int y) => ((WriterFactory.WriterFactoryInterface)o).InitFilesAndData((string)s, (string)u, v, (string)w, x, y);
         internal static object GetActiveView(object o) => ((Autodesk.Navisworks.Api.Document)o).ActiveView;
         internal static object CreateViewpointCopy(object o) => ((Autodesk.Navisworks.Api.View)o).CreateViewpointCopy();
         internal static object GetInternalClipPlanes(object o) => ((Autodesk.Navisworks.Api.Viewpoint)o).InternalClipPlanes;

@@ -23,7 +23,7 @@ namespace NavisworksTraversal
     /// </summary>
     public class ModelQuery
     {
-        private double detailingLevel;
+        private double unitScale;
         private PdfRelatedModelQuery pdfModelConvertor;
 
         private Dictionary<long, int> instanceCounts;
@@ -57,17 +57,17 @@ namespace NavisworksTraversal
             if (ProductSettings.CommonSettings.getSettings.StadyConversionFlow)
             {
                 if (ProductSettings.CommonSettings.getSettings.Unit != GetResourceText(1258))
-                    detailingLevel = new UnitScaling.UnitScaleConverter().GetSettingsUnitsPerCentimeter();
+                    unitScale = new UnitScaling.UnitScaleConverter().GetSettingsUnitsPerCentimeter();
 
-                return new PdfExport.PdfExportCommand().Execute(iFactory, detailingLevel);
+                return new PdfExport.PdfExportCommand().Execute(iFactory, unitScale);
             }
 
             if (ProductSettings.CommonSettings.getSettings.Unit != GetResourceText(1258))
-                detailingLevel = new UnitScaling.UnitScaleConverter().GetDocumentToSettingsScale();
+                unitScale = new UnitScaling.UnitScaleConverter().GetDocumentToSettingsScale();
 
             // PDF Product name (Creator, VM, Viewer)
             if (iFactory.OutputType == ProductName.PDF)
-                detailingLevel = new UnitScaling.UnitScaleConverter().GetMetersPerDocumentUnit();
+                unitScale = new UnitScaling.UnitScaleConverter().GetMetersPerDocumentUnit();
 
             return save(iFactory);
         }
@@ -90,7 +90,7 @@ namespace NavisworksTraversal
                 bool isFullLicense = license.LicenseType == VWChecker.VWLicense.licenseType.Full;
 
                 string fileName = Path.GetFileName(Autodesk.Navisworks.Api.Application.ActiveDocument.FileName);
-                o.InitFilesAndData(o.FilePath, fileName, isFullLicense, license.ProductVersion, detailingLevel, 1);
+                o.InitFilesAndData(o.FilePath, fileName, isFullLicense, license.ProductVersion, unitScale, 1);
 
                 List<VMModelContainer.VMMaterial> allMaterials = new List<VMModelContainer.VMMaterial>();
                 bool selectionOnly = false;
@@ -487,7 +487,7 @@ namespace NavisworksTraversal
 
         public ModelQuery()
         { 
-            detailingLevel = 1d;
+            unitScale = 1d;
             // Instance counts live on this object; each export empties them before its walk.
             instanceCounts = new Dictionary<long, int>();
         }

@@ -27,7 +27,7 @@ namespace Export
         /// Hands the open model to the converter for the writer's file and tells whether the PDF
         /// was made: false when the user canceled it or the run failed.
         /// </summary>
-        public bool PTXRBrN8C(WriterFactoryInterface writer, double unitScale)
+        public bool ExportActiveDocument(WriterFactoryInterface writer, double unitScale)
         {
             return ExportPdf(Autodesk.Navisworks.Api.Application.ActiveDocument.FileName, (string)GetWriterFilePath(writer), unitScale);
         }

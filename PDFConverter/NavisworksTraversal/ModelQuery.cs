@@ -612,7 +612,7 @@ namespace NavisworksTraversal
         internal static object GetSettingsUnit(object o) => ((ProductSettings.CommonSettings)o).Unit;
         internal static bool IsNotEqualString(object o, object s) => (string)o != (string)s;
         internal static double GetSettingsUnitsPerCentimeter(object o) => ((Measurement.UnitConverter)o).GetSettingsUnitsPerCentimeter();
-        internal static bool RunExportWriter(object o, object s, double u) => ((Export.PdfExportRunner)o).PTXRBrN8C((WriterFactory.WriterFactoryInterface)s, u);
+        internal static bool RunExportWriter(object runner, object factory, double unitScale) => ((Export.PdfExportRunner)runner).ExportActiveDocument((WriterFactory.WriterFactoryInterface)factory, unitScale);
         internal static double GetDocumentToSettingsScale(object o) => ((Measurement.UnitConverter)o).GetDocumentToSettingsScale();
         internal static CommonFiles.ProductInfocs.ProductName GetOutputType(object o) => ((WriterFactory.WriterFactoryInterface)o).OutputType;
         internal static double GetMetersPerDocumentUnit(object o) => ((Measurement.UnitConverter)o).GetMetersPerDocumentUnit();

@@ -220,39 +220,39 @@ namespace PrcExport
 			return LookupProvider.StringTable.GetString(id);
 		}
 		[MethodImpl(MethodImplOptions.NoInlining)]
-		internal static object FindPluginByName(object o, object s)
+		internal static object FindPluginByName(object plugins, object name)
 		{
-			return ((Autodesk.Navisworks.Api.ApplicationParts.ApplicationPlugins)o).FindPlugin((string)s);
+			return ((Autodesk.Navisworks.Api.ApplicationParts.ApplicationPlugins)plugins).FindPlugin((string)name);
 		}
 		[MethodImpl(MethodImplOptions.NoInlining)]
-		internal static object GetWriterFilePath(object o)
+		internal static object GetWriterFilePath(object writer)
 		{
-			return ((WriterFactory.WriterFactoryInterface)o).FilePath;
+			return ((WriterFactory.WriterFactoryInterface)writer).FilePath;
 		}
 		[MethodImpl(MethodImplOptions.NoInlining)]
-		internal static object GetDirectoryName(object o)
+		internal static object GetDirectoryName(object path)
 		{
-			return System.IO.Path.GetDirectoryName((string)o);
+			return System.IO.Path.GetDirectoryName((string)path);
 		}
 		[MethodImpl(MethodImplOptions.NoInlining)]
-		internal static object GetFileNameWithoutExtension(object o)
+		internal static object GetFileNameWithoutExtension(object path)
 		{
-			return System.IO.Path.GetFileNameWithoutExtension((string)o);
+			return System.IO.Path.GetFileNameWithoutExtension((string)path);
 		}
 		[MethodImpl(MethodImplOptions.NoInlining)]
-		internal static object CombinePaths(object o, object s)
+		internal static object CombinePaths(object first, object second)
 		{
-			return System.IO.Path.Combine((string)o, (string)s);
+			return System.IO.Path.Combine((string)first, (string)second);
 		}
 		[MethodImpl(MethodImplOptions.NoInlining)]
-		internal static object GetLoadedPlugin(object o)
+		internal static object GetLoadedPlugin(object record)
 		{
-			return ((Autodesk.Navisworks.Api.Plugins.PluginRecord)o).LoadedPlugin;
+			return ((Autodesk.Navisworks.Api.Plugins.PluginRecord)record).LoadedPlugin;
 		}
 		[MethodImpl(MethodImplOptions.NoInlining)]
-		internal static bool RegexMatches(object o, object s)
+		internal static bool RegexMatches(object regex, object input)
 		{
-			return ((System.Text.RegularExpressions.Regex)o).IsMatch((string)s);
+			return ((System.Text.RegularExpressions.Regex)regex).IsMatch((string)input);
 		}
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		internal static object GetTempPath()
@@ -260,29 +260,29 @@ namespace PrcExport
 			return System.IO.Path.GetTempPath();
 		}
 		[MethodImpl(MethodImplOptions.NoInlining)]
-		internal static int ExecutePlugin(object o, object s)
+		internal static int ExecutePlugin(object plugin, object arguments)
 		{
-			return ((Autodesk.Navisworks.Api.Plugins.AddInPlugin)o).Execute((string[])s);
+			return ((Autodesk.Navisworks.Api.Plugins.AddInPlugin)plugin).Execute((string[])arguments);
 		}
 		[MethodImpl(MethodImplOptions.NoInlining)]
-		internal static CommonFiles.ProductInfocs.ProductName GetOutputType(object o)
+		internal static CommonFiles.ProductInfocs.ProductName GetOutputType(object writer)
 		{
-			return ((WriterFactory.WriterFactoryInterface)o).OutputType;
+			return ((WriterFactory.WriterFactoryInterface)writer).OutputType;
 		}
 		[MethodImpl(MethodImplOptions.NoInlining)]
-		internal static object ConcatStrings(object o, object s)
+		internal static object ConcatStrings(object first, object second)
 		{
-			return string.Concat((string)o, (string)s);
+			return string.Concat((string)first, (string)second);
 		}
 		[MethodImpl(MethodImplOptions.NoInlining)]
-		internal static bool FileExists(object o)
+		internal static bool FileExists(object path)
 		{
-			return System.IO.File.Exists((string)o);
+			return System.IO.File.Exists((string)path);
 		}
 		[MethodImpl(MethodImplOptions.NoInlining)]
-		internal static void DeleteFile(object o)
+		internal static void DeleteFile(object path)
 		{
-			System.IO.File.Delete((string)o);
+			System.IO.File.Delete((string)path);
 		}
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		internal static void EndProgress()
@@ -290,14 +290,14 @@ namespace PrcExport
 			Autodesk.Navisworks.Api.Application.EndProgress();
 		}
 		[MethodImpl(MethodImplOptions.NoInlining)]
-		internal static System.Windows.Forms.DialogResult ShowMessageWithButtons(object o, object s, System.Windows.Forms.MessageBoxButtons u)
+		internal static System.Windows.Forms.DialogResult ShowMessageWithButtons(object text, object caption, System.Windows.Forms.MessageBoxButtons buttons)
 		{
-			return System.Windows.Forms.MessageBox.Show((string)o, (string)s, u);
+			return System.Windows.Forms.MessageBox.Show((string)text, (string)caption, buttons);
 		}
 		[MethodImpl(MethodImplOptions.NoInlining)]
-		internal static object StartProcess(object o)
+		internal static object StartProcess(object fileName)
 		{
-			return System.Diagnostics.Process.Start((string)o);
+			return System.Diagnostics.Process.Start((string)fileName);
 		}
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		internal static System.Windows.Forms.DialogResult ShowMessage(object text, object caption)
@@ -320,23 +320,23 @@ namespace PrcExport
 			return System.Reflection.Assembly.GetExecutingAssembly();
 		}
 		[MethodImpl(MethodImplOptions.NoInlining)]
-		internal static object GetAssemblyLocation(object o)
+		internal static object GetAssemblyLocation(object assembly)
 		{
-			return ((System.Reflection.Assembly)o).Location;
+			return ((System.Reflection.Assembly)assembly).Location;
 		}
 		[MethodImpl(MethodImplOptions.NoInlining)]
-		internal static object GetParentDirectory(object o)
+		internal static object GetParentDirectory(object path)
 		{
 			// This returns a DirectoryInfo, not a string. ConcatObjects turns it into text through
 			// ToString.
-			return System.IO.Directory.GetParent((string)o);
+			return System.IO.Directory.GetParent((string)path);
 		}
 		[MethodImpl(MethodImplOptions.NoInlining)]
-		internal static object ConcatObjects(object o, object s)
+		internal static object ConcatObjects(object first, object second)
 		{
 			// This takes objects so that the DirectoryInfo from GetParentDirectory can be
 			// concatenated without a cast.
-			return string.Concat(o, s);
+			return string.Concat(first, second);
 		}
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		internal static object GetCommonSettings()
@@ -344,9 +344,9 @@ namespace PrcExport
 			return ProductSettings.CommonSettings.getSettings;
 		}
 		[MethodImpl(MethodImplOptions.NoInlining)]
-		internal static bool IsYZFlipped(object o)
+		internal static bool IsYZFlipped(object settings)
 		{
-			return ((ProductSettings.CommonSettings)o).Y_Z_Flip;
+			return ((ProductSettings.CommonSettings)settings).Y_Z_Flip;
 		}
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		internal static void SetFileName(object o, object s)

@@ -349,44 +349,44 @@ namespace PrcExport
 			return ((ProductSettings.CommonSettings)settings).Y_Z_Flip;
 		}
 		[MethodImpl(MethodImplOptions.NoInlining)]
-		internal static void SetFileName(object o, object s)
+		internal static void SetFileName(object startInfo, object fileName)
 		{
-			((System.Diagnostics.ProcessStartInfo)o).FileName = (string)s;
+			((System.Diagnostics.ProcessStartInfo)startInfo).FileName = (string)fileName;
 		}
 		[MethodImpl(MethodImplOptions.NoInlining)]
-		internal static object JoinStrings(object o)
+		internal static object JoinStrings(object parts)
 		{
-			return string.Concat((string[])o);
+			return string.Concat((string[])parts);
 		}
 		[MethodImpl(MethodImplOptions.NoInlining)]
-		internal static void SetArguments(object o, object s)
+		internal static void SetArguments(object startInfo, object arguments)
 		{
-			((System.Diagnostics.ProcessStartInfo)o).Arguments = (string)s;
+			((System.Diagnostics.ProcessStartInfo)startInfo).Arguments = (string)arguments;
 		}
 		[MethodImpl(MethodImplOptions.NoInlining)]
-		internal static void SetUseShellExecute(object o, bool s)
+		internal static void SetUseShellExecute(object startInfo, bool value)
 		{
-			((System.Diagnostics.ProcessStartInfo)o).UseShellExecute = s;
+			((System.Diagnostics.ProcessStartInfo)startInfo).UseShellExecute = value;
 		}
 		[MethodImpl(MethodImplOptions.NoInlining)]
-		internal static void SetRedirectStandardOutput(object o, bool s)
+		internal static void SetRedirectStandardOutput(object startInfo, bool value)
 		{
-			((System.Diagnostics.ProcessStartInfo)o).RedirectStandardOutput = s;
+			((System.Diagnostics.ProcessStartInfo)startInfo).RedirectStandardOutput = value;
 		}
 		[MethodImpl(MethodImplOptions.NoInlining)]
-		internal static void SetCreateNoWindow(object o, bool s)
+		internal static void SetCreateNoWindow(object startInfo, bool value)
 		{
-			((System.Diagnostics.ProcessStartInfo)o).CreateNoWindow = s;
+			((System.Diagnostics.ProcessStartInfo)startInfo).CreateNoWindow = value;
 		}
 		[MethodImpl(MethodImplOptions.NoInlining)]
-		internal static void SetStartInfo(object o, object s)
+		internal static void SetStartInfo(object process, object startInfo)
 		{
-			((System.Diagnostics.Process)o).StartInfo = (System.Diagnostics.ProcessStartInfo)s;
+			((System.Diagnostics.Process)process).StartInfo = (System.Diagnostics.ProcessStartInfo)startInfo;
 		}
 		[MethodImpl(MethodImplOptions.NoInlining)]
-		internal static bool StartProcessInstance(object o)
+		internal static bool StartProcessInstance(object process)
 		{
-			return ((System.Diagnostics.Process)o).Start();
+			return ((System.Diagnostics.Process)process).Start();
 		}
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		internal static object BeginProgress(object title, object message)
@@ -394,24 +394,24 @@ namespace PrcExport
 			return Autodesk.Navisworks.Api.Application.BeginProgress((string)title, (string)message);
 		}
 		[MethodImpl(MethodImplOptions.NoInlining)]
-		internal static object GetStandardOutput(object o)
+		internal static object GetStandardOutput(object process)
 		{
-			return ((System.Diagnostics.Process)o).StandardOutput;
+			return ((System.Diagnostics.Process)process).StandardOutput;
 		}
 		[MethodImpl(MethodImplOptions.NoInlining)]
-		internal static object ReadOutputLine(object o)
+		internal static object ReadOutputLine(object reader)
 		{
-			return ((System.IO.TextReader)o).ReadLine();
+			return ((System.IO.TextReader)reader).ReadLine();
 		}
 		[MethodImpl(MethodImplOptions.NoInlining)]
-		internal static bool StringContains(object o, object s)
+		internal static bool StringContains(object text, object value)
 		{
-			return ((string)o).Contains((string)s);
+			return ((string)text).Contains((string)value);
 		}
 		[MethodImpl(MethodImplOptions.NoInlining)]
-		internal static int IndexOfChar(object o, char s)
+		internal static int IndexOfChar(object text, char value)
 		{
-			return ((string)o).IndexOf(s);
+			return ((string)text).IndexOf(value);
 		}
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		internal static object ExtractSubstring(object text, int startIndex, int length)
@@ -419,23 +419,23 @@ namespace PrcExport
 			return ((string)text).Substring(startIndex, length);
 		}
 		[MethodImpl(MethodImplOptions.NoInlining)]
-		internal static bool UpdateProgress(object o, double s)
+		internal static bool UpdateProgress(object progress, double fraction)
 		{
-			return ((Autodesk.Navisworks.Api.Progress)o).Update(s);
+			return ((Autodesk.Navisworks.Api.Progress)progress).Update(fraction);
 		}
 		[MethodImpl(MethodImplOptions.NoInlining)]
-		internal static bool IsProgressCanceled(object o)
+		internal static bool IsProgressCanceled(object progress)
 		{
-			return ((Autodesk.Navisworks.Api.Progress)o).IsCanceled;
+			return ((Autodesk.Navisworks.Api.Progress)progress).IsCanceled;
 		}
 		/// <summary>
 		/// This casts to StreamReader because TextReader has no EndOfStream. Process.StandardOutput
 		/// is a StreamReader.
 		/// </summary>
 		[MethodImpl(MethodImplOptions.NoInlining)]
-		internal static bool IsEndOfStream(object o)
+		internal static bool IsEndOfStream(object reader)
 		{
-			return ((System.IO.StreamReader)o).EndOfStream;
+			return ((System.IO.StreamReader)reader).EndOfStream;
 		}
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		internal static bool CreatePdf(object creator, object outputFile, object prcFile)

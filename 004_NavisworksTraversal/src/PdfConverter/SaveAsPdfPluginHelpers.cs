@@ -29,31 +29,31 @@ namespace PdfConverter
             return VWLicense.License((string)o, (string)s);
         }
 
-        internal static object GetString(int o)
+        internal static object GetString(int id)
         {
-            return StringTable.VIs63gXte(o);
+            return StringTable.VIs63gXte(id);
         }
 
-        internal static bool AreEqual(object o, object s)
+        internal static bool AreEqual(object left, object right)
         {
             // Casting makes this an ordinal string value comparison instead of a reference
             // comparison; two nulls compare equal.
-            return (string)o == (string)s;
+            return (string)left == (string)right;
         }
 
-        internal static void SetFileDialogFilter(object o, object s)
+        internal static void SetFileDialogFilter(object dialog, object filter)
         {
-            ((FileDialog)o).Filter = (string)s;
+            ((FileDialog)dialog).Filter = (string)filter;
         }
 
-        internal static void SetFilterIndex(object o, int s)
+        internal static void SetFilterIndex(object dialog, int index)
         {
-            ((FileDialog)o).FilterIndex = s;
+            ((FileDialog)dialog).FilterIndex = index;
         }
 
-        internal static void SetRestoreDirectory(object o, bool s)
+        internal static void SetRestoreDirectory(object dialog, bool value)
         {
-            ((FileDialog)o).RestoreDirectory = s;
+            ((FileDialog)dialog).RestoreDirectory = value;
         }
 
         internal static object GetActiveDocument()
@@ -61,138 +61,138 @@ namespace PdfConverter
             return Autodesk.Navisworks.Api.Application.ActiveDocument;
         }
 
-        internal static object GetDocumentFileName(object o)
+        internal static object GetDocumentFileName(object document)
         {
             // Throws InvalidCastException or NullReferenceException when no document is active,
             // because nothing here checks for null.
-            return ((Autodesk.Navisworks.Api.Document)o).FileName;
+            return ((Autodesk.Navisworks.Api.Document)document).FileName;
         }
 
-        internal static object GetFileName(object o)
+        internal static object GetFileName(object path)
         {
-            return Path.GetFileName((string)o);
+            return Path.GetFileName((string)path);
         }
 
-        internal static object GetFileNameWithoutExtension(object o)
+        internal static object GetFileNameWithoutExtension(object path)
         {
-            return Path.GetFileNameWithoutExtension((string)o);
+            return Path.GetFileNameWithoutExtension((string)path);
         }
 
-        internal static void SetFileName(object o, object s)
+        internal static void SetFileName(object dialog, object fileName)
         {
-            ((FileDialog)o).FileName = (string)s;
+            ((FileDialog)dialog).FileName = (string)fileName;
         }
 
-        internal static DialogResult ShowFileDialog(object o)
+        internal static DialogResult ShowFileDialog(object dialog)
         {
-            return ((CommonDialog)o).ShowDialog();
+            return ((CommonDialog)dialog).ShowDialog();
         }
 
-        internal static object GetDialogFileName(object o)
+        internal static object GetDialogFileName(object dialog)
         {
-            return ((FileDialog)o).FileName;
+            return ((FileDialog)dialog).FileName;
         }
 
-        internal static void SetFilePath(object o, object s)
+        internal static void SetFilePath(object writer, object filePath)
         {
-            ((WriterFactoryInterface)o).FilePath = (string)s;
+            ((WriterFactoryInterface)writer).FilePath = (string)filePath;
         }
 
-        internal static void SetOutputType(object o, ProductName s)
+        internal static void SetOutputType(object writer, ProductName productName)
         {
-            ((WriterFactoryInterface)o).OutputType = s;
+            ((WriterFactoryInterface)writer).OutputType = productName;
         }
 
-        internal static object GetFilePath(object o)
+        internal static object GetFilePath(object writer)
         {
-            return ((WriterFactoryInterface)o).FilePath;
+            return ((WriterFactoryInterface)writer).FilePath;
         }
 
-        internal static bool FileExists(object o)
+        internal static bool FileExists(object path)
         {
             // Returns false for null, empty, invalid or inaccessible paths instead of throwing.
-            return File.Exists((string)o);
+            return File.Exists((string)path);
         }
 
-        internal static bool IsFileLocked(object o)
+        internal static bool IsFileLocked(object path)
         {
-            return BaseUnknown.isFileLocked((string)o);
+            return BaseUnknown.isFileLocked((string)path);
         }
 
-        internal static DialogResult ShowMessage(object o, object s)
+        internal static DialogResult ShowMessage(object text, object caption)
         {
-            return MessageBox.Show((string)o, (string)s);
+            return MessageBox.Show((string)text, (string)caption);
         }
 
-        internal static object GetFolderPath(Environment.SpecialFolder o)
+        internal static object GetFolderPath(Environment.SpecialFolder specialFolder)
         {
-            return Environment.GetFolderPath(o);
+            return Environment.GetFolderPath(specialFolder);
         }
 
-        internal static object GetParentDirectory(object o)
+        internal static object GetParentDirectory(object directory)
         {
             // Parent is null at a drive root, which makes the following FullName call throw.
-            return ((DirectoryInfo)o).Parent;
+            return ((DirectoryInfo)directory).Parent;
         }
 
-        internal static object GetFullName(object o)
+        internal static object GetFullName(object info)
         {
-            return ((FileSystemInfo)o).FullName;
+            return ((FileSystemInfo)info).FullName;
         }
 
-        internal static object ConcatPaths(object o, object s)
+        internal static object ConcatPaths(object first, object second)
         {
             // Plain string concatenation with no separator handling, unlike Path.Combine.
-            return String.Concat((string)o, (string)s);
+            return String.Concat((string)first, (string)second);
         }
 
-        internal static void RestartStopwatch(object o)
+        internal static void RestartStopwatch(object stopwatch)
         {
-            ((Stopwatch)o).Restart();
+            ((Stopwatch)stopwatch).Restart();
         }
 
-        internal static bool RunModelQuery(object o, object s)
+        internal static bool RunModelQuery(object modelQuery, object writer)
         {
             // The returned success flag is discarded by the caller, so a failed export produces no
             // message of its own.
-            return ((ModelQuery)o).modelQuery((WriterFactoryInterface)s);
+            return ((ModelQuery)modelQuery).modelQuery((WriterFactoryInterface)writer);
         }
 
-        internal static void StopStopwatch(object o)
+        internal static void StopStopwatch(object stopwatch)
         {
-            ((Stopwatch)o).Stop();
+            ((Stopwatch)stopwatch).Stop();
         }
 
-        internal static TimeSpan GetElapsed(object o)
+        internal static TimeSpan GetElapsed(object stopwatch)
         {
-            return ((Stopwatch)o).Elapsed;
+            return ((Stopwatch)stopwatch).Elapsed;
         }
 
-        internal static object ConcatObjects(object o, object s)
+        internal static object ConcatObjects(object first, object second)
         {
             // Concatenates via ToString, so a TimeSpan appears in its default format, such as
             // 00:00:12.3456789 for about 12 seconds.
-            return String.Concat(o, s);
+            return String.Concat(first, second);
         }
 
-        internal static DialogResult ShowForm(object o)
+        internal static DialogResult ShowForm(object form)
         {
-            return ((Form)o).ShowDialog();
+            return ((Form)form).ShowDialog();
         }
 
-        internal static void SetIsVisible(object o, bool s)
+        internal static void SetIsVisible(object state, bool value)
         {
-            ((CommandState)o).IsVisible = s;
+            ((CommandState)state).IsVisible = value;
         }
 
-        internal static void SetIsEnabled(object o, bool s)
+        internal static void SetIsEnabled(object state, bool value)
         {
-            ((CommandState)o).IsEnabled = s;
+            ((CommandState)state).IsEnabled = value;
         }
 
-        internal static void SetIsChecked(object o, bool s)
+        internal static void SetIsChecked(object state, bool value)
         {
-            ((CommandState)o).IsChecked = s;
+            ((CommandState)state).IsChecked = value;
         }
 
         internal static object GetExecutingAssembly()
@@ -200,34 +200,34 @@ namespace PdfConverter
             return Assembly.GetExecutingAssembly();
         }
 
-        internal static object GetAssemblyLocation(object o)
+        internal static object GetAssemblyLocation(object assembly)
         {
-            return ((Assembly)o).Location;
+            return ((Assembly)assembly).Location;
         }
 
-        internal static object GetDirectoryName(object o)
+        internal static object GetDirectoryName(object path)
         {
-            return Path.GetDirectoryName((string)o);
+            return Path.GetDirectoryName((string)path);
         }
 
         /// <summary>
         /// Returns a DirectoryInfo, so the string concatenation that uses it gets its ToString
         /// value, not necessarily a full path.
         /// </summary>
-        internal static object GetDirectoryParent(object o)
+        internal static object GetDirectoryParent(object path)
         {
-            return Directory.GetParent((string)o);
+            return Directory.GetParent((string)path);
         }
 
-        internal static bool IsNullOrEmptyString(object o)
+        internal static bool IsNullOrEmptyString(object value)
         {
-            return String.IsNullOrEmpty((string)o);
+            return String.IsNullOrEmpty((string)value);
         }
 
-        internal static object StartProcess(object o)
+        internal static object StartProcess(object fileName)
         {
             // Opens the document with its associated program; the path need not be an executable.
-            return Process.Start((string)o);
+            return Process.Start((string)fileName);
         }
     }
 }
